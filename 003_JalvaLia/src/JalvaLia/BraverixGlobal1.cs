@@ -313,6 +313,30 @@ namespace JalvaLia
     public class Etc
     {
         /// <summary>
+        /// 动画插值：pos为0-1区间的位置，返回0-1区间的值（linear, slowDown, accUp, accSlow, bonus）
+        /// </summary>
+        static public double getInterpolation(string name, double pos)
+        {
+            pos = Math.Max(0, Math.Min(1, pos));
+            switch (name)
+            {
+                case "slowDown":
+                    return 1 - (1 - pos) * (1 - pos);
+                case "accUp":
+                    return pos * pos;
+                case "accSlow":
+                    return (1 - Math.Cos(pos * Math.PI)) / 2;
+                case "bonus":
+                    if (pos < 1 / 2.75) return 7.5625 * pos * pos;
+                    if (pos < 2 / 2.75) { pos -= 1.5 / 2.75; return 7.5625 * pos * pos + 0.75; }
+                    if (pos < 2.5 / 2.75) { pos -= 2.25 / 2.75; return 7.5625 * pos * pos + 0.9375; }
+                    pos -= 2.625 / 2.75;
+                    return 7.5625 * pos * pos + 0.984375;
+                default:
+                    return pos;
+            }
+        }
+        /// <summary>
         /// Plain unchecked cast, so values above Int32.MaxValue wrap to negative.
         /// </summary>
         static public int uint32ToInt32(UInt32 value)

@@ -206,6 +206,9 @@ namespace JalvaLia
         string readStringLen(int len)
         {
             if (len <= 0) return string.Empty;
+            int available = (this.buff.Length - spRead) / 2;
+            if (len > available) len = available;
+            if (len <= 0) return "";
 
             char[] buff = new char[len];
             for (int idx = 0; idx < len; idx++)

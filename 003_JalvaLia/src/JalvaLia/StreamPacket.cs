@@ -31,6 +31,10 @@ namespace JalvaLia
         public bool pushStream(byte[] stream) { return pushStream(stream, stream.Length); }
 
         // 从流对象弹出一个封包
+        // 将缓冲区的包头去掉
+        // byte 3a      size < 256             总长为 size + 4
+        // byte 4b      size 0-65535           总长为 size + 5
+        // byte 5c      size 大于65535         总长为 size + 7
         public bool popPacket()
         {
             // 找到包头
