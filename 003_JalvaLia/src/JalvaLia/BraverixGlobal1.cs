@@ -73,8 +73,7 @@ namespace JalvaLia
             t = position - 1;
             for (; t < destString.Length; t++)
             {
-                // Convert.ToInt16 on a char above 32767 throws an overflow exception.
-                if (Convert.ToInt16(destString[t]) > 32)
+                if ((int)destString[t] > 32)
                 {
                     break;
                 }
@@ -105,7 +104,7 @@ namespace JalvaLia
                 {
                     res = res + "$0" + Convert.ToString(Convert.ToInt32(value[n]), 16).ToUpper();
                 }
-                else if (Convert.ToInt32(value[n]) < 20)
+                else if (Convert.ToInt32(value[n]) < 0x20)
                 {
                     res = res + "$" + Convert.ToString(Convert.ToInt32(value[n]), 16).ToUpper();
                 }

@@ -100,7 +100,7 @@ namespace JalvaLia
 
         private void nextSeed()
         {
-            seed = Convert.ToUInt32(Convert.ToUInt64(seed) * a & 0xFFFFFF00);
+            seed = Convert.ToUInt32(Convert.ToUInt64(seed) * a & 0xFFFFFFFF);
             seed += c;
         }
     }

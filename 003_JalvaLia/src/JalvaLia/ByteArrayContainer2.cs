@@ -62,6 +62,7 @@ namespace JalvaLia
         {
             this.buff = buff;
             reset();
+            spWrite = buff.Length; // 写入位置在数据末尾
         }
         // 获取buff的字符串表达方式,以64进制编码格式
         public string getBuffAsString()
@@ -98,6 +99,7 @@ namespace JalvaLia
                 }
             }
             while (true);
+            spWrite--; // 去掉补位的空格字节
 
             return cs.ToString();
         }

@@ -22,6 +22,7 @@ namespace JalvaLia
         {
             Buff = "";
             sp = 1;
+            InsertPos = 1;
         }
         public void AppendInteger(int Value)
         {
@@ -121,6 +122,8 @@ namespace JalvaLia
         }
         public bool Unpack()
         {
+            if (Buff.Length < 4)
+                return false;
             string t2 = "";
             UInt32 t3 = 0;
             int i;

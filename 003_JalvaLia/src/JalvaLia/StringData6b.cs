@@ -23,6 +23,7 @@ namespace JalvaLia
         {
             Buff = "";
             sp = 1;
+            InsertPos = 1;
         }
         public void AppendInteger(int Value)
         {

@@ -117,7 +117,8 @@ public class StringData6c
 	}
 	public void		AppendShortString( string Value )
 	{
-		// The length prefix is one byte; a string of 300 chars is written with length 44.
+		// The length prefix is one byte, so a longer string is cut to 255 chars.
+		if( Value.Length > 255 ) Value = Value.Substring( 0 , 255 ) ;
 		AppendByte( Value.Length ) ;
 		for( int i = 0 ; i < Value.Length ; i++ ) { AppendWord( Convert.ToInt32( Value[ i ] ) ) ; }
 	}
@@ -133,6 +134,7 @@ public class StringData6c
 	}
 	public void		InsertShortString( string Value )
 	{
+		if( Value.Length > 255 ) Value = Value.Substring( 0 , 255 ) ;
 		InsertByte( Value.Length ) ;
 		for( int i = 0 ; i < Value.Length ; i++ ) { InsertWord( Convert.ToInt32( Value[ i ] ) ) ; }
 	}

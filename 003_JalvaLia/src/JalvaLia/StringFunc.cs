@@ -513,7 +513,7 @@ namespace JalvaLia {
 				bytes = Encoding.GetEncoding(codePage).GetBytes(str);
 			}
 			for (int i = 0; i < bytes.Length; i++) {
-				builder.Append("%" + Convert.ToString(bytes[i], 16));
+				builder.Append("%" + bytes[i].ToString("x2"));
 			}
 			return builder.ToString();
 		}

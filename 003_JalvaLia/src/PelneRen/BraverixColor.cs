@@ -60,8 +60,8 @@ namespace PelneRen
             r = intensity;
 
             red = h * Math.Sqrt(2.0 / 3.0) + r / Math.Sqrt(3.0);
-            green = (-h) / 2.0 + w * Math.Sqrt(3.0) / 2.0 + r / Math.Sqrt(3.0);
-            blue = (-h) / 2.0 - w * Math.Sqrt(3.0) / 2.0 + r / Math.Sqrt(3.0);
+            green = (-h) / Math.Sqrt(6.0) + w / Math.Sqrt(2.0) + r / Math.Sqrt(3.0);
+            blue = (-h) / Math.Sqrt(6.0) - w / Math.Sqrt(2.0) + r / Math.Sqrt(3.0);
 
             // Clamp first: Convert.ToByte throws OverflowException outside 0..255, and
             // out-of-range HSI values produce such channels.
