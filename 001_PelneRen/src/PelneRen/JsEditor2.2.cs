@@ -78,7 +78,7 @@ namespace PelneRen
             i.selectionStart = selectionStart;
             i.selectionEnabled = selectionEnabled;
             i.cursorPos = cursorPos;
-            CymeLia<HistoryItem>.Item lastItem = history.getLastItem();
+            BraverixStack<HistoryItem>.Item lastItem = history.getLastItem();
             if (lastItem != null)
             {
                 // A state equal to the last one saved is not pushed again, so repeated saves don't
@@ -90,7 +90,7 @@ namespace PelneRen
         }
         public void historyRollBack()
         {
-            CymeLia<HistoryItem>.Item i = history.pop();
+            BraverixStack<HistoryItem>.Item i = history.pop();
             if (i == null) return;
             HistoryItem j = new HistoryItem();
             j.text = text;
@@ -115,7 +115,7 @@ namespace PelneRen
         }
         public void historyRollForward()
         {
-            CymeLia<HistoryItem>.Item i = historyForward.pop();
+            BraverixStack<HistoryItem>.Item i = historyForward.pop();
             if (i == null) return;
             HistoryItem j = new HistoryItem();
             j.text = text;

@@ -9,7 +9,6 @@ namespace PelneRen
     using System.Runtime;
     using System.Text;
     using System.Windows.Forms;
-    using Noesis.Javascript;
 
     public partial class JsEditor2
     {

@@ -93,4 +93,41 @@ namespace PelneRen
         }
 
     }
+
+    /// <summary>
+    /// Sorted word list; contains and isProperty use a binary search, so Sort() must be called
+    /// after the words are added.
+    /// </summary>
+    public class ReservedWords : List<string> {
+        public void addClass(string text) {
+            Add(text);
+        }
+
+        public bool contains(string value) {
+            return BinarySearch(value) >= 0;
+        }
+
+        /// <summary>
+        /// True when the word, or a tail of it after a '.', is in the list: "div.style.left"
+        /// finds "style.left", "s.length" finds "length".
+        /// </summary>
+        public bool isProperty(string value) {
+            while (!contains(value)) {
+                int i = value.IndexOf('.');
+                if (i < 0) return false;
+                value = value.Substring(i + 1);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Adds the word when absent and keeps the list sorted; returns whether it added.
+        /// </summary>
+        public bool addOnce(string value) {
+            if (contains(value)) return false;
+            Add(value);
+            Sort();
+            return true;
+        }
+    }
 }

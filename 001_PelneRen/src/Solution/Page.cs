@@ -4,7 +4,6 @@ using System.IO;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Xml;
-using Noesis.Javascript;
 
 using NormeNia;
 using JalvaLia;
@@ -60,7 +59,7 @@ namespace Solution
 
         public const int touchSize = 3;		//IPhone手机的屏幕dpi是151，一般人能清晰的分辨出1/50英寸，因此手指触摸点约等于151/50=3
 
-        public Tree<Item> projectItem = null;
+        public Tree<Solution.Item> projectItem = null;
         public Tree<Control> controls = new Tree<Control>();
         public Tree<Control> divRoot = null;
         public TaskSet taskSet = new TaskSet();
@@ -313,9 +312,9 @@ namespace Solution
             for (int i = 0; i < gridLine.items.Count; i++)
             {
                 fn0 = cs.AppendChild(xml.CreateElement("gridLine"));
-                // Type 10 is saved as "h" and type 20 as "v", the reverse of the codes used by the
-                // addH and addV calls on load. Any other type gives a gridLine element with no
-                // attributes, which loading skips.
+                // Type 10 is saved as "h" and type 20 as "v", the same codes that addH and addV
+                // give on load. Any other type gives a gridLine element with no attributes, which
+                // loading skips.
                 if (gridLine.items[i].type == 10)
                 {
                     ConfigFileXml.appendAttr(xml, fn0, "type", "h");

@@ -1683,12 +1683,12 @@ namespace Solution
                     if (cursor.children[i].value != null)
                     {
                         ControlPrototypeItem protoItem =
-                            ePage.Pub.controlPrototype.getItemByName(cursor.children[i].value.type);
+                            Etc.Pub.controlPrototype.getItemByName(cursor.children[i].value.type);
                         if (protoItem != null)
                         {
-                            if (node.ImageIndex != ePage.Pub.controlPrototype.items.IndexOf(protoItem) + 1)
+                            if (node.ImageIndex != Etc.Pub.controlPrototype.items.IndexOf(protoItem) + 1)
                             {
-                                node.ImageIndex = ePage.Pub.controlPrototype.items.IndexOf(protoItem) + 1;
+                                node.ImageIndex = Etc.Pub.controlPrototype.items.IndexOf(protoItem) + 1;
                             }
                         }
                     }

@@ -10,7 +10,7 @@ namespace Solution {
     /// </summary>
     public class PropertyGridJsMix : System.Drawing.Design.UITypeEditor {
         public PageDesign page = null;
-        public Tree<Solution.Page.Control> control = null;
+        public Tree<Page.Control> control = null;
         public string propertyName;
         public override System.Drawing.Design.UITypeEditorEditStyle GetEditStyle(System.ComponentModel.ITypeDescriptorContext context) {
             return System.Drawing.Design.UITypeEditorEditStyle.Modal;

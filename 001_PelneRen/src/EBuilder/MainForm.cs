@@ -1,0 +1,388 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using JalvaLia;
+using Solution;
+using Item = Solution.Solution.Item;
+
+namespace EBuilder
+{
+    /// <summary>
+    /// 主窗口：左边项目树，中间页面画布（文档标签）和事务集脚本，右边属性、图层、控件树。
+    /// </summary>
+    public class MainForm : Form
+    {
+        public SolutionDesign solution = new SolutionDesign();
+        public PageDesign currentPage = null;
+        public TreeView solutionTree = new TreeView();
+        public TabControl docTabs = new TabControl();
+        Panel taskSetPanel = new Panel();
+        TabControl rightTabs = new TabControl();
+        GroupBox propertyGridGroupBox = new GroupBox();
+        PropertyGrid propertyGrid = new PropertyGrid();
+        ListView layerList = new ListView();
+        ImageList layerImages = blankImages(7);
+        TreeView controlTree = new TreeView();
+        ToolStripStatusLabel statusLabel = new ToolStripStatusLabel();
+        Timer timer = new Timer();
+        Dictionary<TabPage, PageDesign> pages = new Dictionary<TabPage, PageDesign>();
+        string configFile = FileOperation.currentFilePath + "ebuilder.xml";
+
+        public MainForm()
+        {
+            Text = "EBuilder";
+            ClientSize = new Size(1260, 960);
+            Etc.Pub.solutionDesign = solution;
+            solution.path = FileOperation.currentFilePath + "projects\\";
+            Directory.CreateDirectory(solution.path);
+
+            MenuStrip menu = new MenuStrip();
+            ToolStripMenuItem projectMenu = new ToolStripMenuItem("项目(&P)");
+            projectMenu.DropDownItems.Add("新建项目", null, new EventHandler(newProject_Click));
+            projectMenu.DropDownItems.Add("打开项目文件夹", null, new EventHandler(openProject_Click));
+            projectMenu.DropDownItems.Add("新建页面", null, new EventHandler(newPage_Click));
+            projectMenu.DropDownItems.Add("删除页面", null, new EventHandler(deletePage_Click));
+            projectMenu.DropDownItems.Add("扫描文件夹", null, new EventHandler(scanFolder_Click));
+            projectMenu.DropDownItems.Add("保存项目", null, new EventHandler(saveProject_Click));
+            projectMenu.DropDownItems.Add("保存页面", null, new EventHandler(savePage_Click));
+            projectMenu.DropDownItems.Add("退出", null, new EventHandler(exit_Click));
+            menu.Items.Add(projectMenu);
+
+            // 工具箱：点一下按钮，下一次在画布上按下鼠标就放置这种控件。
+            ToolStrip toolbox = new ToolStrip();
+            for (int i = 0; i < Etc.Pub.controlPrototype.items.Count; i++)
+            {
+                toolbox.Items.Add(Etc.Pub.controlPrototype.items[i].name, null, new EventHandler(toolbox_Click));
+            }
+            StatusStrip statusStrip = new StatusStrip();
+            statusStrip.Items.Add(statusLabel);
+
+            solutionTree.Dock = DockStyle.Fill;
+            solutionTree.HideSelection = false;
+            solutionTree.ImageList = blankImages(5);
+            solutionTree.NodeMouseDoubleClick += new TreeNodeMouseClickEventHandler(solutionTree_NodeMouseDoubleClick);
+
+            docTabs.Dock = DockStyle.Fill;
+            docTabs.SelectedIndexChanged += new EventHandler(docTabs_SelectedIndexChanged);
+            taskSetPanel.Dock = DockStyle.Fill;
+
+            propertyGrid.Dock = DockStyle.Fill;
+            propertyGrid.PropertyValueChanged += new PropertyValueChangedEventHandler(propertyGrid_PropertyValueChanged);
+            propertyGridGroupBox.Dock = DockStyle.Fill;
+            propertyGridGroupBox.Controls.Add(propertyGrid);
+
+            layerList.Dock = DockStyle.Fill;
+            layerList.View = View.Details;
+            layerList.OwnerDraw = true;
+            layerList.MultiSelect = true;
+            layerList.FullRowSelect = true;
+            layerList.Columns.Add("", 50);
+            layerList.Columns.Add("图层", 200);
+            layerList.DrawSubItem += new DrawListViewSubItemEventHandler(layerList_DrawSubItem);
+            layerList.DrawColumnHeader += new DrawListViewColumnHeaderEventHandler(layerList_DrawColumnHeader);
+            layerList.MouseClick += new MouseEventHandler(layerList_MouseClick);
+
+            controlTree.Dock = DockStyle.Fill;
+            controlTree.ImageList = blankImages(12);
+            controlTree.AfterSelect += new TreeViewEventHandler(controlTree_AfterSelect);
+
+            rightTabs.Dock = DockStyle.Fill;
+            rightTabs.TabPages.Add("属性");
+            rightTabs.TabPages.Add("图层");
+            rightTabs.TabPages.Add("控件树");
+            rightTabs.TabPages[0].Controls.Add(propertyGridGroupBox);
+            rightTabs.TabPages[1].Controls.Add(layerList);
+            rightTabs.TabPages[2].Controls.Add(controlTree);
+            rightTabs.SelectedIndexChanged += new EventHandler(rightTabs_SelectedIndexChanged);
+
+            SplitContainer center = new SplitContainer();
+            center.Dock = DockStyle.Fill;
+            center.Orientation = Orientation.Horizontal;
+            center.Panel1.Controls.Add(docTabs);
+            center.Panel2.Controls.Add(taskSetPanel);
+            SplitContainer right = new SplitContainer();
+            right.Dock = DockStyle.Fill;
+            right.FixedPanel = FixedPanel.Panel2;
+            right.Panel1.Controls.Add(center);
+            right.Panel2.Controls.Add(rightTabs);
+            SplitContainer main = new SplitContainer();
+            main.Dock = DockStyle.Fill;
+            main.FixedPanel = FixedPanel.Panel1;
+            main.Panel1.Controls.Add(solutionTree);
+            main.Panel2.Controls.Add(right);
+
+            Controls.Add(main);
+            Controls.Add(toolbox);
+            Controls.Add(menu);
+            Controls.Add(statusStrip);
+            MainMenuStrip = menu;
+            main.SplitterDistance = 220;
+            right.SplitterDistance = right.Width - 320;
+            center.SplitterDistance = center.Height - 220;
+
+            // 上次打开的项目重新打开，并恢复项目树的展开状态。
+            string[] projects = ConfigFileXml.readString(configFile, "projects", "").Split('|');
+            for (int i = 0; i < projects.Length; i++)
+            {
+                if (projects[i].Length > 0) solution.loadProject(projects[i]);
+            }
+            solution.treeViewExpandStatus = ConfigFileXml.readString(configFile, "treeViewExpandStatus", "");
+            solution.refreshDisplay(solutionTree, "load");
+
+            FormClosing += new FormClosingEventHandler(MainForm_FormClosing);
+            timer.Interval = 100;
+            timer.Tick += new EventHandler(timer_Tick);
+            timer.Enabled = true;
+        }
+
+        static ImageList blankImages(int count)
+        {
+            ImageList imageList = new ImageList();
+            for (int i = 0; i < count; i++)
+            {
+                imageList.Images.Add(new Bitmap(16, 16));
+            }
+            return imageList;
+        }
+
+        void MainForm_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            timer.Enabled = false;
+            foreach (PageDesign page in pages.Values)
+            {
+                page.jsEditor1.dispose();
+                page.jsEditor2.dispose();
+                page.jsEditor3.dispose();
+            }
+            solution.refreshDisplay(null, "save");
+            string projects = "";
+            for (int i = 0; i < solution.projects.children.Count; i++)
+            {
+                projects += solution.projects.children[i].value.projectPath + "|";
+            }
+            ConfigFileXml.writeString(configFile, "projects", projects);
+            ConfigFileXml.writeString(configFile, "treeViewExpandStatus", solution.treeViewExpandStatus);
+        }
+
+        Tree<Item> selectedItem()
+        {
+            if (solutionTree.SelectedNode == null) return null;
+            return solutionTree.SelectedNode.Tag as Tree<Item>;
+        }
+
+        void newProject_Click(object sender, EventArgs e)
+        {
+            string err = solution.newProject();
+            if (err.Length > 0) MessageBox.Show(err);
+            solution.refreshDisplay(null);
+        }
+
+        void openProject_Click(object sender, EventArgs e)
+        {
+            FolderBrowserDialog dialog = new FolderBrowserDialog();
+            if (dialog.ShowDialog() != DialogResult.OK) return;
+            string path = StringFunc.addRearChar(dialog.SelectedPath, '\\');
+            if (!solution.projectExists(path))
+            {
+                string err = solution.loadProject(path);
+                if (err.Length > 0) MessageBox.Show(err);
+            }
+            solution.refreshDisplay(null);
+        }
+
+        // 新建页面：在选中的结点下建立文件夹，再在其中建立page.xml。
+        void newPage_Click(object sender, EventArgs e)
+        {
+            Tree<Item> item = selectedItem();
+            if (item == null) return;
+            item = solution.newFolder(item);
+            if (item != null) solution.newPage(item);
+            solution.refreshDisplay(null);
+        }
+
+        void deletePage_Click(object sender, EventArgs e)
+        {
+            Tree<Item> item = selectedItem();
+            if (item == null) return;
+            if (item.value.type == Item.ITEM_TYPE_PAGE) item = item.parent;
+            solution.deleteFolder(item);
+            solution.refreshDisplay(null);
+        }
+
+        void scanFolder_Click(object sender, EventArgs e)
+        {
+            Tree<Item> item = selectedItem();
+            if (item == null) return;
+            MessageBox.Show(solution.scanFolder(SolutionDesign.getProject(item), item));
+            solution.saveProject(SolutionDesign.getProject(item));
+            solution.refreshDisplay(null);
+        }
+
+        void saveProject_Click(object sender, EventArgs e)
+        {
+            Tree<Item> item = selectedItem();
+            if (item == null) return;
+            solution.saveProject(SolutionDesign.getProject(item));
+            solution.refreshDisplay(null);
+        }
+
+        void savePage_Click(object sender, EventArgs e)
+        {
+            if (currentPage == null) return;
+            currentPage.saveToFile(SolutionDesign.getDiskPath(currentPage.projectItem) + "page.xml");
+        }
+
+        void exit_Click(object sender, EventArgs e)
+        {
+            Close();
+        }
+
+        void toolbox_Click(object sender, EventArgs e)
+        {
+            if (currentPage == null) return;
+            currentPage.createControlType = (sender as ToolStripItem).Text;
+        }
+
+        void solutionTree_NodeMouseDoubleClick(object sender, TreeNodeMouseClickEventArgs e)
+        {
+            Tree<Item> item = e.Node.Tag as Tree<Item>;
+            if (item != null && item.value.type == Item.ITEM_TYPE_PAGE) openPage(item);
+        }
+
+        /// <summary>
+        /// 在文档标签中打开页面；已经打开的只切换过去。
+        /// </summary>
+        public PageDesign openPage(Tree<Item> node)
+        {
+            foreach (KeyValuePair<TabPage, PageDesign> pair in pages)
+            {
+                if (pair.Value.projectItem != node) continue;
+                docTabs.SelectedTab = pair.Key;
+                return pair.Value;
+            }
+            TabPage tabPage = new TabPage(SolutionDesign.getPath(node));
+            tabPage.AutoScroll = true;
+            PictureBox pictureBox = new PictureBox();
+            tabPage.Controls.Add(pictureBox);
+
+            // 每个页面有自己的事务集列表和三个脚本标签。
+            ListView listView = new ListView();
+            TabControl scriptTabs = new TabControl();
+            scriptTabs.Dock = DockStyle.Fill;
+            scriptTabs.TabPages.Add("脚本1");
+            scriptTabs.TabPages.Add("脚本2");
+            scriptTabs.TabPages.Add("脚本3");
+            SplitContainer taskSetSplit = new SplitContainer();
+            taskSetSplit.Dock = DockStyle.Fill;
+            taskSetSplit.Panel1.Controls.Add(listView);
+            taskSetSplit.Panel2.Controls.Add(scriptTabs);
+            taskSetPanel.Controls.Add(taskSetSplit);
+
+            PageDesign page = new PageDesign();
+            page.projectItem = node;
+            page.loadFromFile(SolutionDesign.getDiskPath(node) + "page.xml");
+            page.pictureBox = pictureBox;
+            page.tabControl = docTabs;
+            page.propertyGrid = propertyGrid;
+            page.propertyGridGroupBox = propertyGridGroupBox;
+            page.layerList = layerList;
+            page.treeView = controlTree;
+            page.initTaskSetUI(listView, scriptTabs.TabPages[0], scriptTabs.TabPages[1], scriptTabs.TabPages[2]);
+            pictureBox.Paint += new PaintEventHandler(pictureBox_Paint);
+            tabPage.PreviewKeyDown += new PreviewKeyDownEventHandler(page.tabPage_PreviewKeyDown);
+            tabPage.Scroll += new ScrollEventHandler(tabPage_Scroll);
+            tabPage.Resize += new EventHandler(tabPage_Resize);
+            pages.Add(tabPage, page);
+            docTabs.TabPages.Add(tabPage);
+            docTabs.SelectedTab = tabPage;
+            page.refreshTaskSetList();
+            page.initPropertyGrid(null);
+            page.refreshLayerList();
+            page.refreshControlTree(null);
+            page.refreshCanvas(null);
+            Rectangle rect = Page.getGlobalRect(page.divRoot);
+            pictureBox.Size = new Size(rect.Right + 100, rect.Bottom + 100);
+
+            pictureBox.MouseDown += new MouseEventHandler(page.pictureBox_MouseDown);
+            pictureBox.MouseMove += new MouseEventHandler(page.pictureBox_MouseMove);
+            pictureBox.MouseUp += new MouseEventHandler(page.pictureBox_MouseUp);
+            return page;
+        }
+
+        void pictureBox_Paint(object sender, PaintEventArgs e)
+        {
+            pages[(sender as Control).Parent as TabPage].refreshCanvas(e.Graphics);
+        }
+
+        void tabPage_Scroll(object sender, ScrollEventArgs e)
+        {
+            pages[sender as TabPage].refreshCanvas(null);
+        }
+
+        void tabPage_Resize(object sender, EventArgs e)
+        {
+            pages[sender as TabPage].refreshCanvas(null);
+        }
+
+        // 切换到页面标签时，右边的属性、图层、控件树和下边的事务集都换成这个页面的。
+        void docTabs_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            PageDesign page;
+            if (docTabs.SelectedTab == null || !pages.TryGetValue(docTabs.SelectedTab, out page)) return;
+            currentPage = page;
+            page.taskSetListView.Parent.Parent.BringToFront();
+            page.initPropertyGrid(null);
+            page.refreshLayerList();
+            page.refreshControlTree(null);
+            page.refreshCanvas(null);
+        }
+
+        void propertyGrid_PropertyValueChanged(object s, PropertyValueChangedEventArgs e)
+        {
+            if (currentPage != null) currentPage.propertyGrid_PropertyValueChanged(s, e);
+        }
+
+        void layerList_DrawSubItem(object sender, DrawListViewSubItemEventArgs e)
+        {
+            currentPage.layerList_DrawSubItem(sender, e, layerImages);
+        }
+
+        void layerList_DrawColumnHeader(object sender, DrawListViewColumnHeaderEventArgs e)
+        {
+            e.DrawDefault = true;
+        }
+
+        void layerList_MouseClick(object sender, MouseEventArgs e)
+        {
+            currentPage.layList_MouseClick(sender, e);
+        }
+
+        // refreshCanvas自己也设置SelectedNode，那时的Action是Unknown，不再处理。
+        void controlTree_AfterSelect(object sender, TreeViewEventArgs e)
+        {
+            if (currentPage == null || e.Action == TreeViewAction.Unknown) return;
+            currentPage.selected.Clear();
+            currentPage.selected.Add(e.Node.Tag as Tree<Page.Control>);
+            currentPage.initPropertyGrid(null);
+            currentPage.refreshLayerList();
+            currentPage.refreshCanvas(null);
+        }
+
+        void rightTabs_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (currentPage != null) currentPage.refreshControlTree(null);
+        }
+
+        // Ctrl、Shift的状态只在这里设置；timeFragment靠它进入辅助线模式。
+        void timer_Tick(object sender, EventArgs e)
+        {
+            if (currentPage == null) return;
+            currentPage.keyControlDown = (Control.ModifierKeys & Keys.Control) == Keys.Control;
+            currentPage.keyShiftDown = (Control.ModifierKeys & Keys.Shift) == Keys.Shift;
+            currentPage.timeFragment();
+            statusLabel.Text = currentPage.statusMousePos;
+        }
+    }
+}

@@ -1,0 +1,147 @@
+// eengine.js：ee.aspx页面在浏览器端的部分。按服务端生成的属性创建控件（位置、大小、背景、文字），并挂上控件的事件。
+var eb = {};
+var ee = {};
+
+eb.addEvent = function (elm, evType, fn, useCapture) {
+    elm.addEventListener(evType, fn, useCapture);
+};
+
+// "rrggbb"加上半透明指数alpha（0不透明,1全透明）转为css颜色
+eb.color = function (value, alpha) {
+    var v = parseInt(value, 16);
+    return "rgba(" + ((v >> 16) & 255) + "," + ((v >> 8) & 255) + "," + (v & 255) + "," + (1 - alpha) + ")";
+};
+
+// 背景图片模式：trim盖满，fill完整放入，stretch拉伸，center居中原大小，normal左上角原大小
+eb.imgSize = { trim: "cover", fill: "contain", stretch: "100% 100%", center: "auto", normal: "auto" };
+
+// 按状态设置背景和文字颜色：""普通，"1"鼠标经过（CheckBox为已勾选），"2"鼠标压下
+eb.setState = function (div, n) {
+    var p = div.p, s = div.style, mode = p["backgroundImgMode" + n];
+    s.backgroundColor = p["bgColorEnabled" + n] == "true" ? eb.color(p["backgroundColor" + n], parseFloat(p.alpha)) : "transparent";
+    s.backgroundImage = p["backgroundImg" + n] ? "url(\"" + p["backgroundImg" + n] + "\")" : "none";
+    s.backgroundRepeat = "no-repeat";
+    s.backgroundSize = eb.imgSize[mode] || "auto";
+    s.backgroundPosition = mode == "normal" ? "left top" : "center";
+    if (p["fontColor" + n]) s.color = "#" + p["fontColor" + n];
+};
+
+// 执行控件的事件代码
+eb.fire = function (div, name, e) {
+    if (!div.ev[name]) return;
+    if (name == "onValueChange") div.ev[name](div, div.checkValue);
+    else div.ev[name](div, e, e ? e.clientX : 0, e ? e.clientY : 0);
+};
+
+// 在parent中创建一个控件：p为控件属性，ev为控件的事件函数；控件也是以其名字命名的全局变量
+eb.createControl = function (parent, name, type, p, ev) {
+    var div = document.createElement("div");
+    var s = div.style;
+    var input = null;
+    div.p = p;
+    div.ev = ev;
+    s.position = "absolute";
+    s.left = p.left + "px";
+    s.top = p.top + "px";
+    s.width = p.width + "px";
+    s.height = p.height + "px";
+    s.overflow = p.autoScroll == "true" ? "auto" : "hidden";
+    if (p.cursor != "auto") s.cursor = p.cursor;
+    else if (type == "Link" || type == "Button" || type == "CheckBox") s.cursor = "pointer";
+    if (p.visible == "false") s.display = "none";
+    if (p.imgTitle) div.title = p.imgTitle;
+    s.fontFamily = p.fontFamily;
+    s.fontSize = (p.fontSizeAuto > 0 ? Math.floor(Math.min(window.innerWidth, window.innerHeight) * 3 / p.fontSizeAuto / 4) : p.fontSize) + "pt";
+    s.fontWeight = p.fontBold == "true" ? "bold" : "normal";
+    s.fontStyle = p.fontItalic == "true" ? "italic" : "normal";
+    s.textDecoration = p.fontUnderline == "true" ? "underline" : "none";
+    s.color = "#" + p.fontColor;
+    div.checkValue = p.checkValue;
+    eb.setState(div, type == "CheckBox" && p.checkValue == "1" ? "1" : "");
+
+    if (type == "Edit") {
+        input = document.createElement(p.multiLine == "true" ? "textarea" : "input");
+        if (p.multiLine != "true") input.type = p.inputPassword == "true" ? "password" : "text";
+        input.value = p.inputText;
+        if (p.inputHint == "true") input.placeholder = p.text;
+        input.style.fontFamily = p.inputFont;
+        input.style.fontSize = p.inputFontSize + "pt";
+        input.style.color = "#" + p.inputFontColor;
+        input.style.fontWeight = p.inputFontBold == "true" ? "bold" : "normal";
+        eb.addEvent(input, "focus", function (e) { eb.fire(div, "onFocus", e); });
+        eb.addEvent(input, "blur", function (e) { eb.fire(div, "onFocusLost", e); });
+        eb.addEvent(input, "input", function (e) { eb.fire(div, "onChange", e); });
+    }
+    else if (type == "FileUpload") {
+        input = document.createElement("input");
+        input.type = "file";
+    }
+    else {
+        div.label = document.createElement("div");
+        div.label.style.cssText = "position:absolute;left:0;top:0;width:100%;height:100%;display:flex;white-space:pre-wrap;";
+        div.label.style.justifyContent = { left: "flex-start", center: "center", right: "flex-end" }[p.hAlign];
+        div.label.style.alignItems = { top: "flex-start", center: "center", bottom: "flex-end" }[p.vAlign];
+        div.label.style.textAlign = p.hAlign;
+        div.label.textContent = p.text;
+        div.appendChild(div.label);
+    }
+    if (input) {
+        input.style.cssText += "position:absolute;left:0;top:0;width:100%;height:100%;box-sizing:border-box;border:none;background:transparent;resize:none;";
+        div.input = input;
+        div.appendChild(input);
+    }
+
+    eb.addEvent(div, "click", function (e) {
+        if (type == "CheckBox") {
+            div.checkValue = div.checkValue == "1" ? "0" : "1";
+            eb.setState(div, div.checkValue == "1" ? "1" : "");
+            eb.fire(div, "onValueChange", e);
+        }
+        eb.fire(div, "onClick", e);
+        if (type == "Link" && p.url) window.location.href = p.url;
+    });
+    eb.addEvent(div, "mouseenter", function (e) {
+        if (type == "Button") eb.setState(div, "1");
+        eb.fire(div, "onMouseEnter", e);
+    });
+    eb.addEvent(div, "mouseleave", function (e) {
+        if (type == "Button") {
+            eb.setState(div, "");
+            s.left = p.left + "px";
+            s.top = p.top + "px";
+        }
+        eb.fire(div, "onMouseLeave", e);
+    });
+    eb.addEvent(div, "mousedown", function (e) {
+        if (type == "Button") {
+            eb.setState(div, "2");
+            s.left = (parseInt(p.left) + parseInt(p.downX)) + "px";
+            s.top = (parseInt(p.top) + parseInt(p.downY)) + "px";
+        }
+        eb.fire(div, "onMouseDown", e);
+    });
+    eb.addEvent(div, "mouseup", function (e) {
+        if (type == "Button") {
+            eb.setState(div, "1");
+            s.left = p.left + "px";
+            s.top = p.top + "px";
+        }
+        eb.fire(div, "onMouseUp", e);
+    });
+    eb.addEvent(div, "mousemove", function (e) { eb.fire(div, "onMouseMove", e); });
+
+    parent.appendChild(div);
+    window[name] = div;
+    return div;
+};
+
+// 设置一个panel的text值
+ee.setText = function (panel, text) {
+    panel.p.text = text;
+    if (panel.label) panel.label.textContent = text;
+};
+
+// 获取editControl的用户输入值
+ee.getEditText = function (editControl) {
+    return editControl.input.value;
+};

@@ -1,0 +1,131 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using EBuilder;
+using JalvaLia;
+using Solution;
+using Xunit;
+using Item = Solution.Solution.Item;
+
+namespace EBuilder.Tests
+{
+    // 通过主窗口（菜单、工具箱）和PageDesign做设计器的各项工作；项目放在临时文件夹。
+    public class DesignerTests : IDisposable
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "ebuilder-" + Guid.NewGuid().ToString("N")) + "/";
+        string oldPath = FileOperation.currentFilePath;
+        MainForm form;
+
+        public DesignerTests()
+        {
+            Directory.CreateDirectory(dir);
+            FileOperation.currentFilePath = dir;
+        }
+
+        public void Dispose()
+        {
+            if (form != null) form.Close();
+            FileOperation.currentFilePath = oldPath;
+            Directory.Delete(dir, true);
+        }
+
+        void start()
+        {
+            form = new MainForm();
+            form.Show();
+            Application.DoEvents();
+        }
+
+        void menu(string text)
+        {
+            (form.MainMenuStrip.Items[0] as ToolStripMenuItem).DropDownItems.Cast<ToolStripItem>()
+                .First(i => i.Text == text).PerformClick();
+        }
+
+        Tree<Item> pageNode()
+        {
+            return Solution.Solution.getItem(form.solution.projects, "project1/新的页面1/page.xml");
+        }
+
+        PageDesign newProjectWithOpenPage()
+        {
+            start();
+            menu("新建项目");
+            form.solutionTree.SelectedNode = form.solutionTree.Nodes[0];
+            menu("新建页面");
+            return form.openPage(pageNode());
+        }
+
+        // 点工具箱按钮，再在画布上按下、抬起鼠标。
+        void place(PageDesign page, string type, int x, int y)
+        {
+            ToolStrip toolbox = form.Controls.OfType<ToolStrip>().First(t => !(t is MenuStrip) && !(t is StatusStrip));
+            toolbox.Items.Cast<ToolStripItem>().First(i => i.Text == type).PerformClick();
+            MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, x, y, 0);
+            page.pictureBox_MouseDown(page.pictureBox, e);
+            page.pictureBox_MouseUp(page.pictureBox, e);
+        }
+
+        PageDesign placeButtonAndPanel()
+        {
+            PageDesign page = newProjectWithOpenPage();
+            place(page, "Button", 300, 200);
+            place(page, "Panel", 500, 400);
+            return page;
+        }
+
+        [Fact]
+        public void NewProjectAppearsInTreeAndOnDisk()
+        {
+            start();
+            menu("新建项目");
+            Assert.True(File.Exists(dir + "projects/project1/project.xml"));
+            Assert.Equal("新建项目(project1)", form.solutionTree.Nodes[0].Text);
+        }
+
+        [Fact]
+        public void NewPageOpensInDocumentTab()
+        {
+            PageDesign page = newProjectWithOpenPage();
+            Assert.True(File.Exists(dir + "projects/project1/新的页面1/page.xml"));
+            Assert.Same(page, form.currentPage);
+            Assert.Equal("/新的页面1", form.docTabs.SelectedTab.Text);
+            Assert.Same(form.docTabs.SelectedTab, page.pictureBox.Parent);
+        }
+
+        [Fact]
+        public void ButtonAndPanelArePlacedOnCanvas()
+        {
+            PageDesign page = placeButtonAndPanel();
+            Assert.Equal("Button", Page.getControlByName(page.divRoot, "button1").value.type);
+            Assert.Equal("Panel", Page.getControlByName(page.divRoot, "panel1").value.type);
+            Assert.Same(Page.getControlByName(page.divRoot, "panel1"), page.selected[0]);
+        }
+
+        [Fact]
+        public void SavePageWritesTheControls()
+        {
+            placeButtonAndPanel();
+            menu("保存页面");
+            string xml = File.ReadAllText(dir + "projects/project1/新的页面1/page.xml");
+            Assert.Contains("<control type=\"Button\" pathname=\"/divRoot/button1\">", xml);
+            Assert.Contains("<control type=\"Panel\" pathname=\"/divRoot/panel1\">", xml);
+        }
+
+        [Fact]
+        public void RestartShowsTheSavedControls()
+        {
+            placeButtonAndPanel();
+            menu("保存页面");
+            form.Close();
+
+            start();
+            PageDesign page = form.openPage(pageNode());
+            (page.treeView.Parent.Parent as TabControl).SelectedIndex = 2;
+            TreeNode root = page.treeView.Nodes[0];
+            Assert.Equal(new[] { "button1", "panel1" }, root.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
+            Assert.Equal("Button", Page.getControlByName(page.divRoot, "button1").value.type);
+        }
+    }
+}
