@@ -755,7 +755,7 @@ namespace PelneRen
 			scrollPos.Y = Math.Min(scrollPos.Y, richText.lines.Count - 2);
 			scrollPos.Y = Math.Max(scrollPos.Y, 0);
 			scrollBarV.Maximum = richText.lines.Count + visibleLineCount - 5;
-			scrollBarV.LargeChange = visibleLineCount - 2;
+			scrollBarV.LargeChange = Math.Max(1, visibleLineCount - 2);
 			scrollBarV.Value = scrollPos.Y;
 			scrollBarH.Value = scrollPos.X;
 			// 아직 스크롤 중이면

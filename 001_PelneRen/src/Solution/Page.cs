@@ -161,6 +161,7 @@ namespace Solution
                 f = createPath(controls, controlPath);
                 fn = cs[i];
                 fn = fn.Attributes.GetNamedItem("type");
+                if (fn == null) continue;
                 f.value.type = fn.Value;
                 // The root is recognised by its name and forced to type DivRoot so that
                 // initControlProperty adds the DivRoot-only properties for it.
@@ -174,7 +175,6 @@ namespace Solution
                 // default from here.
                 initControlProperty(f.value);	//如果文字里面没有出现的属性种类，这个地方会自动补进去
 
-                if (fn == null) continue;
                 for (int j = 0; j < cs[i].ChildNodes.Count; j++)
                 {
                     fn = cs[i].ChildNodes[j];

@@ -201,12 +201,13 @@ namespace Solution
             control.value.property.getItem(propertyName).value.asString = (sender as JsEditor2).text;
         }
         /// <summary>
-        /// Clears the tab's Tag and menu before removing it, so the closed tab no longer holds the
-        /// control.
+        /// Stops the tab's editor and clears the tab's Tag and menu before removing it, so the closed
+        /// tab no longer holds the control.
         /// </summary>
         public void jsMixOnClose(object sender, EventArgs e)
         {
             TabPage tabPage = (sender as ToolStripItem).Tag as TabPage;
+            ((tabPage.Tag as List<object>)[0] as JsEditor2).dispose();
             tabPage.Tag = null;
             tabPage.ContextMenuStrip = null;
             (tabPage.Parent as TabControl).TabPages.Remove(tabPage);
@@ -3032,7 +3033,7 @@ namespace Solution
                     case 230:
                         // Equal spacing of vertical centres, divided over the n - 1 intervals
                         // between first and last.
-                        tempf = getGlobalRect(sort[sort.Count - 1]).Top + getGlobalRect(sort[sort.Count - 1]).Height / 2 - getGlobalRect(sort[0]).Top + getGlobalRect(sort[0]).Height / 2;
+                        tempf = getGlobalRect(sort[sort.Count - 1]).Top + getGlobalRect(sort[sort.Count - 1]).Height / 2 - getGlobalRect(sort[0]).Top - getGlobalRect(sort[0]).Height / 2;
                         tempf /= (sort.Count - 1);
                         break;
                     case 240:
@@ -3052,7 +3053,7 @@ namespace Solution
                         tempf /= (sort.Count - 1);
                         break;
                     case 270:
-                        tempf = getGlobalRect(sort[sort.Count - 1]).Left + getGlobalRect(sort[sort.Count - 1]).Width / 2 - getGlobalRect(sort[0]).Left + getGlobalRect(sort[0]).Width / 2;
+                        tempf = getGlobalRect(sort[sort.Count - 1]).Left + getGlobalRect(sort[sort.Count - 1]).Width / 2 - getGlobalRect(sort[0]).Left - getGlobalRect(sort[0]).Width / 2;
                         tempf /= (sort.Count - 1);
                         break;
                     case 280:
@@ -3090,6 +3091,10 @@ namespace Solution
                                 Convert.ToInt32(clac));
                             break;
                         case 230:
+                            if (i == 1)
+                            {
+                                clac = getGlobalRect(sort[0]).Top + getGlobalRect(sort[0]).Height / 2;
+                            }
                             clac = clac + tempf;
                             temp[order.IndexOf(sort[i])] = new Point(getGlobalRect(sort[i]).Left,
                                 Convert.ToInt32((clac - getGlobalRect(sort[i]).Height / 2d)));
@@ -3114,6 +3119,10 @@ namespace Solution
                                 getGlobalRect(sort[i]).Top);
                             break;
                         case 270:
+                            if (i == 1)
+                            {
+                                clac = getGlobalRect(sort[0]).Left + getGlobalRect(sort[0]).Width / 2;
+                            }
                             clac = clac + tempf;
                             temp[order.IndexOf(sort[i])] = new Point(Convert.ToInt32(clac - getGlobalRect(sort[i]).Width / 2d),
                                 getGlobalRect(sort[i]).Top);
