@@ -281,7 +281,7 @@ namespace Solution
             urlRoot = applicationPath + eePath + "/";
             string s = "<!DOCTYPE html>\r\n<html>\r\n<head>\r\n<meta http-equiv=\"Content-Type\" content=\"text/html; charset=gb2312\"/>\r\n" +
                 "<title>" + generateJsStringTitle() + "</title>\r\n" + generateJsStringHead() + "\r\n" + generateJsStringInclude() +
-                "<script type=\"text/javascript\">\r\n" + generateJsStringOnPageCreate() + "\r\n</script>\r\n</head>\r\n<body>\r\n" +
+                "<script type=\"text/javascript\">\r\n" + generateJsStringOnPageCreate() + "\r\n</script>\r\n</head>\r\n<body style=\"margin:0\">\r\n" +
                 "<script type=\"text/javascript\">\r\nwindow.onload=function(){\r\n" + generateJsStringOnPageLoad() + "\r\n" + generateJsStringInitControl() +
                 generateJsStringOnControlLoad() + "\r\n};\r\n</script>\r\n";
             if (jsStringSearchTextEnabled)
