@@ -12,6 +12,10 @@ export MONO_IOMAP=all
 dotnet build EBuilder.csproj -c Release -o "$site/bin"
 cp 002_JalvaLia/src/WebApplication1/{ee.aspx,Web.config,eio.js,eengine.js} "$site/"
 ln -sfn "$projects" "$site/projects"
+mkdir -p "$site/Account" "$site/App_Data"
+cp 002_JalvaLia/src/WebApplication1/Account/Register.aspx "$site/Account/"
+# 会员数据库：Mono建的是没有表的空文件，所以没有时按App_Data/aspnetdb.sql建好
+[ -f "$site/App_Data/aspnetdb.sqlite" ] || sqlite3 "$site/App_Data/aspnetdb.sqlite" < 002_JalvaLia/src/WebApplication1/App_Data/aspnetdb.sql
 mkdir -p "$site/nginx/tmp"
 cat > "$site/nginx/nginx.conf" <<EOF
 daemon off;
