@@ -3,6 +3,8 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
+# 数据库测试用的私有MariaDB（127.0.0.1:3307），本次启动的在结束时停止
+if [ ! -f out/db/mysqld.pid ]; then bash tests/EBuilder.Tests/db.sh start; trap 'bash tests/EBuilder.Tests/db.sh stop' EXIT; fi
 dotnet build tests/EBuilder.Tests/EBuilder.Tests.csproj -c Release -o out/tests
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe)
 set +e

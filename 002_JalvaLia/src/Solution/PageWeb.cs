@@ -27,9 +27,11 @@ namespace Solution
             "text,fontFamily,fontSize,fontSizeAuto,fontColor,fontBold,fontItalic,fontUnderline,hAlign,vAlign,cursor,autoScroll," +
             "inputText,inputPassword,multiLine,inputHint,inputFont,inputFontSize,inputFontColor,inputFontBold,checkValue," +
             "backgroundColor1,backgroundColor2,bgColorEnabled1,bgColorEnabled2,backgroundImg1,backgroundImg2,backgroundImgMode1,backgroundImgMode2," +
-            "fontColor1,fontColor2,downX,downY").Split(',');
+            "fontColor1,fontColor2,downX,downY,autoUpload").Split(',');
         //浏览器端挂上的事件及其传入参数
-        private static string[] clientEventNames = "onClick,onMouseEnter,onMouseLeave,onMouseDown,onMouseUp,onMouseMove,onFocus,onFocusLost,onChange,onValueChange".Split(',');
+        private static string[] clientEventNames = "onClick,onMouseEnter,onMouseLeave,onMouseDown,onMouseUp,onMouseMove,onFocus,onFocusLost,onChange,onValueChange,onUploadStartC,onUploadProgress,onUploadError,onUploadCompleteC".Split(',');
+        //FileUpload的事件在sender,filePath,fileName,fileExt之后的传入参数
+        private static Dictionary<string, string> uploadEventArgs = new Dictionary<string, string> { { "onUploadStartC", "" }, { "onUploadProgress", ",sizeCurrent,sizeTotal" }, { "onUploadError", ",errorCode,errorString" }, { "onUploadCompleteC", "" } };
 
         /// <summary>
         /// 服务端脚本的response对象
@@ -196,10 +198,17 @@ namespace Solution
                 "<script type=\"text/javascript\" src=\"" + urlRoot + "eengine.js\"></script>\r\n";
         }
 
-        //页面开始载入，刚刚进入JS脚本执行位置时
+        //页面开始载入，刚刚进入JS脚本执行位置时；先放入页面地址和任务集在浏览器端的script1、script3（ee.post用）
         public string generateJsStringOnPageCreate()
         {
-            return divRoot.value.property.getItem("onPageCreate").value.asString;
+            StringBuilder s = new StringBuilder("ee.pageUrl=" + HttpUtility.JavaScriptStringEncode("/" + Solution.getProject(projectItem).value.projectFolderName + Solution.getPath(projectItem), true) +
+                ";ee.eeUrl=" + HttpUtility.JavaScriptStringEncode(urlRoot + "ee.aspx", true) + ";\r\n");
+            for (int i = 0; i < taskSet.items.Count; i++)
+            {
+                s.Append("ee.taskSet[" + HttpUtility.JavaScriptStringEncode(taskSet.items[i].name, true) + "]={script1:function(param){\r\n" + taskSet.items[i].script1 +
+                    "\r\n},script3:function(param){\r\n" + taskSet.items[i].script3 + "\r\n}};\r\n");
+            }
+            return s + divRoot.value.property.getItem("onPageCreate").value.asString;
         }
 
         //页面载入完成，准备开始载入页面控件之前
@@ -260,7 +269,9 @@ namespace Solution
                 {
                     NormeNia.PropertyListItem p = c.value.property.findItem(clientEventNames[i]);
                     if (p == null || p.value.asString.Length == 0) continue;
-                    s.Append("\"" + p.name + "\":function(" + (p.name.Equals("onValueChange") ? "sender,value" : "sender,event,x,y") + "){\r\n" + p.value.asString + "\r\n},");
+                    string args = uploadEventArgs.ContainsKey(p.name) ? "sender,filePath,fileName,fileExt" + uploadEventArgs[p.name] : p.name.Equals("onValueChange") ? "sender,value" : "sender,event,x,y";
+                    //onUploadStartC中执行return语句则取消上传：走到结尾才返回true
+                    s.Append("\"" + p.name + "\":function(" + args + "){\r\n" + p.value.asString + (p.name.Equals("onUploadStartC") ? "\r\nreturn true;" : "") + "\r\n},");
                 }
                 if (s[s.Length - 1] == ',') s.Length--;
                 s.Append("});\r\n");
@@ -278,7 +289,8 @@ namespace Solution
         /// </summary>
         public string generatePage()
         {
-            urlRoot = applicationPath + eePath + "/";
+            //ee.aspx每次请求都把CacheGenerator.applicationPath设为Request.ApplicationPath，网站根目录时为"/"
+            urlRoot = StringFunc.deleteRearChar(applicationPath, '/') + eePath + "/";
             string s = "<!DOCTYPE html>\r\n<html>\r\n<head>\r\n<meta http-equiv=\"Content-Type\" content=\"text/html; charset=gb2312\"/>\r\n" +
                 "<title>" + generateJsStringTitle() + "</title>\r\n" + generateJsStringHead() + "\r\n" + generateJsStringInclude() +
                 "<script type=\"text/javascript\">\r\n" + generateJsStringOnPageCreate() + "\r\n</script>\r\n</head>\r\n<body style=\"margin:0\">\r\n" +

@@ -1,6 +1,7 @@
 // eengine.js：ee.aspx页面在浏览器端的部分。按服务端生成的属性创建控件（位置、大小、背景、文字），并挂上控件的事件。
 var eb = {};
 var ee = {};
+ee.taskSet = {};    // 任务集在浏览器端的script1、script3，由页面生成
 
 eb.addEvent = function (elm, evType, fn, useCapture) {
     elm.addEventListener(evType, fn, useCapture);
@@ -75,6 +76,9 @@ eb.createControl = function (parent, name, type, p, ev) {
     else if (type == "FileUpload") {
         input = document.createElement("input");
         input.type = "file";
+        div.start = function () { eb.upload(div, name); };
+        div.stop = function () { eb.postTo("_F_=S", null); };
+        eb.addEvent(input, "change", function () { if (p.autoUpload == "true") div.start(); });
     }
     else {
         div.label = document.createElement("div");
@@ -144,4 +148,58 @@ ee.setText = function (panel, text) {
 // 获取editControl的用户输入值
 ee.getEditText = function (editControl) {
     return editControl.input.value;
+};
+
+// post到本页面的ee.aspx，query为_T_或_F_参数，done(回复文本)
+eb.postTo = function (query, body, done) {
+    var x = new XMLHttpRequest();
+    x.open("POST", ee.eeUrl + "?_L_=" + encodeURIComponent(ee.pageUrl) + "&" + query);
+    x.onload = function () { if (done) done(x.responseText); };
+    x.send(body);
+};
+
+// 开始执行一个事务集：浏览器端执行script1，eio.buffo发到服务端执行script2，回复放入eio.buffi后执行script3
+ee.post = function (taskSetName, param) {
+    var t = ee.taskSet[taskSetName];
+    eio.clear();
+    t.script1(param);
+    eb.postTo("_T_=" + encodeURIComponent(taskSetName), eio.buffo, function (reply) {
+        eio.clear();
+        eio.buffi = reply;
+        t.script3(param);
+    });
+};
+
+// FileUpload上传选中的文件：onUploadStartC（return则取消），post文件（_F_=U），
+// 再轮询进度（_F_=P）：回复pos+当前+总数、complete+eio或者kill+错误原因
+eb.upload = function (div, name) {
+    var file = div.input.files[0];
+    if (!file) return;
+    var filePath = div.input.value, fileName = file.name;
+    var fileExt = fileName.lastIndexOf(".") >= 0 ? fileName.substr(fileName.lastIndexOf(".") + 1) : "";
+    var fire = function (n, a, b) { if (div.ev[n]) return div.ev[n](div, filePath, fileName, fileExt, a, b); return true; };
+    var poll = function () {
+        eb.postTo("_F_=P", null, function (reply) {
+            var r = new StringData2();
+            r.buffi = reply;
+            var s = r.readString8();
+            if (s == "pos") {
+                fire("onUploadProgress", r.readInt32(), r.readInt32());
+                setTimeout(poll, 200);
+            }
+            else if (s == "complete") {
+                eio.clear();
+                eio.buffi = r.readString16();
+                fire("onUploadCompleteC");
+            }
+            else if (s == "kill") fire("onUploadError", 1, r.readString8());
+        });
+    };
+    eio.clear();
+    if (fire("onUploadStartC") !== true) return;
+    var form = new FormData();
+    form.append("controlName", name);
+    form.append("eio", eio.buffo);
+    form.append("file", file);
+    eb.postTo("_F_=U", form, poll);
 };
