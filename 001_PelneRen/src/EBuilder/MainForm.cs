@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using JalvaLia;
+using PelneRen;
 using Solution;
 using Item = Solution.Solution.Item;
 
@@ -26,6 +27,10 @@ namespace EBuilder
         ImageList layerImages = blankImages(7);
         TreeView controlTree = new TreeView();
         ToolStripStatusLabel statusLabel = new ToolStripStatusLabel();
+        ToolStripStatusLabel historyLabel = new ToolStripStatusLabel();
+        ContextMenuStrip canvasMenu = new ContextMenuStrip();
+        ContextMenuStrip taskSetMenu = new ContextMenuStrip();
+        Dictionary<Keys, ToolStripItem> canvasKeys = new Dictionary<Keys, ToolStripItem>();
         Timer timer = new Timer();
         Dictionary<TabPage, PageDesign> pages = new Dictionary<TabPage, PageDesign>();
         string configFile = FileOperation.currentFilePath + "ebuilder.xml";
@@ -46,9 +51,32 @@ namespace EBuilder
             projectMenu.DropDownItems.Add("删除页面", null, new EventHandler(deletePage_Click));
             projectMenu.DropDownItems.Add("扫描文件夹", null, new EventHandler(scanFolder_Click));
             projectMenu.DropDownItems.Add("保存项目", null, new EventHandler(saveProject_Click));
-            projectMenu.DropDownItems.Add("保存页面", null, new EventHandler(savePage_Click));
+            shortcutItem(projectMenu.DropDownItems, "保存页面", new EventHandler(savePage_Click), Keys.Control | Keys.S);
+            ((ToolStripMenuItem)projectMenu.DropDownItems.Add("精简显示", null, new EventHandler(simpleMode_Click))).CheckOnClick = true;
             projectMenu.DropDownItems.Add("退出", null, new EventHandler(exit_Click));
             menu.Items.Add(projectMenu);
+
+            // 画布右键菜单先建（粘贴到鼠标处），主菜单后建：画布上的快捷键用主菜单的项。
+            ToolStripMenuItem canvasLayout = new ToolStripMenuItem("布局");
+            addPageCommands(canvasMenu.Items, canvasLayout.DropDownItems, true);
+            canvasMenu.Items.Add(canvasLayout);
+            ToolStripMenuItem editMenu = new ToolStripMenuItem("编辑(&E)");
+            ToolStripMenuItem layoutMenu = new ToolStripMenuItem("布局(&L)");
+            addPageCommands(editMenu.DropDownItems, layoutMenu.DropDownItems, false);
+            shortcutItem(editMenu.DropDownItems, "查找", new EventHandler(find_Click), Keys.Control | Keys.F);
+            shortcutItem(editMenu.DropDownItems, "替换", new EventHandler(replace_Click), Keys.Control | Keys.H);
+            editMenu.DropDownItems.Add("全部替换", null, new EventHandler(replaceAll_Click));
+            editMenu.DropDownItems.Add("编辑器测试", null, new EventHandler(editorTest_Click));
+            menu.Items.Add(editMenu);
+            menu.Items.Add(layoutMenu);
+
+            taskSetCommand("添加", (p, i) => p.taskSet.add());
+            taskSetCommand("重命名", renameTaskSet);
+            taskSetCommand("上移", (p, i) => moveTaskSet(p, i, -1));
+            taskSetCommand("下移", (p, i) => moveTaskSet(p, i, 1));
+            taskSetCommand("删除", deleteTaskSet);
+            taskSetCommand("复制", (p, i) => p.copyTaskSet());
+            taskSetCommand("粘贴", (p, i) => p.pasteTaskSet());
 
             // 工具箱：点一下按钮，下一次在画布上按下鼠标就放置这种控件。
             ToolStrip toolbox = new ToolStrip();
@@ -58,6 +86,7 @@ namespace EBuilder
             }
             StatusStrip statusStrip = new StatusStrip();
             statusStrip.Items.Add(statusLabel);
+            statusStrip.Items.Add(historyLabel);
 
             solutionTree.Dock = DockStyle.Fill;
             solutionTree.HideSelection = false;
@@ -132,6 +161,7 @@ namespace EBuilder
             solution.refreshDisplay(solutionTree, "load");
 
             FormClosing += new FormClosingEventHandler(MainForm_FormClosing);
+            Activated += new EventHandler(MainForm_Activated);
             timer.Interval = 100;
             timer.Tick += new EventHandler(timer_Tick);
             timer.Enabled = true;
@@ -292,22 +322,23 @@ namespace EBuilder
             page.initTaskSetUI(listView, scriptTabs.TabPages[0], scriptTabs.TabPages[1], scriptTabs.TabPages[2]);
             pictureBox.Paint += new PaintEventHandler(pictureBox_Paint);
             tabPage.PreviewKeyDown += new PreviewKeyDownEventHandler(page.tabPage_PreviewKeyDown);
+            tabPage.PreviewKeyDown += new PreviewKeyDownEventHandler(canvas_PreviewKeyDown);
+            pictureBox.ContextMenuStrip = canvasMenu;
+            listView.ContextMenuStrip = taskSetMenu;
             tabPage.Scroll += new ScrollEventHandler(tabPage_Scroll);
             tabPage.Resize += new EventHandler(tabPage_Resize);
             pages.Add(tabPage, page);
             docTabs.TabPages.Add(tabPage);
             docTabs.SelectedTab = tabPage;
             page.refreshTaskSetList();
-            page.initPropertyGrid(null);
-            page.refreshLayerList();
-            page.refreshControlTree(null);
-            page.refreshCanvas(null);
+            refreshPage(page);
             Rectangle rect = Page.getGlobalRect(page.divRoot);
             pictureBox.Size = new Size(rect.Right + 100, rect.Bottom + 100);
 
             pictureBox.MouseDown += new MouseEventHandler(page.pictureBox_MouseDown);
             pictureBox.MouseMove += new MouseEventHandler(page.pictureBox_MouseMove);
             pictureBox.MouseUp += new MouseEventHandler(page.pictureBox_MouseUp);
+            pictureBox.MouseUp += delegate { refreshPage(page); };
             return page;
         }
 
@@ -333,15 +364,15 @@ namespace EBuilder
             if (docTabs.SelectedTab == null || !pages.TryGetValue(docTabs.SelectedTab, out page)) return;
             currentPage = page;
             page.taskSetListView.Parent.Parent.BringToFront();
-            page.initPropertyGrid(null);
-            page.refreshLayerList();
-            page.refreshControlTree(null);
-            page.refreshCanvas(null);
+            refreshPage(page);
         }
 
         void propertyGrid_PropertyValueChanged(object s, PropertyValueChangedEventArgs e)
         {
-            if (currentPage != null) currentPage.propertyGrid_PropertyValueChanged(s, e);
+            if (currentPage == null) return;
+            currentPage.propertyGrid_PropertyValueChanged(s, e);
+            currentPage.refreshLayerList();
+            currentPage.refreshControlTree(null);
         }
 
         void layerList_DrawSubItem(object sender, DrawListViewSubItemEventArgs e)
@@ -357,6 +388,7 @@ namespace EBuilder
         void layerList_MouseClick(object sender, MouseEventArgs e)
         {
             currentPage.layList_MouseClick(sender, e);
+            currentPage.refreshLayerList();
         }
 
         // refreshCanvas自己也设置SelectedNode，那时的Action是Unknown，不再处理。
@@ -365,9 +397,7 @@ namespace EBuilder
             if (currentPage == null || e.Action == TreeViewAction.Unknown) return;
             currentPage.selected.Clear();
             currentPage.selected.Add(e.Node.Tag as Tree<Page.Control>);
-            currentPage.initPropertyGrid(null);
-            currentPage.refreshLayerList();
-            currentPage.refreshCanvas(null);
+            refreshPage(currentPage);
         }
 
         void rightTabs_SelectedIndexChanged(object sender, EventArgs e)
@@ -383,6 +413,183 @@ namespace EBuilder
             currentPage.keyShiftDown = (Control.ModifierKeys & Keys.Shift) == Keys.Shift;
             currentPage.timeFragment();
             statusLabel.Text = currentPage.statusMousePos;
+            historyLabel.Text = currentPage.historyTitle;
+        }
+
+        // Mono只在菜单项加入菜单时登记快捷键（带快捷键的构造函数也不设），所以先设快捷键再加入。
+        static void shortcutItem(ToolStripItemCollection items, string text, EventHandler handler, Keys keys)
+        {
+            ToolStripMenuItem item = new ToolStripMenuItem(text, null, handler);
+            item.ShortcutKeys = keys;
+            items.Add(item);
+        }
+
+        void refreshPage(PageDesign page)
+        {
+            page.initPropertyGrid(null);
+            page.refreshLayerList();
+            page.refreshControlTree(null);
+            page.refreshCanvas(null);
+        }
+
+        // 页面的编辑和布局命令；atMouse为true时（画布右键菜单）粘贴到鼠标处。
+        void addPageCommands(ToolStripItemCollection edit, ToolStripItemCollection layout, bool atMouse)
+        {
+            pageCommand(edit, "撤销", Keys.Control | Keys.Z, p => p.rollBack());
+            pageCommand(edit, "重做", Keys.Control | Keys.Y, p => p.rollForward());
+            pageCommand(edit, "删除", Keys.Delete, p => p.removeSelected());
+            pageCommand(edit, "复制", Keys.Control | Keys.C, p => p.copy());
+            // 键盘粘贴时mousePos为(-1,-1)，paste()把控件粘贴到选中的控件里。
+            pageCommand(edit, "粘贴", Keys.Control | Keys.V, p => { if (!atMouse) p.mousePos = new Point(-1, -1); p.paste(); });
+            string[] names = { "左对齐", "水平居中", "右对齐", "顶端对齐", "垂直居中", "底端对齐",
+                "纵向等间距", "顶边等距", "垂直中心等距", "底边等距", "横向等间距", "左边等距", "水平中心等距", "右边等距" };
+            for (int i = 0; i < names.Length; i++)
+            {
+                int style = i < 6 ? 110 + i * 10 : 150 + i * 10;
+                pageCommand(layout, names[i], Keys.None, p => p.arrangeSelection(style));
+            }
+            names = new string[] { "相同大小", "相同宽度", "相同高度" };
+            for (int i = 0; i < names.Length; i++)
+            {
+                int style = 10 + i * 10;
+                pageCommand(layout, names[i], Keys.None, p => p.adjustSize(style));
+            }
+            pageCommand(layout, "移到顶层", Keys.None, p => p.moveToFront());
+            pageCommand(layout, "移到底层", Keys.None, p => p.moveToBack());
+            pageCommand(layout, "抓取底图", Keys.None, p => p.captureImage());
+            pageCommand(layout, "标记透明控件", Keys.None, p => p.markTransparentPanel = !p.markTransparentPanel);
+            pageCommand(layout, "添加水平辅助线", Keys.None, p => p.modeMain = PageDesign.MODE_CREATEHLINE);
+            pageCommand(layout, "添加垂直辅助线", Keys.None, p => p.modeMain = PageDesign.MODE_CREATEVLINE);
+        }
+
+        // 对当前页面执行命令，然后刷新；key在画布上按下时也执行这一项（见canvas_PreviewKeyDown）。
+        void pageCommand(ToolStripItemCollection items, string text, Keys key, Action<PageDesign> action)
+        {
+            ToolStripMenuItem item = (ToolStripMenuItem)items.Add(text, null, delegate
+            {
+                if (currentPage == null) return;
+                action(currentPage);
+                refreshPage(currentPage);
+            });
+            if (key == Keys.None) return;
+            item.ShortcutKeyDisplayString = new KeysConverter().ConvertToString(key);
+            canvasKeys[key] = item;
+        }
+
+        // 快捷键只在画布有焦点时执行，文本框（脚本编辑器、属性表格）里的这些键留给文本框。
+        // 拖动辅助线时的Delete只删除那条辅助线（tabPage_PreviewKeyDown已处理）；方向键之后刷新属性，
+        // 方向键也不让焦点移到别的控件。
+        void canvas_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
+        {
+            ToolStripItem item;
+            e.IsInputKey = e.KeyCode >= Keys.Left && e.KeyCode <= Keys.Down;
+            if (!currentPage.keyMouseLDown && canvasKeys.TryGetValue(e.KeyData, out item)) item.PerformClick();
+            else refreshPage(currentPage);
+        }
+
+        // 事务集命令：index是选中的行（没有时为-1），之后刷新事务集列表。
+        void taskSetCommand(string text, Action<PageDesign, int> action)
+        {
+            taskSetMenu.Items.Add(text, null, delegate
+            {
+                if (currentPage == null) return;
+                ListView list = currentPage.taskSetListView;
+                action(currentPage, list.SelectedIndices.Count > 0 ? list.SelectedIndices[0] : -1);
+                currentPage.refreshTaskSetList();
+            });
+        }
+
+        void renameTaskSet(PageDesign page, int index)
+        {
+            if (index < 0) return;
+            string oldName = page.taskSet.items[index].name;
+            string name = Dialog.inputBoxString("重命名", "请输入事务集名字：", oldName);
+            if (name != null && page.taskSet.rename(oldName, name) == null) MessageBox.Show("名字为空或已被使用");
+        }
+
+        // 选中行跟着移动，编辑器里的脚本才仍属于选中的事务集。
+        void moveTaskSet(PageDesign page, int index, int distance)
+        {
+            if (index < 0 || !page.taskSet.move(index, distance)) return;
+            page.refreshTaskSetList();
+            page.taskSetListView.SelectedItems.Clear();
+            page.taskSetListView.Items[index + distance].Selected = true;
+        }
+
+        // 先取消选择（编辑器清空），再删除。
+        void deleteTaskSet(PageDesign page, int index)
+        {
+            if (index < 0) return;
+            page.taskSetListView.SelectedItems.Clear();
+            page.taskSet.items.RemoveAt(index);
+        }
+
+        void simpleMode_Click(object sender, EventArgs e)
+        {
+            solution.simpleMode = (sender as ToolStripMenuItem).Checked;
+            solution.refreshDisplay(null);
+        }
+
+        // 项目文件在外部被修改过时重新加载。
+        void MainForm_Activated(object sender, EventArgs e)
+        {
+            if (!solution.needReload()) return;
+            for (int i = 0; i < solution.projects.children.Count; i++)
+            {
+                solution.reloadProject(i);
+            }
+            solution.refreshDisplay(null);
+        }
+
+        void editorTest_Click(object sender, EventArgs e)
+        {
+            new EditorTest().Show();
+        }
+
+        // 有焦点的脚本编辑器：文档标签中的脚本属性，或下边的事务集脚本。
+        JsEditor2 focusedEditor()
+        {
+            List<JsEditor2> editors = new List<JsEditor2>();
+            foreach (TabPage tab in docTabs.TabPages)
+            {
+                if (tab.Tag is List<object>) editors.Add((tab.Tag as List<object>)[0] as JsEditor2);
+            }
+            if (currentPage != null) editors.AddRange(new JsEditor2[] { currentPage.jsEditor1, currentPage.jsEditor2, currentPage.jsEditor3 });
+            return editors.Find(editor => editor.parent.ContainsFocus);
+        }
+
+        void find_Click(object sender, EventArgs e)
+        {
+            JsEditor2 editor = focusedEditor();
+            if (editor == null) return;
+            JsEditor2.FindConfig config = new JsEditor2.FindConfig();
+            config.searchString = Dialog.inputBoxString("查找", "查找内容（F3查找下一个）：", editor.findConfig.searchString);
+            if (config.searchString != null) editor.find(config);
+            editor.focus();
+        }
+
+        // 替换find找到（选中）的文字。
+        void replace_Click(object sender, EventArgs e)
+        {
+            JsEditor2 editor = focusedEditor();
+            if (editor == null) return;
+            string text = Dialog.inputBoxString("替换", "替换为：", editor.findConfig.replaceString);
+            if (text == null) return;
+            editor.findConfig.replaceString = text;
+            editor.replaceCurrent();
+            editor.focus();
+        }
+
+        void replaceAll_Click(object sender, EventArgs e)
+        {
+            JsEditor2 editor = focusedEditor();
+            if (editor == null) return;
+            JsEditor2.FindConfig config = new JsEditor2.FindConfig();
+            config.searchString = Dialog.inputBoxString("全部替换", "查找内容：", editor.findConfig.searchString);
+            if (config.searchString == null) return;
+            config.replaceString = Dialog.inputBoxString("全部替换", "替换为：", editor.findConfig.replaceString);
+            if (config.replaceString != null) editor.replaceAll(config);
+            editor.focus();
         }
     }
 }

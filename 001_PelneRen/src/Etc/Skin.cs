@@ -37,7 +37,7 @@ namespace Etc{
 				xDoc.Load(xmlFile);
 				XmlNode node=xDoc.SelectSingleNode("/skin/clientArea");
 				item=new Item();
-				item.image=Image.FromFile(FileOperation.extractFilePath(xmlFile)+xDoc.SelectSingleNode("/skin/image").InnerText);
+				item.image=Image.FromStream(new MemoryStream(File.ReadAllBytes(FileOperation.extractFilePath(xmlFile)+xDoc.SelectSingleNode("/skin/image").InnerText)));
 				item.clientArea=new Rectangle(
 					Convert.ToInt32(node.Attributes["x"].Value),Convert.ToInt32(node.Attributes["y"].Value),
 					Convert.ToInt32(node.Attributes["width"].Value),Convert.ToInt32(node.Attributes["height"].Value));

@@ -1532,7 +1532,7 @@ namespace Solution
             Image img;
             try
             {
-                img = Image.FromFile(imgFilename);
+                img = Image.FromStream(new MemoryStream(File.ReadAllBytes(imgFilename)));
             }
             catch
             {
@@ -3308,9 +3308,9 @@ namespace Solution
                     break;
                 }
             }
-            temp2.Save(
-                StringFunc.addRearChar(Solution.getDiskPath(projectItem), '\\') + filename,
-                ImageFormat.Jpeg);
+            using (FileStream stream = File.Create(
+                StringFunc.addRearChar(Solution.getDiskPath(projectItem), '\\') + filename))
+                temp2.Save(stream, ImageFormat.Jpeg);
 
             selected[0].value.property.getItem("backgroundImg").value.asString = filename;
             selected[0].value.property.getItem("backgroundImgMode").value.asString = "normal";
@@ -3489,7 +3489,7 @@ namespace Solution
                 ImageCodecInfo ici = GetEncoder(ImageFormat.Jpeg);
                 ep = new EncoderParameters(1);
                 ep.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, 85L);
-                image.Save(cacheFilename, ici, ep);
+                using (FileStream stream = File.Create(cacheFilename)) image.Save(stream, ici, ep);
 
                 currentControl = getControlByXY(mousePos.X, mousePos.Y);
                 if (currentControl == null) currentControl = divRoot;
