@@ -348,5 +348,18 @@ namespace EBuilder.Tests
             Assert.Single(test.Controls[0].Controls.OfType<PictureBox>());
             test.Close();
         }
+
+        [Fact]
+        public void ActivationReloadsAProjectChangedOnDiskAndKeepsTheOrder()
+        {
+            click(form.MainMenuStrip, "新建项目");
+            click(form.MainMenuStrip, "新建项目");
+            File.WriteAllText(dir + "projects/project1/project.xml",
+                File.ReadAllText(dir + "projects/project1/project.xml").Replace("<EBProj>", "<EBProj><projectName>改过</projectName>"));
+            File.SetLastWriteTime(dir + "projects/project1/project.xml", DateTime.Now.AddMinutes(1));
+            typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { EventArgs.Empty });
+            Assert.Equal(new[] { "改过(project1)", "新建项目(project2)", "新建项目(project3)" },
+                form.solutionTree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
+        }
     }
 }

@@ -56,11 +56,10 @@ namespace Solution{
 
 			string s=loadProject(item.value.projectPath); //再增加项目条目。
 			item=projects.children[projects.children.Count-1];
-			// The reloaded project is appended at the end by loadProject, so it is swapped back
-			// into its old index. This also moves the project that had taken that index to the
-			// end; with one project both indexes are the same.
-			projects.children[projects.children.Count-1]=projects.children[projectIndex];
-			projects.children[projectIndex]=item;
+			// The reloaded project is appended at the end by loadProject, so it is moved back
+			// into its old index; the other projects keep their order.
+			projects.children.RemoveAt(projects.children.Count-1);
+			projects.children.Insert(projectIndex,item);
 			
 			return s;
         }
