@@ -325,15 +325,13 @@ namespace EBuilder
             tabPage.PreviewKeyDown += new PreviewKeyDownEventHandler(canvas_PreviewKeyDown);
             pictureBox.ContextMenuStrip = canvasMenu;
             listView.ContextMenuStrip = taskSetMenu;
-            tabPage.Scroll += new ScrollEventHandler(tabPage_Scroll);
-            tabPage.Resize += new EventHandler(tabPage_Resize);
+            tabPage.Scroll += new ScrollEventHandler(tabPage_ScrollOrResize);
+            tabPage.Resize += new EventHandler(tabPage_ScrollOrResize);
             pages.Add(tabPage, page);
             docTabs.TabPages.Add(tabPage);
             docTabs.SelectedTab = tabPage;
             page.refreshTaskSetList();
             refreshPage(page);
-            Rectangle rect = Page.getGlobalRect(page.divRoot);
-            pictureBox.Size = new Size(rect.Right + 100, rect.Bottom + 100);
 
             pictureBox.MouseDown += new MouseEventHandler(page.pictureBox_MouseDown);
             pictureBox.MouseMove += new MouseEventHandler(page.pictureBox_MouseMove);
@@ -347,12 +345,7 @@ namespace EBuilder
             pages[(sender as Control).Parent as TabPage].refreshCanvas(e.Graphics);
         }
 
-        void tabPage_Scroll(object sender, ScrollEventArgs e)
-        {
-            pages[sender as TabPage].refreshCanvas(null);
-        }
-
-        void tabPage_Resize(object sender, EventArgs e)
+        void tabPage_ScrollOrResize(object sender, EventArgs e)
         {
             pages[sender as TabPage].refreshCanvas(null);
         }

@@ -231,14 +231,8 @@ namespace Solution
             StringBuilder s = new StringBuilder();
             Dictionary<JalvaLia.Tree<Control>, int> index = new Dictionary<JalvaLia.Tree<Control>, int>();
             jsStringSearchText.Length = 0;
-            JalvaLia.Tree<Control> c = null;
-            while (true)
+            for (JalvaLia.Tree<Control> c = divRoot.getFirst(); c != null; c = divRoot.getNext())
             {
-                if (c == null) c = divRoot.getFirst();
-                else c = divRoot.getNext();
-                if (c == null) break;
-                if (c.value == null) continue;
-
                 index[c] = index.Count;
                 s.Append("var _c" + index[c] + "=eb.createControl(" + (c == divRoot ? "document.body" : "_c" + index[c.parent]) + "," +
                     HttpUtility.JavaScriptStringEncode(c.value.name, true) + "," + HttpUtility.JavaScriptStringEncode(c.value.type, true) + ",{");

@@ -27,6 +27,13 @@ eb.setState = function (div, n) {
     if (p["fontColor" + n]) s.color = "#" + p["fontColor" + n];
 };
 
+// Button的状态，压下时按downX、downY偏移
+eb.buttonState = function (div, n, dx, dy) {
+    eb.setState(div, n);
+    div.style.left = (parseInt(div.p.left) + parseInt(dx)) + "px";
+    div.style.top = (parseInt(div.p.top) + parseInt(dy)) + "px";
+};
+
 // 执行控件的事件代码
 eb.fire = function (div, name, e) {
     if (!div.ev[name]) return;
@@ -109,27 +116,15 @@ eb.createControl = function (parent, name, type, p, ev) {
         eb.fire(div, "onMouseEnter", e);
     });
     eb.addEvent(div, "mouseleave", function (e) {
-        if (type == "Button") {
-            eb.setState(div, "");
-            s.left = p.left + "px";
-            s.top = p.top + "px";
-        }
+        if (type == "Button") eb.buttonState(div, "", 0, 0);
         eb.fire(div, "onMouseLeave", e);
     });
     eb.addEvent(div, "mousedown", function (e) {
-        if (type == "Button") {
-            eb.setState(div, "2");
-            s.left = (parseInt(p.left) + parseInt(p.downX)) + "px";
-            s.top = (parseInt(p.top) + parseInt(p.downY)) + "px";
-        }
+        if (type == "Button") eb.buttonState(div, "2", p.downX, p.downY);
         eb.fire(div, "onMouseDown", e);
     });
     eb.addEvent(div, "mouseup", function (e) {
-        if (type == "Button") {
-            eb.setState(div, "1");
-            s.left = p.left + "px";
-            s.top = p.top + "px";
-        }
+        if (type == "Button") eb.buttonState(div, "1", 0, 0);
         eb.fire(div, "onMouseUp", e);
     });
     eb.addEvent(div, "mousemove", function (e) { eb.fire(div, "onMouseMove", e); });
