@@ -517,6 +517,24 @@ namespace EBuilder.Tests
         }
 
         [Fact]
+        public void QueuedStringsAndUrlEncodedValuesComeBack()
+        {
+            StringQueue q = new StringQueue();
+            q.current = "a";
+            q.push();
+            q.current = "b";
+            Assert.True(q.pop());
+            Assert.Equal("a", q.current);
+
+            StringFunc.StringParamAnalyzer a = new StringFunc.StringParamAnalyzer();
+            a.urlEncoding = true;
+            a.setValueByName("n", "中 文;x");
+            a.encode();
+            a.analyze();
+            Assert.Equal("中 文;x", a.valueByName("n"));
+        }
+
+        [Fact]
         public void TriggerIgnoresPastTimesAndLatePolls()
         {
             TimeFunc.SingleTimeTrigger past = new TimeFunc.SingleTimeTrigger();

@@ -92,6 +92,8 @@ namespace JalvaLia {
 						paramName = paramName.Trim();
 					if (this.autoTrimParamValue)
 						paramValue = paramValue.Trim();
+					if (this.urlEncoding)
+						paramValue = StringFunc.httpDecode(paramValue);
 					if (merge) { 
 						if (mergeSameName) { 
 							if (!this.setValueByName(paramName, paramValue, true))

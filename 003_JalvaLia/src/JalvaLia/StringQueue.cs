@@ -40,7 +40,7 @@ namespace JalvaLia
 
 		}
 
-		private string	current = "" ;
+		public string	current = "" ;
 		private Queue	queue = new Queue() ; 
 
 
