@@ -11,35 +11,10 @@ using Xunit;
 namespace EBuilder.Tests
 {
     // 通过README的启动命令（run-web.sh：fastcgi-mono-server4 + nginx）注册用户。
-    public class RegisterTests : IDisposable
+    [Collection("web")]
+    public class RegisterTests
     {
-        const string site = "http://127.0.0.1:18090/Account/Register.aspx";
-        Process host;
-
-        public RegisterTests()
-        {
-            string root = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(root, "002_JalvaLia/run-web.sh"))) root = Path.GetDirectoryName(root.TrimEnd('/'));
-            host = Process.Start(new ProcessStartInfo("bash", "002_JalvaLia/run-web.sh 18090")
-            {
-                WorkingDirectory = root, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
-            });
-            host.OutputDataReceived += (s, e) => { };
-            host.ErrorDataReceived += (s, e) => { };
-            host.BeginOutputReadLine();
-            host.BeginErrorReadLine();
-            for (int i = 0; i < 240; i++)
-            {
-                try { get(site); return; }
-                catch (WebException) { System.Threading.Thread.Sleep(500); }
-            }
-        }
-
-        public void Dispose()
-        {
-            Process.Start("kill", "-TERM " + host.Id).WaitForExit();
-            host.WaitForExit(10000);
-        }
+        const string site = WebSite.url + "Account/Register.aspx";
 
         static string get(string url)
         {
