@@ -14,7 +14,7 @@ namespace EBuilder.Tests
     [Collection("web")]
     public class RegisterTests
     {
-        const string site = WebSite.url + "Account/Register.aspx";
+        static readonly string site = WebSite.url + "Account/Register.aspx";
 
         static string get(string url)
         {

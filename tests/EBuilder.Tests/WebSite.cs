@@ -7,10 +7,12 @@ using Xunit;
 
 namespace EBuilder.Tests
 {
-    // 经过HTTP的测试共用的网站：README的启动命令run-web.sh在127.0.0.1:18090上托管tests/EBuilder.Tests/web中的项目。
+    // 经过HTTP的测试共用的网站：README的启动命令run-web.sh在127.0.0.1:18090（或环境变量EB_TEST_PORT）上托管
+    // tests/EBuilder.Tests/web中的项目。
     public class WebSite : IDisposable
     {
-        public const string url = "http://127.0.0.1:18090/";
+        public static readonly string port = Environment.GetEnvironmentVariable("EB_TEST_PORT") ?? "18090";
+        public static readonly string url = "http://127.0.0.1:" + port + "/";
         public static string root;
         Process host;
 
@@ -18,7 +20,7 @@ namespace EBuilder.Tests
         {
             root = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "002_JalvaLia/run-web.sh"))) root = Path.GetDirectoryName(root.TrimEnd('/'));
-            host = Process.Start(new ProcessStartInfo("bash", "002_JalvaLia/run-web.sh 18090 tests/EBuilder.Tests/web")
+            host = Process.Start(new ProcessStartInfo("bash", "002_JalvaLia/run-web.sh " + port + " tests/EBuilder.Tests/web")
             {
                 WorkingDirectory = root, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
             });
