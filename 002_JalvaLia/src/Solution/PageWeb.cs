@@ -27,9 +27,14 @@ namespace Solution
             "text,fontFamily,fontSize,fontSizeAuto,fontColor,fontBold,fontItalic,fontUnderline,hAlign,vAlign,cursor,autoScroll," +
             "inputText,inputPassword,multiLine,inputHint,inputFont,inputFontSize,inputFontColor,inputFontBold,checkValue," +
             "backgroundColor1,backgroundColor2,bgColorEnabled1,bgColorEnabled2,backgroundImg1,backgroundImg2,backgroundImgMode1,backgroundImgMode2," +
-            "fontColor1,fontColor2,downX,downY,autoUpload").Split(',');
+            "fontColor1,fontColor2,downX,downY,autoUpload," +
+            "aniAlpha,aniPos,aniSize,aniAutoStart,aniDelay,aniAutoHide,ani2Alpha,ani2Pos,ani2Size,ani2AutoStart,ani2Delay,ani2AutoHide").Split(',');
         //浏览器端挂上的事件及其传入参数
-        private static string[] clientEventNames = "onClick,onMouseEnter,onMouseLeave,onMouseDown,onMouseUp,onMouseMove,onFocus,onFocusLost,onChange,onValueChange,onUploadStartC,onUploadProgress,onUploadError,onUploadCompleteC".Split(',');
+        private static string[] clientEventNames = ("onClick,onMouseEnter,onMouseLeave,onMouseDown,onMouseUp,onMouseMove,onFocus,onFocusLost,onChange,onValueChange,onUploadStartC,onUploadProgress,onUploadError,onUploadCompleteC," +
+            "onImageLoad,onSlideUp,onSlideDown,onSlideLeft,onSlideRight,onUpdate,onAniStart,onAniEnd,onAni2Start,onAni2End").Split(',');
+        //传入参数不是sender,event,x,y的事件
+        private static Dictionary<string, string> eventArgs = new Dictionary<string, string> { { "onValueChange", "sender,value" }, { "onUpdate", "sender,text" },
+            { "onImageLoad", "sender" }, { "onAniStart", "sender" }, { "onAniEnd", "sender" }, { "onAni2Start", "sender" }, { "onAni2End", "sender" } };
         //FileUpload的事件在sender,filePath,fileName,fileExt之后的传入参数
         private static Dictionary<string, string> uploadEventArgs = new Dictionary<string, string> { { "onUploadStartC", "" }, { "onUploadProgress", ",sizeCurrent,sizeTotal" }, { "onUploadError", ",errorCode,errorString" }, { "onUploadCompleteC", "" } };
 
@@ -198,11 +203,15 @@ namespace Solution
                 "<script type=\"text/javascript\" src=\"" + urlRoot + "eengine.js\"></script>\r\n";
         }
 
-        //页面开始载入，刚刚进入JS脚本执行位置时；先放入页面地址和任务集在浏览器端的script1、script3（ee.post用）
+        //页面开始载入，刚刚进入JS脚本执行位置时；先放入页面地址、项目根目录和任务集在浏览器端的script1、script3（ee.post用）。
+        //项目根目录：在线页面为ee.aspx?_L_=/项目目录，脱机页面为cache/项目目录，其下的页面为index.htm（ee.pageRootHtm）
         public string generateJsStringOnPageCreate()
         {
-            StringBuilder s = new StringBuilder("ee.pageUrl=" + HttpUtility.JavaScriptStringEncode("/" + Solution.getProject(projectItem).value.projectFolderName + Solution.getPath(projectItem), true) +
-                ";ee.eeUrl=" + HttpUtility.JavaScriptStringEncode(urlRoot + "ee.aspx", true) + ";\r\n");
+            string folder = "/" + Solution.getProject(projectItem).value.projectFolderName;
+            StringBuilder s = new StringBuilder("ee.pageUrl=" + HttpUtility.JavaScriptStringEncode(folder + Solution.getPath(projectItem), true) +
+                ";ee.eeUrl=" + HttpUtility.JavaScriptStringEncode(urlRoot + "ee.aspx", true) +
+                ";ee.pageRoot=" + HttpUtility.JavaScriptStringEncode(urlRoot.Length == 0 ? "ee.aspx?_L_=" + folder : urlRoot + "cache" + folder, true) +
+                ";ee.pageRootHtm=" + (urlRoot.Length == 0 ? "\"\"" : "\"index.htm\"") + ";\r\n");
             for (int i = 0; i < taskSet.items.Count; i++)
             {
                 s.Append("ee.taskSet[" + HttpUtility.JavaScriptStringEncode(taskSet.items[i].name, true) + "]={script1:function(param){\r\n" + taskSet.items[i].script1 +
@@ -263,7 +272,7 @@ namespace Solution
                 {
                     NormeNia.PropertyListItem p = c.value.property.findItem(clientEventNames[i]);
                     if (p == null || p.value.asString.Length == 0) continue;
-                    string args = uploadEventArgs.ContainsKey(p.name) ? "sender,filePath,fileName,fileExt" + uploadEventArgs[p.name] : p.name.Equals("onValueChange") ? "sender,value" : "sender,event,x,y";
+                    string args = uploadEventArgs.ContainsKey(p.name) ? "sender,filePath,fileName,fileExt" + uploadEventArgs[p.name] : eventArgs.ContainsKey(p.name) ? eventArgs[p.name] : "sender,event,x,y";
                     //onUploadStartC中执行return语句则取消上传：走到结尾才返回true
                     s.Append("\"" + p.name + "\":function(" + args + "){\r\n" + p.value.asString + (p.name.Equals("onUploadStartC") ? "\r\nreturn true;" : "") + "\r\n},");
                 }
