@@ -64,7 +64,7 @@ namespace Solution
 
         #region 服务端脚本引擎
         /// <summary>
-        /// 建立脚本引擎：放入db、session、response对象并载入ee.aspx旁边的eio.js。失败返回null
+        /// 建立脚本引擎：放入db、session、request、es、response对象并载入ee.aspx旁边的eio.js。失败返回null
         /// </summary>
         public ScriptEngineInst initScriptEngine(HttpSessionState session, HttpRequest request, HttpResponse response)
         {
@@ -76,6 +76,8 @@ namespace Solution
                 si.scriptSession = new ScriptSession(session);
                 si.context.SetParameter("db", si.scriptDatabase);
                 si.context.SetParameter("session", si.scriptSession);
+                si.context.SetParameter("request", new ScriptRequest(request));
+                si.context.SetParameter("es", new ScriptEs());
                 si.context.SetParameter("response", si.scriptResponse);
                 si.context.Run(System.IO.File.ReadAllText(WebApplication1.CacheGenerator.eeDiskPath + "eio.js", Encoding.UTF8));
             }

@@ -275,7 +275,7 @@ namespace WebApplication1
                     int postDataLen = (int)Steam.Length;
                     byte[] buffer = new byte[postDataLen];
                     Steam.Read(buffer, 0, postDataLen);
-                    Steam.Close();
+                    // 不关闭：任务集的request.getPostData()还要再读
 
                     string postString = System.Text.Encoding.GetEncoding("utf-8").GetString(buffer);
 
