@@ -114,10 +114,12 @@ namespace WebApplication1
                     }
                     else if (page.executeOnUploadStartS(Convert.ToString(Session["uploadControlName"]), Convert.ToString(Request["eio"]), postFile.FileName, ref bStop, ref newFilename, ref stopReason) == false)
                     {
+                        page.disposeScriptEngine();
                         Response.Clear(); Response.Flush(); Response.End();
                     }
                     else if (bStop == true)
                     {
+                        page.disposeScriptEngine();
                         if (stopReason.Length <= 0)
                         {
                             stopReason = "服务器由于安全原因终止了文件上传";
@@ -140,7 +142,8 @@ namespace WebApplication1
 
                         // The file is copied on a separate thread so this request can end at once
                         // and the browser can poll progress with _F_=P.
-                        System.Threading.Thread t = new System.Threading.Thread(new ThreadStart(w.execute));
+                        // 上传结束或者失败时关闭页面的脚本引擎（和它的数据库连接）
+                        System.Threading.Thread t = new System.Threading.Thread(() => { try { w.execute(); } finally { page.disposeScriptEngine(); } });
                         Session["uploadThread"] = t;
                         t.Name = "UploadFile_Thread";
 
@@ -658,6 +661,7 @@ namespace WebApplication1
                             // The complete script runs only after the file is closed, so it sees
                             // the full file.
                             page.executeOnUploadCompleteS(Convert.ToString(session["uploadControlName"]), ref eio, Convert.ToString(session["uploadFilename"]), newFilename);
+                            page.disposeScriptEngine();
 
                             session["uploadEio"] = eio;
 
