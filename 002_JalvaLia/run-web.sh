@@ -33,6 +33,8 @@ http {
   server {
     listen 127.0.0.1:$port;
     root $site;
+    # ee.aspx是网站唯一的页面：网站根目录（如注册后没有ReturnUrl时的~/）也由它回答
+    rewrite ^/\$ /ee.aspx last;
     location / {
       include /etc/nginx/fastcgi_params;
       fastcgi_param PATH_INFO "";

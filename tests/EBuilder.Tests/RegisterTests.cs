@@ -62,6 +62,14 @@ namespace EBuilder.Tests
                 var dropped = register(user + outside.Length, outside, out body);
                 Assert.Equal("/", dropped.Headers["Location"]);
             }
+            // 网站根目录由ee.aspx回答
+            Assert.Equal(WebSite.get("ee.aspx"), WebSite.get(""));
+        }
+
+        [Fact]
+        public void SignUpPageTitleShowsInChinese()
+        {
+            Assert.Contains("<title>注册</title>", Regex.Replace(WebSite.dumpDom("Account/Register.aspx"), "\\s", ""));
         }
     }
 }
