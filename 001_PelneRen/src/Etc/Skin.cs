@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Xml;
 using JalvaLia;
@@ -9,11 +11,16 @@ namespace Etc{
 	/// <summary>
 	/// 皮肤：项目的skins\名字.xml，如
 	/// &lt;skin&gt;&lt;image&gt;button.png&lt;/image&gt;&lt;clientArea x="4" y="4" width="92" height="22"/&gt;&lt;/skin&gt;
-	/// image是同一目录下的图像文件，clientArea是图像中放文字的区域。
+	/// image是同一目录下的图像文件，clientArea是图像中放文字的区域。可选：
+	/// &lt;stretchArea x= y= width= height=/&gt;九宫格的中间一块（四角原大小，四边沿一个方向拉伸，中间两个方向拉伸），缺省同clientArea；
+	/// &lt;clipMode&gt;9&lt;/clipMode&gt;切分方式：9九宫格（缺省），stretch整张拉伸。
 	/// </summary>
 	public class Skin{
 		public class Item{
 			public Rectangle clientArea;
+			public Rectangle stretchArea;
+			public string clipMode="9";
+			public string imageFile="";	//image的文件名
 			public Image image;
 		}
 
@@ -35,12 +42,14 @@ namespace Etc{
 			try{
 				XmlDocument xDoc=new XmlDocument();
 				xDoc.Load(xmlFile);
-				XmlNode node=xDoc.SelectSingleNode("/skin/clientArea");
 				item=new Item();
-				item.image=Image.FromStream(new MemoryStream(File.ReadAllBytes(FileOperation.extractFilePath(xmlFile)+xDoc.SelectSingleNode("/skin/image").InnerText)));
-				item.clientArea=new Rectangle(
-					Convert.ToInt32(node.Attributes["x"].Value),Convert.ToInt32(node.Attributes["y"].Value),
-					Convert.ToInt32(node.Attributes["width"].Value),Convert.ToInt32(node.Attributes["height"].Value));
+				item.imageFile=xDoc.SelectSingleNode("/skin/image").InnerText;
+				item.image=Image.FromStream(new MemoryStream(File.ReadAllBytes(FileOperation.extractFilePath(xmlFile)+item.imageFile)));
+				item.clientArea=readRect(xDoc.SelectSingleNode("/skin/clientArea"));
+				XmlNode node=xDoc.SelectSingleNode("/skin/stretchArea");
+				item.stretchArea=node==null?item.clientArea:readRect(node);
+				node=xDoc.SelectSingleNode("/skin/clipMode");
+				if(node!=null) item.clipMode=node.InnerText;
 			}
 			catch(Exception){
 				return null;
@@ -48,12 +57,35 @@ namespace Etc{
 			items[xmlFile.ToUpper()]=item;
 			return item;
 		}
+
+		private static Rectangle readRect(XmlNode node){
+			return new Rectangle(
+				Convert.ToInt32(node.Attributes["x"].Value),Convert.ToInt32(node.Attributes["y"].Value),
+				Convert.ToInt32(node.Attributes["width"].Value),Convert.ToInt32(node.Attributes["height"].Value));
+		}
 	}
 
 	public class SkinDesign:Skin{
-		//把皮肤图像拉伸画到矩形中。
+		//把皮肤图像画到矩形中：九宫格时四角原大小，四边沿一个方向拉伸，中间（stretchArea）两个方向拉伸；stretch整张拉伸。
 		public static void draw(Graphics canvas,Skin.Item img,Rectangle itemRect){
-			canvas.DrawImage(img.image,itemRect);
+			if(img.clipMode.Equals("stretch")){
+				canvas.DrawImage(img.image,itemRect);
+				return;
+			}
+			Rectangle r=img.stretchArea;
+			int[] sx={0,r.X,r.Right,img.image.Width};
+			int[] sy={0,r.Y,r.Bottom,img.image.Height};
+			int[] dx={itemRect.X,itemRect.X+r.X,itemRect.Right-img.image.Width+r.Right,itemRect.Right};
+			int[] dy={itemRect.Y,itemRect.Y+r.Y,itemRect.Bottom-img.image.Height+r.Bottom,itemRect.Bottom};
+			//TileFlipXY：拉伸时各块的边缘不混入相邻块的像素
+			ImageAttributes attr=new ImageAttributes();
+			attr.SetWrapMode(WrapMode.TileFlipXY);
+			for(int i=0;i<3;i++){
+				for(int j=0;j<3;j++){
+					canvas.DrawImage(img.image,Rectangle.FromLTRB(dx[j],dy[i],dx[j+1],dy[i+1]),
+						sx[j],sy[i],sx[j+1]-sx[j],sy[i+1]-sy[i],GraphicsUnit.Pixel,attr);
+				}
+			}
 		}
 	}
 }
