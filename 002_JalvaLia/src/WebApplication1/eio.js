@@ -90,6 +90,18 @@ function StringData2() {
         this.sp += len;
         return this.buffi.substr(this.sp - len, len);
     },
+    this.readDataSet = function () { //读取appendDataSet打包的结果集：表格宽度、高度，再按行每格一个字符串；返回各行的数组
+        var width = this.readWord();
+        var height = this.readWord();
+        var rows = new Array();
+        for (var i = 0; i < height; i++) {
+            rows.push(new Array());
+            for (var j = 0; j < width; j++) {
+                rows[i].push(this.readString16());
+            }
+        }
+        return rows;
+    },
     this.appendDataSet = function (sqlResult, fields, rowStart, rowCount) {
         var f = fields.split(",");
         this.appendWord(f.length);
