@@ -24,12 +24,14 @@ namespace Solution
 
         //浏览器端需要的控件属性（控件有的才输出）
         private static string[] clientPropertyNames = ("left,top,width,height,backgroundColor,bgColorEnabled,backgroundImg,backgroundImgMode,imgTitle,alpha," +
+            "leftRatio,topRatio,widthRatio,heightRatio,sizeRatio,dockX,dockY,lockRatio,outerLeft,outerRight,outerTop,outerBottom,bindControl,bindLeft,bindRight,bindTop,bindBottom," +
+            "minWidth,minHeight,layerName,backgroundSkin,backgroundSkin1,backgroundSkin2,columnCount,tableBody,lockTableBody,heavy,heavyEnabled,rowCount,autoClear,dynamicMode,fieldCount," +
             "text,fontFamily,fontSize,fontSizeAuto,fontColor,fontBold,fontItalic,fontUnderline,hAlign,vAlign,cursor,autoScroll," +
             "inputText,inputPassword,multiLine,inputHint,inputFont,inputFontSize,inputFontColor,inputFontBold,checkValue," +
             "backgroundColor1,backgroundColor2,bgColorEnabled1,bgColorEnabled2,backgroundImg1,backgroundImg2,backgroundImgMode1,backgroundImgMode2," +
             "fontColor1,fontColor2,downX,downY,autoUpload").Split(',');
         //浏览器端挂上的事件及其传入参数
-        private static string[] clientEventNames = "onClick,onMouseEnter,onMouseLeave,onMouseDown,onMouseUp,onMouseMove,onFocus,onFocusLost,onChange,onValueChange,onUploadStartC,onUploadProgress,onUploadError,onUploadCompleteC".Split(',');
+        private static string[] clientEventNames = "onClick,onMouseEnter,onMouseLeave,onMouseDown,onMouseUp,onMouseMove,onFocus,onFocusLost,onChange,onValueChange,onUploadStartC,onUploadProgress,onUploadError,onUploadCompleteC,onUpdate".Split(',');
         //FileUpload的事件在sender,filePath,fileName,fileExt之后的传入参数
         private static Dictionary<string, string> uploadEventArgs = new Dictionary<string, string> { { "onUploadStartC", "" }, { "onUploadProgress", ",sizeCurrent,sizeTotal" }, { "onUploadError", ",errorCode,errorString" }, { "onUploadCompleteC", "" } };
 
@@ -229,6 +231,7 @@ namespace Solution
         public string generateJsStringInitControl()
         {
             StringBuilder s = new StringBuilder();
+            StringBuilder tableBodies = new StringBuilder();
             Dictionary<JalvaLia.Tree<Control>, int> index = new Dictionary<JalvaLia.Tree<Control>, int>();
             jsStringSearchText.Length = 0;
             for (JalvaLia.Tree<Control> c = divRoot.getFirst(); c != null; c = divRoot.getNext())
@@ -241,6 +244,12 @@ namespace Solution
                     NormeNia.PropertyListItem p = c.value.property.findItem(clientPropertyNames[i]);
                     if (p == null) continue;
                     string value = p.value.asString;
+                    if (p.value.defaultType.Equals("skin"))
+                    {
+                        //RichEdit总是用richedit皮肤，和设计器一样
+                        s.Append("\"" + p.name + "\":" + getSkinJs(c.value.type.Equals("RichEdit") && p.name.Equals("backgroundSkin") ? "richedit" : value) + ",");
+                        continue;
+                    }
                     if (p.value.defaultType.Equals("imageFile") && value.Length > 0)
                     {
                         value = getImageUrl(value);
@@ -263,19 +272,21 @@ namespace Solution
                 {
                     NormeNia.PropertyListItem p = c.value.property.findItem(clientEventNames[i]);
                     if (p == null || p.value.asString.Length == 0) continue;
-                    string args = uploadEventArgs.ContainsKey(p.name) ? "sender,filePath,fileName,fileExt" + uploadEventArgs[p.name] : p.name.Equals("onValueChange") ? "sender,value" : "sender,event,x,y";
+                    string args = uploadEventArgs.ContainsKey(p.name) ? "sender,filePath,fileName,fileExt" + uploadEventArgs[p.name] : p.name.Equals("onValueChange") ? "sender,value" : p.name.Equals("onUpdate") ? "sender,text" : "sender,event,x,y";
                     //onUploadStartC中执行return语句则取消上传：走到结尾才返回true
                     s.Append("\"" + p.name + "\":function(" + args + "){\r\n" + p.value.asString + (p.name.Equals("onUploadStartC") ? "\r\nreturn true;" : "") + "\r\n},");
                 }
                 if (s[s.Length - 1] == ',') s.Length--;
                 s.Append("});\r\n");
+                if (c.value.type.Equals("TableBody")) tableBodies.Append("eb.initTableBody(_c" + index[c] + ");\r\n");
 
                 if (c.value.property.getItem("text").value.asString.Length > 0)
                 {
                     jsStringSearchText.Append("<p>" + HttpUtility.HtmlEncode(c.value.property.getItem("text").value.asString) + "</p>\r\n");
                 }
             }
-            return s.ToString();
+            //表格的行在控件全部创建之后生成，然后按窗口大小布局
+            return s.ToString() + tableBodies + "eb.processDock();\r\n";
         }
 
         /// <summary>
@@ -302,6 +313,18 @@ namespace Solution
         private string getImageUrl(string imageName)
         {
             return urlRoot + "cache/" + Solution.getProject(projectItem).value.projectFolderName + Solution.getPath(projectItem) + "/" + imageName;
+        }
+
+        //皮肤的ee.setSkin参数：[图片地址,clipMode,imgW,imgH,rx,ry,rw,rh,cx,cy,cw,ch]；没有皮肤或者无法载入时为""
+        private string getSkinJs(string skinName)
+        {
+            JalvaLia.Tree<Solution.Item> project = Solution.getProject(projectItem);
+            Etc.Skin.Item k = skinName.Length == 0 ? null : project.value.skin.loadXml(project.value.projectPath + "skins\\" + skinName + ".xml");
+            if (k == null) return "\"\"";
+            return "[" + HttpUtility.JavaScriptStringEncode(urlRoot + "cache/" + project.value.projectFolderName + "/skins/" + k.imageFile, true) + "," +
+                HttpUtility.JavaScriptStringEncode(k.clipMode, true) + "," + k.image.Width + "," + k.image.Height + "," +
+                k.stretchArea.X + "," + k.stretchArea.Y + "," + k.stretchArea.Width + "," + k.stretchArea.Height + "," +
+                k.clientArea.X + "," + k.clientArea.Y + "," + k.clientArea.Width + "," + k.clientArea.Height + "]";
         }
 
         //内部链接为ee.aspx?_L_=页面路径加上params中的参数，否则为外部链接

@@ -25,6 +25,7 @@ eb.setState = function (div, n) {
     s.backgroundSize = eb.imgSize[mode] || "auto";
     s.backgroundPosition = mode == "normal" ? "left top" : "center";
     if (p["fontColor" + n]) s.color = "#" + p["fontColor" + n];
+    addSkin.apply(null, [div].concat(p["backgroundSkin" + n] || [""]));
 };
 
 // Button的状态，压下时按downX、downY偏移
@@ -94,6 +95,7 @@ eb.createControl = function (parent, name, type, p, ev) {
         div.label.style.alignItems = { top: "flex-start", center: "center", bottom: "flex-end" }[p.vAlign];
         div.label.style.textAlign = p.hAlign;
         div.label.textContent = p.text;
+        if (type == "RichEdit") div.label.contentEditable = "true";
         div.appendChild(div.label);
     }
     if (input) {
@@ -131,6 +133,14 @@ eb.createControl = function (parent, name, type, p, ev) {
 
     parent.appendChild(div);
     window[name] = div;
+    // 布局用的控件树：名字、类型、子控件
+    div.name = name;
+    div.type = type;
+    div.kids = [];
+    if (parent.kids) parent.kids.push(div);
+    else if (type == "DivRoot") eb.root = div;
+    eb.controls[name] = div;
+    if (parent.kids && p.dockX != "ratio" && p.dockY != "ratio") eb.positionRatio(div);
     return div;
 };
 
@@ -197,4 +207,409 @@ eb.upload = function (div, name) {
     form.append("eio", eio.buffo);
     form.append("file", file);
     eb.postTo("_F_=U", form, poll);
+};
+
+// ==== 布局：停靠、比例、粘滞、最小尺寸、LayoutX/LayoutY、表格和皮肤，和设计器（PageDesign的processDockLayout、
+// processTableTitle、refreshCanvas）算出的一样 ====
+eb.controls = {};   // 控件名字 -> 控件
+eb.root = null;     // divRoot
+
+// 和C#的Convert.ToInt32(double)一样：四舍六入五成双
+eb.round = function (v) {
+    var f = Math.floor(v), d = v - f;
+    return d > 0.5 || (d == 0.5 && f % 2 != 0) ? f + 1 : f;
+};
+
+// C#的整数除以2
+eb.half = function (v) {
+    return Math.trunc(v / 2);
+};
+
+// 先序遍历控件c和它的全部子控件
+eb.walk = function (c, fn) {
+    fn(c);
+    for (var i = 0; i < c.kids.length; i++) eb.walk(c.kids[i], fn);
+};
+
+eb.rect = function (c) {
+    return { x: +c.p.left, y: +c.p.top, w: +c.p.width, h: +c.p.height };
+};
+
+// 把r写回控件的属性，返回是否有改变
+eb.putRect = function (c, r) {
+    var p = c.p, changed = p.left != r.x || p.top != r.y || p.width != r.w || p.height != r.h;
+    p.left = r.x;
+    p.top = r.y;
+    p.width = r.w;
+    p.height = r.h;
+    return changed;
+};
+
+// 子控件中类型为type的前count个（设计器只保留这些）
+eb.items = function (c, type, count) {
+    var a = [];
+    for (var i = 0; i < c.kids.length && a.length < count; i++) {
+        if (c.kids[i].type == type) a.push(c.kids[i]);
+    }
+    return a;
+};
+
+// 沿一个方向依次排开items：heavyEnabled为true的按heavy权重分length中其余项（heavyEnabled为false，取自己的大小）剩下的长度，
+// 舍入的余数带到下一项；另一个方向的大小为cross。x为true横向（TableTitle、LayoutX），否则纵向（LayoutY）
+eb.spread = function (items, length, x, cross) {
+    var k = x ? "width" : "height", heavy = 0, carry = 0, pos = 0, i, q, v;
+    for (i = 0; i < items.length; i++) {
+        if (items[i].p.heavyEnabled == "false") length -= items[i].p[k];
+        else heavy += +items[i].p.heavy;
+    }
+    for (i = 0; i < items.length; i++) {
+        q = items[i].p;
+        if (q.heavyEnabled == "true") {
+            v = q.heavy / heavy * length + carry;
+            carry = v - eb.round(v);
+            q[k] = eb.round(v);
+        }
+        q[x ? "height" : "width"] = cross;
+        q[x ? "top" : "left"] = 0;
+        q[x ? "left" : "top"] = pos;
+        pos += +q[k];
+    }
+};
+
+// 粘滞的一个方向：near、far为bindLeft、bindRight（bindTop、bindBottom），at为参考控件各边的位置，
+// m1、m2为本控件两侧的外边距。near移动本控件的近边；far在near为disabled时移动本控件，否则改变大小。返回[位置,大小]
+eb.bindAxis = function (near, far, pos, size, at, m1, m2) {
+    if (at[near] !== undefined) pos = at[near] + m1;
+    if (at[far] !== undefined) {
+        if (near == "disabled") pos = at[far] - m2 - size;
+        else size = at[far] - m2 - pos;
+    }
+    return [pos, size];
+};
+
+// 一个控件按dockX、dockY、粘滞和最小尺寸定位，TableTitle带着它的tableBody；LayoutX、LayoutY再排列它们的子项。返回是否有改变
+eb.dockControl = function (c) {
+    var p = c.p, t = c.type;
+    if (t == "LayoutXItem" || t == "LayoutYItem") return false;
+    var pw = c == eb.root ? window.innerWidth : +c.parentNode.p.width;
+    var ph = c == eb.root ? window.innerHeight : +c.parentNode.p.height;
+    var r = eb.rect(c), ol = +p.outerLeft, or = +p.outerRight, ot = +p.outerTop, ob = +p.outerBottom;
+    var body = t == "TableTitle" && p.tableBody ? eb.controls[p.tableBody] : null, r2 = body ? eb.rect(body) : null;
+    var lock = p.lockRatio == "true";
+    if (p.dockX == "left") r.x = ol;
+    else if (p.dockX == "right") r.x = pw - r.w - or;
+    else if (p.dockX == "center") r.x = eb.half(pw - r.w) + eb.half(ol) - eb.half(or);
+    else if (p.dockX == "fill") {
+        r.x = ol;
+        r.w = pw - ol - or;
+        if (lock) r.h = eb.round(r.w * p.sizeRatio);
+    }
+    else if (p.dockX == "ratio" && c != eb.root) {
+        if (lock) {
+            r.w = eb.round(Math.min(p.widthRatio * pw, p.heightRatio * ph / p.sizeRatio));
+            r.x = eb.round((+p.leftRatio + p.widthRatio / 2) * pw - eb.half(r.w));
+        }
+        else {
+            r.x = eb.round(p.leftRatio * pw);
+            r.w = eb.round(p.widthRatio * pw);
+        }
+    }
+    // tableBody紧接在题头下面；fill时题头高度不变，tableBody占其余的高度
+    var bh = body ? r2.h : 0;
+    if (p.dockY == "top") r.y = ot;
+    else if (p.dockY == "bottom") r.y = ph - r.h - bh - ob;
+    else if (p.dockY == "center") r.y = eb.half(ph - r.h - bh);
+    else if (p.dockY == "fill") {
+        r.y = ot;
+        if (body) r2.h = ph - r.h - ot - ob;
+        else r.h = ph - ot - ob;
+    }
+    else if (p.dockY == "ratio" && c != eb.root) {
+        if (lock) {
+            r.h = eb.round(Math.min(p.heightRatio * ph, p.widthRatio * pw * p.sizeRatio));
+            r.y = eb.round((+p.topRatio + p.heightRatio / 2) * ph - eb.half(r.h));
+        }
+        else {
+            r.y = eb.round(p.topRatio * ph);
+            r.h = eb.round(p.heightRatio * ph);
+        }
+    }
+    if (body && /^(top|bottom|center|fill)$/.test(p.dockY)) r2.y = r.y + r.h;
+    if (p.dockY == "center") r.y += eb.half(ot) - eb.half(ob);
+
+    var b = p.bindControl ? eb.controls[p.bindControl] : null;
+    if (b) {
+        var r4 = eb.rect(b);
+        var a = eb.bindAxis(p.bindLeft, p.bindRight, r.x, r.w, { left: r4.x, center: r4.x + eb.half(r4.w), right: r4.x + r4.w }, ol, or);
+        r.x = a[0];
+        r.w = a[1];
+        a = eb.bindAxis(p.bindTop, p.bindBottom, r.y, r.h, { top: r4.y, center: r4.y + eb.half(r4.h), bottom: r4.y + r4.h }, ot, ob);
+        r.y = a[0];
+        r.h = a[1];
+    }
+    // 最小尺寸在停靠和粘滞之后；带tableBody时minHeight限制的是tableBody
+    var mw = +p.minWidth, mh = +p.minHeight;
+    if (mw > 0 && r.w < mw) r.w = mw;
+    if (body && mw > 0 && r2.w < mw) r2.w = mw;
+    if (mh > 0 && (body ? r2 : r).h < mh) (body ? r2 : r).h = mh;
+
+    var changed = eb.putRect(c, r);
+    if (body) changed = eb.putRect(body, r2) || changed;
+    if (t == "LayoutX") eb.spread(eb.items(c, "LayoutXItem", p.fieldCount), r.w, true, r.h);
+    if (t == "LayoutY") eb.spread(eb.items(c, "LayoutYItem", p.fieldCount), r.h, false, r.w);
+    return changed;
+};
+
+// TableTitle：各列按权重分宽度；tableBody的行平分它的高度（dynamicMode为固定行高），每格对齐到所在的列；
+// lockTableBody时tableBody在题头正下方，宽度一致
+eb.layoutTable = function (c) {
+    if (c.type != "TableTitle") return;
+    var p = c.p, cols = eb.items(c, "TableTitleItem", p.columnCount), body = eb.controls[p.tableBody];
+    eb.spread(cols, +p.width, true, +p.height);
+    if (!body || !body.cells) return;
+    var q = body.p, rowH = body.rowHeight || q.height / q.rowCount, carry = 0, top = 0, v, h;
+    for (var r = 0; r < q.rowCount; r++) {
+        v = rowH + carry;
+        h = eb.round(v);
+        carry = v - h;
+        for (var i = 0; i < body.cells[r].length && i < cols.length; i++) {
+            eb.putRect(body.cells[r][i], { x: cols[i].p.left, y: top, w: cols[i].p.width, h: h });
+        }
+        top += h;
+    }
+    if (p.lockTableBody == "true") eb.putRect(body, { x: +p.left, y: +p.top + +p.height, w: +p.width, h: +q.height });
+};
+
+// 对页面进行重新布局计算：停靠反复计算到没有改变为止，再排表格，最后放到各控件上。浏览器窗口大小变化时自动调用
+eb.processDock = function () {
+    if (!eb.root) return;
+    var repeat = true;
+    while (repeat) {
+        repeat = false;
+        eb.walk(eb.root, function (c) {
+            if (eb.dockControl(c)) repeat = true;
+        });
+    }
+    eb.walk(eb.root, eb.layoutTable);
+    eb.walk(eb.root, function (c) {
+        eb.setDivRect(c, c.p.left, c.p.top, c.p.width, c.p.height);
+        eb.layoutSkin(c);
+    });
+};
+eb.addEvent(window, "resize", function () { eb.processDock(); });
+
+// 设置一个div的位置和大小（不调整div内部的皮肤等）
+eb.setDivRect = function (div, x, y, width, height) {
+    var s = div.style;
+    s.left = x + "px";
+    s.top = y + "px";
+    s.width = Math.max(0, width) + "px";
+    s.height = Math.max(0, height) + "px";
+};
+
+// 获取一个div的位置和大小：{x, y, width, height}
+eb.getDivRect = function (div) {
+    var s = div.style;
+    return { x: parseFloat(s.left) || 0, y: parseFloat(s.top) || 0, width: parseFloat(s.width) || 0, height: parseFloat(s.height) || 0 };
+};
+
+// 记下控件的位置和大小相对父控件的比例（ratio停靠和lockRatio用），同设计器的processPositionRatio；
+// 设计器打开页面时对不是ratio停靠的控件都这样算一次，创建控件时也一样
+eb.positionRatio = function (c) {
+    var p = c.p, pp = c.parentNode.p;
+    if (c == eb.root) return;
+    p.leftRatio = p.left / pp.width;
+    p.topRatio = p.top / pp.height;
+    p.widthRatio = p.width / pp.width;
+    p.heightRatio = p.height / pp.height;
+    p.sizeRatio = p.height / p.width;
+};
+
+// 设置控件的位置和大小，记下相对父控件的比例，并重排内部的皮肤和文字
+ee.setRect = function (panel, x, y, width, height) {
+    eb.putRect(panel, { x: x, y: y, w: width, h: height });
+    eb.positionRatio(panel);
+    eb.setDivRect(panel, x, y, width, height);
+    eb.layoutSkin(panel);
+};
+
+// 设置停靠方案（dockX、dockY的取值同设计器）并重新布局
+eb.setDock = function (panel, dockX, dockY) {
+    panel.p.dockX = dockX;
+    panel.p.dockY = dockY;
+    eb.processDock();
+};
+
+// 设置粘滞：参考控件名字和四边的粘滞位置（取值同设计器），并重新布局
+eb.setBind = function (panel, bindControlName, bindLeft, bindTop, bindRight, bindBottom) {
+    var p = panel.p;
+    p.bindControl = bindControlName;
+    p.bindLeft = bindLeft;
+    p.bindTop = bindTop;
+    p.bindRight = bindRight;
+    p.bindBottom = bindBottom;
+    eb.processDock();
+};
+
+// 图片拉伸：把imgW*imgH的背景图片中(sx,sy,sw,sh)的部分拉伸放到div的(dx,dy,dw,dh)处，div即放在这个位置
+eb.restretchImg = function (div, imgW, imgH, sx, sy, sw, sh, dx, dy, dw, dh) {
+    var kx = dw / sw, ky = dh / sh;
+    eb.setDivRect(div, dx, dy, dw, dh);
+    div.style.backgroundSize = imgW * kx + "px " + imgH * ky + "px";
+    div.style.backgroundPosition = -sx * kx + "px " + -sy * ky + "px";
+};
+
+// 给div设置皮肤：skin图片地址（""去掉皮肤），clipMode切分方式（9九宫格：四角原大小，四边沿一个方向拉伸，
+// 中间(rx,ry,rw,rh)两个方向拉伸；stretch整张拉伸），imgW、imgH图片大小，(cx,cy,cw,ch)客户区（放文字的区域）
+function addSkin(div, skin, clipMode, imgW, imgH, rx, ry, rw, rh, cx, cy, cw, ch) {
+    if (div.skinLayer) div.removeChild(div.skinLayer);
+    div.skinLayer = null;
+    div.skin = skin ? { clipMode: clipMode, imgW: imgW, imgH: imgH, rx: rx, ry: ry, rw: rw, rh: rh, cx: cx, cy: cy, cw: cw, ch: ch } : null;
+    if (skin) {
+        div.skinLayer = document.createElement("div");
+        for (var i = 0; i < (clipMode == "stretch" ? 1 : 9); i++) {
+            var piece = document.createElement("div");
+            piece.style.cssText = "position:absolute;background-repeat:no-repeat;";
+            piece.style.backgroundImage = "url(\"" + skin + "\")";
+            div.skinLayer.appendChild(piece);
+        }
+        div.insertBefore(div.skinLayer, div.firstChild);
+    }
+    eb.layoutSkin(div);
+}
+
+// 设置控件的皮肤（参数同addSkin），鼠标离开等状态恢复时也用这个皮肤
+ee.setSkin = function (panel, skin, clipMode, imgW, imgH, rx, ry, rw, rh, cx, cy, cw, ch) {
+    panel.p.backgroundSkin = [].slice.call(arguments, 1);
+    addSkin.apply(null, arguments);
+};
+
+// 按div现在的大小排皮肤的各块，文字（或输入框）放在客户区：客户区随div伸缩，和四边的距离不变（同设计器）
+eb.layoutSkin = function (div) {
+    var k = div.skin, d = eb.getDivRect(div), inner = div.label || div.input;
+    if (k) {
+        var nine = k.clipMode != "stretch";
+        var sx = nine ? [0, k.rx, k.rx + k.rw, k.imgW] : [0, k.imgW], sy = nine ? [0, k.ry, k.ry + k.rh, k.imgH] : [0, k.imgH];
+        var dx = nine ? [0, k.rx, d.width - k.imgW + k.rx + k.rw, d.width] : [0, d.width];
+        var dy = nine ? [0, k.ry, d.height - k.imgH + k.ry + k.rh, d.height] : [0, d.height];
+        var m = sx.length - 1, pieces = div.skinLayer.childNodes;
+        for (var i = 0; i < pieces.length; i++) {
+            var a = i % m, b = Math.floor(i / m);
+            eb.restretchImg(pieces[i], k.imgW, k.imgH, sx[a], sy[b], sx[a + 1] - sx[a], sy[b + 1] - sy[b], dx[a], dy[b], dx[a + 1] - dx[a], dy[b + 1] - dy[b]);
+        }
+    }
+    if (inner) {
+        if (k) eb.setDivRect(inner, k.cx, k.cy, d.width - k.imgW + k.cw, d.height - k.imgH + k.ch);
+        else eb.setDivRect(inner, 0, 0, d.width, d.height);
+    }
+};
+
+// 隐藏panel下所有具有layer属性（layerName）的控件
+ee.hideAllLayer = function (panel) {
+    eb.walk(panel, function (c) {
+        if (c != panel && c.p.layerName) c.style.display = "none";
+    });
+};
+
+// 根据控件名称获取控件本身
+ee.getControl = function (controlName) {
+    return eb.controls[controlName];
+};
+
+// 复制控件src和它的子控件（表格的新行）
+eb.cloneControl = function (parent, src, row) {
+    var p = {}, k;
+    for (k in src.p) p[k] = src.p[k];
+    var div = eb.createControl(parent, src.name + "_" + row, src.type, p, src.ev);
+    for (k = 0; k < src.kids.length; k++) eb.cloneControl(div, src.kids[k], row);
+    return div;
+};
+
+// tableBody设为n行：cells[行][列]，第0行是TableBodyItem，其余的行复制第0行（Panel，文字为空）；0行时第0行隐藏
+eb.setRows = function (tableBody, n) {
+    var cells = tableBody.cells, i, row;
+    while (cells.length > Math.max(n, 1)) {
+        row = cells.pop();
+        for (i = 0; i < row.length; i++) {
+            tableBody.kids.splice(tableBody.kids.indexOf(row[i]), 1);
+            tableBody.removeChild(row[i]);
+        }
+    }
+    while (cells.length < n) {
+        row = [];
+        for (i = 0; i < cells[0].length; i++) {
+            row.push(eb.cloneControl(tableBody, cells[0][i], cells.length));
+            row[i].type = "Panel";
+            ee.setText(row[i], "");
+        }
+        cells.push(row);
+    }
+    for (i = 0; i < cells[0].length; i++) cells[0][i].style.display = n > 0 ? "" : "none";
+    tableBody.p.rowCount = n;
+};
+
+// 初始化tableBody：设计器保存的行（第0行TableBodyItem，其余Panel按列数分行），不够rowCount行的复制第0行补上；
+// dynamicMode开始时没有行，行高固定为设计时的行高；否则autoClear时清空数据
+eb.initTableBody = function (tableBody) {
+    var p = tableBody.p, row0 = [], rest = [], i;
+    for (i = 0; i < tableBody.kids.length; i++) (tableBody.kids[i].type == "TableBodyItem" ? row0 : rest).push(tableBody.kids[i]);
+    if (row0.length == 0) return;
+    tableBody.cells = [row0];
+    for (i = 0; i + row0.length <= rest.length; i += row0.length) tableBody.cells.push(rest.slice(i, i + row0.length));
+    if (p.dynamicMode == "true") {
+        tableBody.rowHeight = tableBody.rowHeight || p.height / p.rowCount;
+        eb.setRows(tableBody, 0);
+    }
+    else {
+        eb.setRows(tableBody, +p.rowCount);
+        if (p.autoClear == "true") ee.clearTableData(tableBody);
+    }
+};
+
+// 设置tableBody的行数并重新布局
+ee.tableSetRowCount = function (tableBody, rowCount) {
+    eb.setRows(tableBody, rowCount);
+    eb.processDock();
+};
+
+ee.tableAppendRow = function (tableBody) {
+    ee.tableSetRowCount(tableBody, +tableBody.p.rowCount + 1);
+};
+
+// 移除第rowIndex行：后面各行的文字上移一行，再去掉最后一行
+ee.tableRemoveRow = function (tableBody, rowIndex) {
+    var n = +tableBody.p.rowCount;
+    for (var r = rowIndex; r < n - 1; r++) {
+        for (var c = 0; c < tableBody.cells[r].length; c++) ee.setTableCellText(tableBody, c, r, ee.getTableCellText(tableBody, c, r + 1));
+    }
+    ee.tableSetRowCount(tableBody, n - 1);
+};
+
+ee.getTableCell = function (tableBody, colIndex, rowIndex) {
+    return tableBody.cells[rowIndex][colIndex];
+};
+
+ee.getTableCellText = function (tableBody, colIndex, rowIndex) {
+    return ee.getTableCell(tableBody, colIndex, rowIndex).p.text;
+};
+
+// 设置单元格的text值，并触发单元格的onUpdate事件
+ee.setTableCellText = function (tableBody, colIndex, rowIndex, text) {
+    var cell = ee.getTableCell(tableBody, colIndex, rowIndex);
+    ee.setText(cell, text);
+    if (cell.ev.onUpdate) cell.ev.onUpdate(cell, text);
+};
+
+// 从dataset（eio.readDataSet读出的各行）的startIndex行开始写入表格：填不满的格子为空，多出的截断；dynamicMode时行数随数据
+ee.setTableData = function (tableBody, dataset, startIndex) {
+    startIndex = startIndex || 0;
+    if (tableBody.p.dynamicMode == "true") ee.tableSetRowCount(tableBody, Math.max(0, dataset.length - startIndex));
+    for (var r = 0; r < tableBody.p.rowCount; r++) {
+        for (var c = 0; c < tableBody.cells[r].length; c++) ee.setTableCellText(tableBody, c, r, (dataset[startIndex + r] || [])[c] || "");
+    }
+};
+
+// 删除tableBody中的所有数据
+ee.clearTableData = function (tableBody) {
+    ee.setTableData(tableBody, [], 0);
 };
