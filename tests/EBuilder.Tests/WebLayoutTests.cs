@@ -18,8 +18,8 @@ namespace EBuilder.Tests
         static readonly Lazy<string> page1 = new Lazy<string>(() => WebSite.dumpDom("ee.aspx?_L_=/layout/page1"));
         static readonly Lazy<string> funcs = new Lazy<string>(() => WebSite.dumpDom("ee.aspx?_L_=/layout/funcs"));
 
-        // 设计器打开page1，画在width*height的标签页上
-        static PageDesign design(int width, int height)
+        // 设计器打开page1
+        static PageDesign design()
         {
             Solution.Solution solution = new Solution.Solution();
             solution.loadProject(Path.Combine(WebSite.root, "tests/EBuilder.Tests/web/layout"));
@@ -27,15 +27,15 @@ namespace EBuilder.Tests
             page.projectItem = Solution.Solution.getItem(solution.projects, "layout/page1/page.xml");
             page.loadFromFile(Solution.Solution.getDiskPath(page.projectItem) + "page.xml");
             page.pictureBox = new PictureBox();
-            new TabPage { Size = new Size(width, height) }.Controls.Add(page.pictureBox);
+            new TabPage().Controls.Add(page.pictureBox);
             return page;
         }
 
-        // 设计器在标签页大小为width*height时算出的各控件位置和大小，格式同frame页面写出的
-        static string boxes(PageDesign page, int width, int height)
+        // 设计器在标签页和canvas一样大时画出页面，返回算出的各控件位置和大小，格式同frame页面写出的
+        static string boxes(PageDesign page, Bitmap canvas)
         {
-            page.pictureBox.Parent.Size = new Size(width, height);
-            page.refreshCanvas(Graphics.FromImage(new Bitmap(width, height)));
+            page.pictureBox.Parent.Size = canvas.Size;
+            page.refreshCanvas(Graphics.FromImage(canvas));
             string s = "";
             for (Tree<Page.Control> c = page.divRoot.getFirst(); c != null; c = page.divRoot.getNext())
             {
@@ -59,8 +59,8 @@ namespace EBuilder.Tests
         [Fact]
         public void EveryControlSitsWhereTheDesignerPutsItAlsoAfterTheWindowIsResized()
         {
-            PageDesign page = design(800, 600);
-            string expected = "[" + boxes(page, 800, 600) + "," + boxes(page, 640, 480) + "]";
+            PageDesign page = design();
+            string expected = "[" + boxes(page, new Bitmap(800, 600)) + "," + boxes(page, new Bitmap(640, 480)) + "]";
             Assert.Contains("\"divRoot\":[0,0,700,500]", expected);     // 640*480时为最小尺寸
 
             Assert.Equal(expected, text(WebSite.dumpDom("ee.aspx?_L_=/layout/frame"), "[{"));
@@ -70,8 +70,7 @@ namespace EBuilder.Tests
         public void DesignerDrawsSkinCornersAtTheirSizeAndStretchesTheEdges()
         {
             Bitmap canvas = new Bitmap(800, 600);
-            PageDesign page = design(800, 600);
-            page.refreshCanvas(Graphics.FromImage(canvas));
+            boxes(design(), canvas);
             // header在10,10，780*40，皮肤panel.png为30*30：四角8*8红色，四边绿色，中间白色
             Assert.Equal(Color.Red.ToArgb(), canvas.GetPixel(12, 12).ToArgb());
             Assert.Equal(Color.Red.ToArgb(), canvas.GetPixel(786, 46).ToArgb());
