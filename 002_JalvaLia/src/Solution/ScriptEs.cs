@@ -166,7 +166,11 @@ namespace Solution {
 				if (cr.Errors.HasErrors) {
 					throw new Exception("无法编译webService代理：" + cr.Errors[0].ErrorText);
 				}
-				type = Array.Find(cr.CompiledAssembly.GetTypes(), t => t.IsSubclassOf(typeof(SoapHttpClientProtocol)));
+				foreach (Type t in cr.CompiledAssembly.GetTypes()) {
+					if (t.IsSubclassOf(typeof(SoapHttpClientProtocol))) {
+						type = t;
+					}
+				}
 				wsProxies[url] = type;
 				return type;
 			}
@@ -264,7 +268,11 @@ namespace Solution {
 		 * 只把汉字（非ASCII字符）编成百分号形式
 		 */
 		public string urlEncodeHz(string url) {
-			return System.Text.RegularExpressions.Regex.Replace(url, "[^\\x00-\\x7f]+", m => StringFunc.urlEncode(m.Value, encoding.WebName));
+			return System.Text.RegularExpressions.Regex.Replace(url, "[^\\x00-\\x7f]+", new System.Text.RegularExpressions.MatchEvaluator(urlEncodeMatch));
+		}
+
+		private string urlEncodeMatch(System.Text.RegularExpressions.Match m) {
+			return StringFunc.urlEncode(m.Value, encoding.WebName);
 		}
 
 		public string urlDecode(string url) {

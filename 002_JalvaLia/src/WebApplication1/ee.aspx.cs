@@ -142,8 +142,7 @@ namespace WebApplication1
 
                         // The file is copied on a separate thread so this request can end at once
                         // and the browser can poll progress with _F_=P.
-                        // 上传结束或者失败时关闭页面的脚本引擎（和它的数据库连接）
-                        System.Threading.Thread t = new System.Threading.Thread(() => { try { w.execute(); } finally { page.disposeScriptEngine(); } });
+                        System.Threading.Thread t = new System.Threading.Thread(new ThreadStart(w.executeAndDispose));
                         Session["uploadThread"] = t;
                         t.Name = "UploadFile_Thread";
 
@@ -538,6 +537,12 @@ namespace WebApplication1
         public System.Web.SessionState.HttpSessionState session = null;
         public string newFilename = "";
         public PageWeb page = null;
+
+        // 上传结束或者失败时关闭页面的脚本引擎（和它的数据库连接）
+        public void executeAndDispose()
+        {
+            try { execute(); } finally { page.disposeScriptEngine(); }
+        }
 
         public void execute()
         {
