@@ -166,6 +166,7 @@ namespace EBuilder.Tests
                 "</controls></page>");
             Page page = new Page();
             Assert.Equal("", page.loadFromFile(dir + "page.xml"));
+            Assert.Null(Page.getControlByName(page.divRoot, "odd1"));
             Assert.Equal("OK", Page.getControlByName(page.divRoot, "button1").value.property.getItem("text").value.asString);
         }
 

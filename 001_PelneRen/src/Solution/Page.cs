@@ -157,11 +157,11 @@ namespace Solution
                 // A control element without a pathname attribute is ignored.
                 if (fn == null) continue;
                 controlPath = fn.Value;
-
-                f = createPath(controls, controlPath);
                 fn = cs[i];
                 fn = fn.Attributes.GetNamedItem("type");
                 if (fn == null) continue;
+
+                f = createPath(controls, controlPath);
                 f.value.type = fn.Value;
                 // The root is recognised by its name and forced to type DivRoot so that
                 // initControlProperty adds the DivRoot-only properties for it.
