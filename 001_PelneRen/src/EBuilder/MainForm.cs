@@ -70,13 +70,11 @@ namespace EBuilder
             menu.Items.Add(editMenu);
             menu.Items.Add(layoutMenu);
 
-            taskSetCommand("添加", (p, i) => p.taskSet.add());
-            taskSetCommand("重命名", renameTaskSet);
-            taskSetCommand("上移", (p, i) => moveTaskSet(p, i, -1));
-            taskSetCommand("下移", (p, i) => moveTaskSet(p, i, 1));
-            taskSetCommand("删除", deleteTaskSet);
-            taskSetCommand("复制", (p, i) => p.copyTaskSet());
-            taskSetCommand("粘贴", (p, i) => p.pasteTaskSet());
+            string[] taskSetCommands = { "添加", "重命名", "上移", "下移", "删除", "复制", "粘贴" };
+            for (int i = 0; i < taskSetCommands.Length; i++)
+            {
+                taskSetMenu.Items.Add(taskSetCommands[i], null, new EventHandler(taskSetMenu_Click));
+            }
 
             // 工具箱：点一下按钮，下一次在画布上按下鼠标就放置这种控件。
             ToolStrip toolbox = new ToolStrip();
@@ -336,8 +334,13 @@ namespace EBuilder
             pictureBox.MouseDown += new MouseEventHandler(page.pictureBox_MouseDown);
             pictureBox.MouseMove += new MouseEventHandler(page.pictureBox_MouseMove);
             pictureBox.MouseUp += new MouseEventHandler(page.pictureBox_MouseUp);
-            pictureBox.MouseUp += delegate { refreshPage(page); };
+            pictureBox.MouseUp += new MouseEventHandler(pictureBox_MouseUp);
             return page;
+        }
+
+        void pictureBox_MouseUp(object sender, MouseEventArgs e)
+        {
+            refreshPage(pages[(sender as Control).Parent as TabPage]);
         }
 
         void pictureBox_Paint(object sender, PaintEventArgs e)
@@ -425,48 +428,95 @@ namespace EBuilder
             page.refreshCanvas(null);
         }
 
-        // 页面的编辑和布局命令；atMouse为true时（画布右键菜单）粘贴到鼠标处。
+        // 页面的编辑和布局命令；粘贴项的Tag为atMouse，为true时（画布右键菜单）粘贴到鼠标处；布局项的Tag为样式。
         void addPageCommands(ToolStripItemCollection edit, ToolStripItemCollection layout, bool atMouse)
         {
-            pageCommand(edit, "撤销", Keys.Control | Keys.Z, p => p.rollBack());
-            pageCommand(edit, "重做", Keys.Control | Keys.Y, p => p.rollForward());
-            pageCommand(edit, "删除", Keys.Delete, p => p.removeSelected());
-            pageCommand(edit, "复制", Keys.Control | Keys.C, p => p.copy());
-            // 键盘粘贴时mousePos为(-1,-1)，paste()把控件粘贴到选中的控件里。
-            pageCommand(edit, "粘贴", Keys.Control | Keys.V, p => { if (!atMouse) p.mousePos = new Point(-1, -1); p.paste(); });
+            pageCommand(edit, "撤销", Keys.Control | Keys.Z, null);
+            pageCommand(edit, "重做", Keys.Control | Keys.Y, null);
+            pageCommand(edit, "删除", Keys.Delete, null);
+            pageCommand(edit, "复制", Keys.Control | Keys.C, null);
+            pageCommand(edit, "粘贴", Keys.Control | Keys.V, atMouse);
             string[] names = { "左对齐", "水平居中", "右对齐", "顶端对齐", "垂直居中", "底端对齐",
                 "纵向等间距", "顶边等距", "垂直中心等距", "底边等距", "横向等间距", "左边等距", "水平中心等距", "右边等距" };
             for (int i = 0; i < names.Length; i++)
             {
-                int style = i < 6 ? 110 + i * 10 : 150 + i * 10;
-                pageCommand(layout, names[i], Keys.None, p => p.arrangeSelection(style));
+                pageCommand(layout, names[i], Keys.None, i < 6 ? 110 + i * 10 : 150 + i * 10);
             }
             names = new string[] { "相同大小", "相同宽度", "相同高度" };
             for (int i = 0; i < names.Length; i++)
             {
-                int style = 10 + i * 10;
-                pageCommand(layout, names[i], Keys.None, p => p.adjustSize(style));
+                pageCommand(layout, names[i], Keys.None, 10 + i * 10);
             }
-            pageCommand(layout, "移到顶层", Keys.None, p => p.moveToFront());
-            pageCommand(layout, "移到底层", Keys.None, p => p.moveToBack());
-            pageCommand(layout, "抓取底图", Keys.None, p => p.captureImage());
-            pageCommand(layout, "标记透明控件", Keys.None, p => p.markTransparentPanel = !p.markTransparentPanel);
-            pageCommand(layout, "添加水平辅助线", Keys.None, p => p.modeMain = PageDesign.MODE_CREATEHLINE);
-            pageCommand(layout, "添加垂直辅助线", Keys.None, p => p.modeMain = PageDesign.MODE_CREATEVLINE);
+            pageCommand(layout, "移到顶层", Keys.None, null);
+            pageCommand(layout, "移到底层", Keys.None, null);
+            pageCommand(layout, "抓取底图", Keys.None, null);
+            pageCommand(layout, "标记透明控件", Keys.None, null);
+            pageCommand(layout, "添加水平辅助线", Keys.None, null);
+            pageCommand(layout, "添加垂直辅助线", Keys.None, null);
         }
 
-        // 对当前页面执行命令，然后刷新；key在画布上按下时也执行这一项（见canvas_PreviewKeyDown）。
-        void pageCommand(ToolStripItemCollection items, string text, Keys key, Action<PageDesign> action)
+        // key在画布上按下时也执行这一项（见canvas_PreviewKeyDown）。
+        void pageCommand(ToolStripItemCollection items, string text, Keys key, object tag)
         {
-            ToolStripMenuItem item = (ToolStripMenuItem)items.Add(text, null, delegate
-            {
-                if (currentPage == null) return;
-                action(currentPage);
-                refreshPage(currentPage);
-            });
+            ToolStripMenuItem item = (ToolStripMenuItem)items.Add(text, null, new EventHandler(pageCommand_Click));
+            item.Tag = tag;
             if (key == Keys.None) return;
             item.ShortcutKeyDisplayString = new KeysConverter().ConvertToString(key);
             canvasKeys[key] = item;
+        }
+
+        // 对当前页面执行菜单项的命令，然后刷新。
+        void pageCommand_Click(object sender, EventArgs e)
+        {
+            if (currentPage == null) return;
+            ToolStripItem item = sender as ToolStripItem;
+            switch (item.Text)
+            {
+                case "撤销":
+                    currentPage.rollBack();
+                    break;
+                case "重做":
+                    currentPage.rollForward();
+                    break;
+                case "删除":
+                    currentPage.removeSelected();
+                    break;
+                case "复制":
+                    currentPage.copy();
+                    break;
+                case "粘贴":
+                    // 键盘粘贴时mousePos为(-1,-1)，paste()把控件粘贴到选中的控件里。
+                    if (!(bool)item.Tag) currentPage.mousePos = new Point(-1, -1);
+                    currentPage.paste();
+                    break;
+                case "相同大小":
+                case "相同宽度":
+                case "相同高度":
+                    currentPage.adjustSize((int)item.Tag);
+                    break;
+                case "移到顶层":
+                    currentPage.moveToFront();
+                    break;
+                case "移到底层":
+                    currentPage.moveToBack();
+                    break;
+                case "抓取底图":
+                    currentPage.captureImage();
+                    break;
+                case "标记透明控件":
+                    currentPage.markTransparentPanel = !currentPage.markTransparentPanel;
+                    break;
+                case "添加水平辅助线":
+                    currentPage.modeMain = PageDesign.MODE_CREATEHLINE;
+                    break;
+                case "添加垂直辅助线":
+                    currentPage.modeMain = PageDesign.MODE_CREATEVLINE;
+                    break;
+                default:
+                    currentPage.arrangeSelection((int)item.Tag);
+                    break;
+            }
+            refreshPage(currentPage);
         }
 
         // 快捷键只在画布有焦点时执行，文本框（脚本编辑器、属性表格）里的这些键留给文本框。
@@ -481,15 +531,36 @@ namespace EBuilder
         }
 
         // 事务集命令：index是选中的行（没有时为-1），之后刷新事务集列表。
-        void taskSetCommand(string text, Action<PageDesign, int> action)
+        void taskSetMenu_Click(object sender, EventArgs e)
         {
-            taskSetMenu.Items.Add(text, null, delegate
+            if (currentPage == null) return;
+            ListView list = currentPage.taskSetListView;
+            int index = list.SelectedIndices.Count > 0 ? list.SelectedIndices[0] : -1;
+            switch ((sender as ToolStripItem).Text)
             {
-                if (currentPage == null) return;
-                ListView list = currentPage.taskSetListView;
-                action(currentPage, list.SelectedIndices.Count > 0 ? list.SelectedIndices[0] : -1);
-                currentPage.refreshTaskSetList();
-            });
+                case "添加":
+                    currentPage.taskSet.add();
+                    break;
+                case "重命名":
+                    renameTaskSet(currentPage, index);
+                    break;
+                case "上移":
+                    moveTaskSet(currentPage, index, -1);
+                    break;
+                case "下移":
+                    moveTaskSet(currentPage, index, 1);
+                    break;
+                case "删除":
+                    deleteTaskSet(currentPage, index);
+                    break;
+                case "复制":
+                    currentPage.copyTaskSet();
+                    break;
+                case "粘贴":
+                    currentPage.pasteTaskSet();
+                    break;
+            }
+            currentPage.refreshTaskSetList();
         }
 
         void renameTaskSet(PageDesign page, int index)
@@ -548,7 +619,11 @@ namespace EBuilder
                 if (tab.Tag is List<object>) editors.Add((tab.Tag as List<object>)[0] as JsEditor2);
             }
             if (currentPage != null) editors.AddRange(new JsEditor2[] { currentPage.jsEditor1, currentPage.jsEditor2, currentPage.jsEditor3 });
-            return editors.Find(editor => editor.parent.ContainsFocus);
+            foreach (JsEditor2 editor in editors)
+            {
+                if (editor.parent.ContainsFocus) return editor;
+            }
+            return null;
         }
 
         void find_Click(object sender, EventArgs e)
