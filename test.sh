@@ -3,6 +3,8 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
+# 编辑器要求“宋体”是等宽字体：用fonts.conf让它成为文泉驿等宽正黑（fonts-wqy-zenhei）
+export FONTCONFIG_FILE="$PWD/001_PelneRen/fonts.conf"
 # 数据库测试用的私有MariaDB（127.0.0.1:3307），本次启动的在结束时停止
 if [ ! -f out/db/mysqld.pid ]; then bash tests/EBuilder.Tests/db.sh start; trap 'bash tests/EBuilder.Tests/db.sh stop' EXIT; fi
 dotnet build tests/EBuilder.Tests/EBuilder.Tests.csproj -c Release -o out/tests
