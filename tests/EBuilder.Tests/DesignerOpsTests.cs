@@ -287,8 +287,16 @@ namespace EBuilder.Tests
             click(menu, "复制");
             click(menu, "粘贴");
             Assert.Equal(new[] { "登录", "taskSet1", "登录" }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
+            // 同名的两行：重命名改的是选中的那一行。
+            list.SelectedItems.Clear();
+            list.Items[2].Selected = true;
+            answer("注册");
+            click(menu, "重命名");
+            Assert.Equal(new[] { "登录", "taskSet1", "注册" }, page.taskSet.items.Select(i => i.name));
+            list.SelectedItems.Clear();
+            list.Items[0].Selected = true;
             click(menu, "删除");
-            Assert.Equal(new[] { "taskSet1", "登录" }, page.taskSet.items.Select(i => i.name));
+            Assert.Equal(new[] { "taskSet1", "注册" }, page.taskSet.items.Select(i => i.name));
             Assert.Equal("", page.jsEditor1.text);
         }
 

@@ -566,9 +566,9 @@ namespace EBuilder
         void renameTaskSet(PageDesign page, int index)
         {
             if (index < 0) return;
-            string oldName = page.taskSet.items[index].name;
-            string name = Dialog.inputBoxString("重命名", "请输入事务集名字：", oldName);
-            if (name != null && page.taskSet.rename(oldName, name) == null) MessageBox.Show("名字为空或已被使用");
+            ScriptEngine.TaskSet.Item item = page.taskSet.items[index];
+            string name = Dialog.inputBoxString("重命名", "请输入事务集名字：", item.name);
+            if (name != null && page.taskSet.rename(item, name) == null) MessageBox.Show("名字为空或已被使用");
         }
 
         // 选中行跟着移动，编辑器里的脚本才仍属于选中的事务集。

@@ -53,15 +53,14 @@ namespace ScriptEngine {
         /// <summary>
         /// 重命名
         /// </summary>
-        /// <param name="oldName">旧名称</param>
+        /// <param name="ts">要改名的任务集（粘贴来的任务集可以同名，所以不按旧名称找）</param>
         /// <param name="newName">新名称</param>
         /// <returns>任务集对象</returns>
-        public TaskSet.Item rename(string oldName, string newName) {
-            // Returns null, changing nothing, when the trimmed new name is empty, the old name is
-            // not found, or the new name is already taken, including when it equals the old name.
+        public TaskSet.Item rename(TaskSet.Item ts, string newName) {
+            // Returns null, changing nothing, when the trimmed new name is empty, ts is null, or
+            // the new name is already taken, including when it equals the old name.
             newName = newName.Trim();
             if (newName.Length == 0) return null;
-            TaskSet.Item ts = getByName(oldName);
             if (ts == null) return null;
             if (getByName(newName) != null) return null;
             ts.name = newName;
