@@ -368,6 +368,18 @@ namespace EBuilder.Tests
             typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { EventArgs.Empty });
             Assert.Equal(new[] { "改过(project1)", "新建项目(project2)", "新建项目(project3)" },
                 form.solutionTree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
+            // 重新加载后结点是新的，打开着的页面仍只有一个标签。
+            Assert.Same(page, form.openPage(Solution.Solution.getItem(form.solution.projects, "project1/新的页面1/page.xml")));
+            Assert.Equal(1, form.docTabs.TabCount);
+        }
+
+        [Fact]
+        public void OpeningAFolderWithoutProjectXmlKeepsNoEntry()
+        {
+            answer("");
+            form.openProject(dir);
+            Assert.Single(form.solution.projects.children);
+            Assert.False(form.solution.needReload());
         }
     }
 }

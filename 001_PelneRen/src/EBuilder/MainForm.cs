@@ -210,12 +210,21 @@ namespace EBuilder
         void openProject_Click(object sender, EventArgs e)
         {
             FolderBrowserDialog dialog = new FolderBrowserDialog();
-            if (dialog.ShowDialog() != DialogResult.OK) return;
-            string path = StringFunc.addRearChar(dialog.SelectedPath, '\\');
+            if (dialog.ShowDialog() == DialogResult.OK) openProject(dialog.SelectedPath);
+        }
+
+        public void openProject(string folder)
+        {
+            string path = StringFunc.addRearChar(folder, '\\');
             if (!solution.projectExists(path))
             {
+                // loadProject先加入项目条目再读project.xml：失败的条目不留下（否则存入ebuilder.xml，每次激活都重新加载）。
                 string err = solution.loadProject(path);
-                if (err.Length > 0) MessageBox.Show(err);
+                if (err.Length > 0)
+                {
+                    solution.projects.children.RemoveAt(solution.projects.children.Count - 1);
+                    MessageBox.Show(err);
+                }
             }
             solution.refreshDisplay(null);
         }
@@ -280,13 +289,14 @@ namespace EBuilder
         }
 
         /// <summary>
-        /// 在文档标签中打开页面；已经打开的只切换过去。
+        /// 在文档标签中打开页面；已经打开的（同一个page.xml）只切换过去，并改用这个结点（重新加载后结点是新的）。
         /// </summary>
         public PageDesign openPage(Tree<Item> node)
         {
             foreach (KeyValuePair<TabPage, PageDesign> pair in pages)
             {
-                if (pair.Value.projectItem != node) continue;
+                if (SolutionDesign.getDiskPath(pair.Value.projectItem) != SolutionDesign.getDiskPath(node)) continue;
+                pair.Value.projectItem = node;
                 docTabs.SelectedTab = pair.Key;
                 return pair.Value;
             }
