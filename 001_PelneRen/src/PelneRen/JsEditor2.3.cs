@@ -240,7 +240,9 @@ namespace PelneRen
         /// </summary>
         public void focus()
         {
-            textbox.Focus();
+            // Mono的Focus()只把窗体的ActiveControl设成外层的容器，窗体重新激活（如对话框关闭后）时焦点就到了容器上，
+            // 所以得到焦点后把输入框本身设为窗体的ActiveControl。
+            if (textbox.Focus() && textbox.FindForm() != null) textbox.FindForm().ActiveControl = textbox;
             textbox.SelectionStart = 5;
             textbox.SelectionLength = 0;
         }
