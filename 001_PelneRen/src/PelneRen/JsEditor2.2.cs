@@ -152,20 +152,22 @@ namespace PelneRen
         {
             ciList.Items.Clear();
             // Places the list one line below the cursor in pixels. If it would go past the bottom,
-            // it moves above the cursor line. The note box sits to its right, and both shift left
-            // if the note would go past the right edge.
+            // it moves above the cursor line, but not above the top edge. The note box sits to its
+            // right, and both shift left if the note would go past the right edge, but the list no
+            // further than the left edge.
             ciList.Left = (cursorPosX - richAniPosCurrent.X) * charSize.X;
             ciList.Top = (cursorPosY - richAniPosCurrent.Y + 1) * charSize.Y;
             if (ciList.Bottom > pictureBox.Height)
             {
-                ciList.Top = (cursorPosY - richAniPosCurrent.Y) * charSize.Y - ciList.Height;
+                ciList.Top = Math.Max(0, (cursorPosY - richAniPosCurrent.Y) * charSize.Y - ciList.Height);
             }
             ciNote.Left = ciList.Left + ciList.Width;
             ciNote.Top = ciList.Top;
-            if (ciNote.Right > pictureBox.Width)
+            int shift = Math.Min(ciNote.Right - pictureBox.Width, ciList.Left);
+            if (shift > 0)
             {
-                ciList.Left -= ciNote.Right - pictureBox.Width;
-                ciNote.Left -= ciNote.Right - pictureBox.Width;
+                ciList.Left -= shift;
+                ciNote.Left -= shift;
             }
             for (int i = 0; i < value.Count; i++)
             {
