@@ -343,8 +343,14 @@ namespace EBuilder.Tests
         [Fact]
         public void SimpleViewHidesPagesAndEditorTestOpens()
         {
-            click(form.MainMenuStrip, "精简显示");
+            // 项目折叠着（里面的文件夹展开）时切换，下一个项目仍在紧接着的一行。
+            click(form.MainMenuStrip, "新建项目");
             TreeNode project = form.solutionTree.Nodes[0];
+            project.Expand();
+            project.Nodes[1].Expand();
+            project.Collapse();
+            click(form.MainMenuStrip, "精简显示");
+            Assert.Equal(form.solutionTree.ItemHeight, form.solutionTree.Nodes[1].Bounds.Y);
             Assert.Equal(new[] { "新的页面1" }, project.Nodes.Cast<TreeNode>().Select(n => n.Text));
             Assert.Empty(project.Nodes[0].Nodes);
             click(form.MainMenuStrip, "精简显示");

@@ -771,6 +771,9 @@ namespace Solution{
 
             System.Text.StringBuilder s=new System.Text.StringBuilder();
 
+            //Mono的TreeView在折叠的结点下删除子结点时，从隐藏的结点起重算行位置，后面的结点就画错了行；
+            //在BeginUpdate和EndUpdate之间改动，EndUpdate时整棵树重算一次。
+            treeView.BeginUpdate();
             item=projects.getFirst();
             int sub1=0;
             while(item!=null){
@@ -875,6 +878,7 @@ namespace Solution{
 					treeViewExpandStatus=s.ToString();
 				}
             }
+            treeView.EndUpdate();
 
 			return;
         }
