@@ -287,8 +287,16 @@ namespace EBuilder.Tests
             click(menu, "复制");
             click(menu, "粘贴");
             Assert.Equal(new[] { "登录", "taskSet1", "登录" }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
+            // 同名的两行：重命名改的是选中的那一行。
+            list.SelectedItems.Clear();
+            list.Items[2].Selected = true;
+            answer("注册");
+            click(menu, "重命名");
+            Assert.Equal(new[] { "登录", "taskSet1", "注册" }, page.taskSet.items.Select(i => i.name));
+            list.SelectedItems.Clear();
+            list.Items[0].Selected = true;
             click(menu, "删除");
-            Assert.Equal(new[] { "taskSet1", "登录" }, page.taskSet.items.Select(i => i.name));
+            Assert.Equal(new[] { "taskSet1", "注册" }, page.taskSet.items.Select(i => i.name));
             Assert.Equal("", page.jsEditor1.text);
         }
 
@@ -335,8 +343,14 @@ namespace EBuilder.Tests
         [Fact]
         public void SimpleViewHidesPagesAndEditorTestOpens()
         {
-            click(form.MainMenuStrip, "精简显示");
+            // 项目折叠着（里面的文件夹展开）时切换，下一个项目仍在紧接着的一行。
+            click(form.MainMenuStrip, "新建项目");
             TreeNode project = form.solutionTree.Nodes[0];
+            project.Expand();
+            project.Nodes[1].Expand();
+            project.Collapse();
+            click(form.MainMenuStrip, "精简显示");
+            Assert.Equal(form.solutionTree.ItemHeight, form.solutionTree.Nodes[1].Bounds.Y);
             Assert.Equal(new[] { "新的页面1" }, project.Nodes.Cast<TreeNode>().Select(n => n.Text));
             Assert.Empty(project.Nodes[0].Nodes);
             click(form.MainMenuStrip, "精简显示");
@@ -360,6 +374,18 @@ namespace EBuilder.Tests
             typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { EventArgs.Empty });
             Assert.Equal(new[] { "改过(project1)", "新建项目(project2)", "新建项目(project3)" },
                 form.solutionTree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
+            // 重新加载后结点是新的，打开着的页面仍只有一个标签。
+            Assert.Same(page, form.openPage(Solution.Solution.getItem(form.solution.projects, "project1/新的页面1/page.xml")));
+            Assert.Equal(1, form.docTabs.TabCount);
+        }
+
+        [Fact]
+        public void OpeningAFolderWithoutProjectXmlKeepsNoEntry()
+        {
+            answer("");
+            form.openProject(dir);
+            Assert.Single(form.solution.projects.children);
+            Assert.False(form.solution.needReload());
         }
     }
 }
