@@ -14,25 +14,17 @@ namespace EBuilder.Tests
     [Collection("web")]
     public class RegisterTests
     {
-        static readonly string site = WebSite.url + "Account/Register.aspx";
-
-        static string get(string url)
-        {
-            using (var r = (HttpWebResponse)WebRequest.Create(url).GetResponse())
-                return new StreamReader(r.GetResponseStream()).ReadToEnd();
-        }
-
         // 填写并提交注册向导；返回响应（不跟随跳转）。
         static HttpWebResponse register(string user, string returnUrl, out string body)
         {
-            string url = site + "?ReturnUrl=" + Uri.EscapeDataString(returnUrl);
-            var fields = Regex.Matches(get(url), "<input[^>]*name=\"([^\"]+)\"[^>]*value=\"([^\"]*)\"").Cast<Match>()
+            string path = "Account/Register.aspx?ReturnUrl=" + Uri.EscapeDataString(returnUrl);
+            var fields = Regex.Matches(WebSite.get(path), "<input[^>]*name=\"([^\"]+)\"[^>]*value=\"([^\"]*)\"").Cast<Match>()
                 .ToDictionary(m => m.Groups[1].Value, m => WebUtility.HtmlDecode(m.Groups[2].Value));
             foreach (string f in new[] { "UserName", "Password", "ConfirmPassword", "Email", "Question", "Answer" })
                 fields["RegisterUser$ctl02$" + f] = f == "UserName" ? user : f.Contains("Password") ? "Pass!word123" : user + "@example.org";
             fields["RegisterUser$CustomNavigationTemplateContainerID0$StepNextButtonButton"] = "Create User";
             byte[] data = Encoding.UTF8.GetBytes(string.Join("&", fields.Select(p => p.Key + "=" + Uri.EscapeDataString(p.Value))));
-            var request = (HttpWebRequest)WebRequest.Create(url);
+            var request = (HttpWebRequest)WebRequest.Create(WebSite.url + path);
             request.Method = "POST";
             request.AllowAutoRedirect = false;
             request.ContentType = "application/x-www-form-urlencoded";

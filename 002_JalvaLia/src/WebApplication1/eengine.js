@@ -774,7 +774,7 @@ eb.layoutSkin = function (div) {
 // 隐藏panel下所有具有layer属性（layerName）的控件
 ee.hideAllLayer = function (panel) {
     eb.walk(panel, function (c) {
-        if (c != panel && c.p.layerName) c.style.display = "none";
+        if (c != panel && c.p.layerName) ee.setVisible(c, false);
     });
 };
 
@@ -860,10 +860,9 @@ ee.getTableCellText = function (tableBody, colIndex, rowIndex) {
     return ee.getTableCell(tableBody, colIndex, rowIndex).p.text;
 };
 
-// 设置单元格的text值，并触发单元格的onUpdate事件
+// 设置单元格的text值（ee.setText触发单元格的onUpdate事件）
 ee.setTableCellText = function (tableBody, colIndex, rowIndex, text) {
-    var cell = ee.getTableCell(tableBody, colIndex, rowIndex);
-    ee.setText(cell, text);
+    ee.setText(ee.getTableCell(tableBody, colIndex, rowIndex), text);
 };
 
 // 从dataset（eio.readDataSet读出的各行）的startIndex行开始写入表格：填不满的格子为空，多出的截断；dynamicMode时行数随数据
