@@ -26,9 +26,9 @@ namespace EBuilder.Tests
         public void RequestGivesTaskSetTheCallersRequest()
         {
             // 回复为eio.appendString32：8位十六进制的长度在前
-            Assert.Equal("get=7\nurl=" + WebSite.url + page + "&_T_=request&id=7\nform=a=1&b=2\npost=a=1&b=2\nformCount=2\nformKey=b\nqueryCount=3\nqueryKey=id\n" +
+            Assert.Equal("get=7\nurl=" + WebSite.url + page + "&_T_=request&id=7\nform=a=x%3Dy%26z%3D1&b=2\npost=a=x%3Dy%26z%3D1&b=2\nformCount=2\nformKey=b\nqueryCount=3\nqueryKey=id\n" +
                 "remoteAddr=127.0.0.1\nremoteHost=localhost\nbrowser=Firefox\nmajor=3\nplatform=WinXP\nlocalAddr=127.0.0.1\nlocalHost=127.0.0.1",
-                post(new WebClient(), "&_T_=request&id=7", "a=1&b=2").Substring(8));
+                post(new WebClient(), "&_T_=request&id=7", "a=x%3Dy%26z%3D1&b=2").Substring(8));
         }
 
         [Fact]

@@ -23,10 +23,10 @@ namespace Solution {
 		}
 
 		/**
-		 * form的原始字串，如：a=1&b=2
+		 * form的原始字串，如：a=1&b=2（urlencoded的form即post的原文，其余按解码后的值）
 		 */
 		public string getFormData() {
-			return request.Form.ToString();
+			return request.ContentType.StartsWith("application/x-www-form-urlencoded") ? getPostData() : request.Form.ToString();
 		}
 
 		/**

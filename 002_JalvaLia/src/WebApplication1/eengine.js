@@ -148,9 +148,9 @@ ee.setText = function (panel, text) {
     if (panel.ev.onUpdate) panel.ev.onUpdate(panel, text);     //TableTitleItem、TableBodyItem的单元格文本更新事件
 };
 
-// 获取editControl的用户输入值
+// 获取editControl的用户输入值（RichEdit为可编辑的文本层里的文字）
 ee.getEditText = function (editControl) {
-    return editControl.input.value;
+    return editControl.input ? editControl.input.value : editControl.label.innerText;
 };
 
 // post到本页面的ee.aspx（给出url时post到url），query为_T_或_F_参数，done(回复文本)
@@ -268,45 +268,54 @@ eb.aniScale = {
     pointDisappear: function (t) { return 1 - eb.getInterpolation("accUp", t); }
 };
 
-// 播放动画：延迟delay毫秒后显示div，触发ev+"Start"，在eb.aniTime毫秒内按alpha、pos、size变化透明度、位移和缩放；
-// 结束时停在最后一帧（autoHide则隐藏并复原），触发ev+"End"。同一div上新的动画开始时停止正在播放的
+// 播放动画：显示div并停在第一帧，延迟delay毫秒后触发ev+"Start"，在eb.aniTime毫秒内按alpha、pos、size变化透明度、位移和缩放；
+// 结束时停在最后一帧（autoHide则隐藏并复原），触发ev+"End"。同一div上新的动画开始时停止正在播放（或延迟中）的。
+// 位移按div当前的位置算，重新布局（eb.processDock）时重画当前帧
 eb.playAni = function (div, alpha, pos, size, delay, autoHide, ev) {
-    setTimeout(function () {
-        var s = div.style, white = null, t0 = Date.now();
-        clearTimeout(div.aniTimer);
-        if (div.aniWhite) div.removeChild(div.aniWhite);
-        div.aniWhite = null;
-        s.transform = s.opacity = "";
-        ee.setVisible(div, true);
-        var r = div.getBoundingClientRect(), side = /^(left|top|right|bottom)(Bonus|FlyIn|FlyOut)$/.exec(pos);
+    var s = div.style, white = null, t0 = 0, t = 0;
+    clearTimeout(div.aniTimer);
+    if (div.aniWhite) div.removeChild(div.aniWhite);
+    div.aniWhite = null;
+    s.transform = s.opacity = "";
+    ee.setVisible(div, true);
+    var side = /^(left|top|right|bottom)(Bonus|FlyIn|FlyOut)$/.exec(pos);
+    var across = side && (side[1] == "left" || side[1] == "right");
+    if (alpha == "whiteAlpha") {
+        white = div.aniWhite = eb.createDiv(div);
+        white.style.cssText += "left:0;top:0;width:100%;height:100%;background:#fff;z-index:10000;";
+    }
+    s.transformOrigin = pos == "lockCenter" ? "center" : "left top";
+    div.aniFrame = function () {
+        s.transform = "";
+        var r = div.getBoundingClientRect(), d = 0;
         var dist = side ? { left: -r.right, top: -r.bottom, right: window.innerWidth - r.left, bottom: window.innerHeight - r.top }[side[1]] : 0;
-        var across = side && (side[1] == "left" || side[1] == "right");
-        if (alpha == "whiteAlpha") {
-            white = div.aniWhite = eb.createDiv(div);
-            white.style.cssText += "left:0;top:0;width:100%;height:100%;background:#fff;z-index:10000;";
+        if (side) d = dist * (side[2] == "FlyOut" ? eb.getInterpolation("accUp", t) : 1 - eb.getInterpolation(side[2] == "Bonus" ? "bonus" : "slowDown", t));
+        if (pos == "jump") d = -r.height / 2 * Math.sin(Math.PI * t);
+        s.transform = "translate(" + (across ? d : 0) + "px," + (across ? 0 : d) + "px) scale(" + (eb.aniScale[size] ? eb.aniScale[size](t) : 1) + ")";
+        if (alpha == "appear") eb.setAlpha(div, 1 - t);
+        if (alpha == "disappear") eb.setAlpha(div, t);
+        if (white) eb.setAlpha(white, t);
+    };
+    var step = function () {
+        t = Math.min(1, (Date.now() - t0) / eb.aniTime);
+        div.aniFrame();
+        if (t < 1) {
+            div.aniTimer = setTimeout(step, 20);
+            return;
         }
-        s.transformOrigin = pos == "lockCenter" ? "center" : "left top";
+        div.aniFrame = null;
+        if (white) div.removeChild(white);
+        div.aniWhite = null;
+        if (autoHide) {
+            ee.setVisible(div, false);
+            s.transform = s.opacity = "";
+        }
+        if (ev) eb.fire(div, ev + "End");
+    };
+    div.aniFrame();
+    div.aniTimer = setTimeout(function () {
+        t0 = Date.now();
         if (ev) eb.fire(div, ev + "Start");
-        var step = function () {
-            var t = Math.min(1, (Date.now() - t0) / eb.aniTime), d = 0;
-            if (side) d = dist * (side[2] == "FlyOut" ? eb.getInterpolation("accUp", t) : 1 - eb.getInterpolation(side[2] == "Bonus" ? "bonus" : "slowDown", t));
-            if (pos == "jump") d = -r.height / 2 * Math.sin(Math.PI * t);
-            s.transform = "translate(" + (across ? d : 0) + "px," + (across ? 0 : d) + "px) scale(" + (eb.aniScale[size] ? eb.aniScale[size](t) : 1) + ")";
-            if (alpha == "appear") eb.setAlpha(div, 1 - t);
-            if (alpha == "disappear") eb.setAlpha(div, t);
-            if (white) eb.setAlpha(white, t);
-            if (t < 1) {
-                div.aniTimer = setTimeout(step, 20);
-                return;
-            }
-            if (white) div.removeChild(white);
-            div.aniWhite = null;
-            if (autoHide) {
-                ee.setVisible(div, false);
-                s.transform = s.opacity = "";
-            }
-            if (ev) eb.fire(div, ev + "End");
-        };
         step();
     }, delay);
 };
@@ -354,7 +363,8 @@ ee.getQueryString = function (paramName) {
 
 // 给editControl设置一个用户输入值
 ee.setEditText = function (editControl, text) {
-    editControl.input.value = text;
+    if (editControl.input) editControl.input.value = text;
+    else editControl.label.innerText = text;
 };
 
 // 获取panel控件的text值
@@ -661,6 +671,7 @@ eb.processDock = function () {
     eb.walk(eb.root, function (c) {
         eb.setDivRect(c, c.p.left, c.p.top, c.p.width, c.p.height);
         eb.layoutSkin(c);
+        if (c.aniFrame) c.aniFrame();
     });
 };
 eb.addEvent(window, "resize", function () { eb.processDock(); });
@@ -815,13 +826,14 @@ eb.setRows = function (tableBody, n) {
     tableBody.p.rowCount = n;
 };
 
-// 初始化tableBody：设计器保存的行（第0行TableBodyItem，其余Panel按列数分行），不够rowCount行的复制第0行补上；
+// 初始化tableBody：设计器保存的行（第0行TableBodyItem，其余Panel按列数分行，事件函数用同列第0行的），不够rowCount行的复制第0行补上；
 // dynamicMode开始时没有行，行高固定为设计时的行高；否则autoClear时清空数据
 eb.initTableBody = function (tableBody) {
     var p = tableBody.p, row0 = [], rest = [], i;
     for (i = 0; i < tableBody.kids.length; i++) (tableBody.kids[i].type == "TableBodyItem" ? row0 : rest).push(tableBody.kids[i]);
     if (row0.length == 0) return;
     tableBody.cells = [row0];
+    for (i = 0; i < rest.length; i++) rest[i].ev = row0[i % row0.length].ev;
     for (i = 0; i + row0.length <= rest.length; i += row0.length) tableBody.cells.push(rest.slice(i, i + row0.length));
     if (p.dynamicMode == "true") {
         tableBody.rowHeight = tableBody.rowHeight || p.height / p.rowCount;

@@ -69,7 +69,7 @@ function StringData2() {
     },
     this.readInt32 = function () {
         var result = this.readWord();
-        result = result | (this.readWord() << 16);
+        result = result + this.readWord() * 65536;
         return result;
     }
     this.readString8 = function () {
