@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -171,10 +172,27 @@ namespace EBuilder.Tests
         }
 
         [Fact]
+        public void StretchedSkinPiecesKeepToTheirOwnPixels()
+        {
+            // 30*30的皮肤：左上角10*10红色，其余白色，中间10*10为拉伸区；拉伸画到90*90
+            Bitmap image = new Bitmap(30, 30), canvas = new Bitmap(90, 90);
+            using (Graphics g = Graphics.FromImage(image))
+            {
+                g.Clear(Color.White);
+                g.FillRectangle(Brushes.Red, 0, 0, 10, 10);
+            }
+            Etc.Skin.Item skin = new Etc.Skin.Item { image = image, stretchArea = new Rectangle(10, 10, 10, 10) };
+            Etc.SkinDesign.draw(Graphics.FromImage(canvas), skin, new Rectangle(0, 0, 90, 90));
+            Assert.Equal(Color.Red.ToArgb(), canvas.GetPixel(9, 5).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), canvas.GetPixel(11, 5).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), canvas.GetPixel(5, 11).ToArgb());
+        }
+
+        [Fact]
         public void FindScrollsInAnEditorLessThanTwoLinesHigh()
         {
             Panel host = new Panel();
-            host.Size = new System.Drawing.Size(200, 4);
+            host.Size = new Size(200, 4);
             JsEditor2 editor = new JsEditor2();
             editor.parent = host;
             editor.text = string.Join("\n", Enumerable.Range(0, 60).Select(i => "var v" + i + ";"));

@@ -77,13 +77,16 @@ namespace Etc{
 			int[] sy={0,r.Y,r.Bottom,img.image.Height};
 			int[] dx={itemRect.X,itemRect.X+r.X,itemRect.Right-img.image.Width+r.Right,itemRect.Right};
 			int[] dy={itemRect.Y,itemRect.Y+r.Y,itemRect.Bottom-img.image.Height+r.Bottom,itemRect.Bottom};
-			//TileFlipXY：拉伸时各块的边缘不混入相邻块的像素
-			ImageAttributes attr=new ImageAttributes();
-			attr.SetWrapMode(WrapMode.TileFlipXY);
+			//每块用只取这一块图像的画刷拉伸着画：DrawImage在Mono下拉伸时会混入相邻块的像素，画刷在块的边缘翻转取样，只用这一块自己的像素
 			for(int i=0;i<3;i++){
 				for(int j=0;j<3;j++){
-					canvas.DrawImage(img.image,Rectangle.FromLTRB(dx[j],dy[i],dx[j+1],dy[i+1]),
-						sx[j],sy[i],sx[j+1]-sx[j],sy[i+1]-sy[i],GraphicsUnit.Pixel,attr);
+					Rectangle src=Rectangle.FromLTRB(sx[j],sy[i],sx[j+1],sy[i+1]),dest=Rectangle.FromLTRB(dx[j],dy[i],dx[j+1],dy[i+1]);
+					if(src.Width<=0||src.Height<=0||dest.Width<=0||dest.Height<=0) continue;	//空的块画刷做不出来
+					using(TextureBrush brush=new TextureBrush(img.image,WrapMode.TileFlipXY,src)){
+						brush.TranslateTransform(dest.X,dest.Y);
+						brush.ScaleTransform((float)dest.Width/src.Width,(float)dest.Height/src.Height);
+						canvas.FillRectangle(brush,dest);
+					}
 				}
 			}
 		}
