@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using EBuilder;
 using JalvaLia;
@@ -175,17 +177,34 @@ namespace EBuilder.Tests
         public void StretchedSkinPiecesKeepToTheirOwnPixels()
         {
             // 30*30的皮肤：左上角10*10红色，其余白色，中间10*10为拉伸区；拉伸画到90*90
-            Bitmap image = new Bitmap(30, 30), canvas = new Bitmap(90, 90);
+            Bitmap image = new Bitmap(30, 30);
             using (Graphics g = Graphics.FromImage(image))
             {
                 g.Clear(Color.White);
                 g.FillRectangle(Brushes.Red, 0, 0, 10, 10);
             }
             Etc.Skin.Item skin = new Etc.Skin.Item { image = image, stretchArea = new Rectangle(10, 10, 10, 10) };
-            Etc.SkinDesign.draw(Graphics.FromImage(canvas), skin, new Rectangle(0, 0, 90, 90));
-            Assert.Equal(Color.Red.ToArgb(), canvas.GetPixel(9, 5).ToArgb());
-            Assert.Equal(Color.White.ToArgb(), canvas.GetPixel(11, 5).ToArgb());
-            Assert.Equal(Color.White.ToArgb(), canvas.GetPixel(5, 11).ToArgb());
+            // 同样的皮肤存成1位调色板的PNG（如布局例子的button.png），由Skin.loadXml加载
+            Bitmap indexed = new Bitmap(30, 30, PixelFormat.Format1bppIndexed);
+            ColorPalette palette = indexed.Palette;
+            palette.Entries[0] = Color.Red;
+            palette.Entries[1] = Color.White;
+            indexed.Palette = palette;
+            BitmapData bits = indexed.LockBits(new Rectangle(0, 0, 30, 30), ImageLockMode.WriteOnly, PixelFormat.Format1bppIndexed);
+            for (int y = 0; y < 30; y++)
+                Marshal.Copy(y < 10 ? new byte[] { 0, 0x3F, 0xFF, 0xFF } : new byte[] { 0xFF, 0xFF, 0xFF, 0xFF }, 0, bits.Scan0 + y * bits.Stride, 4);
+            indexed.UnlockBits(bits);
+            indexed.Save(dir + "button.png", ImageFormat.Png);
+            File.WriteAllText(dir + "button.xml", "<skin><image>button.png</image><clientArea x=\"10\" y=\"10\" width=\"10\" height=\"10\"/></skin>");
+            foreach (Etc.Skin.Item item in new[] { skin, new Etc.Skin().loadXml(dir + "button.xml") })
+            {
+                Bitmap canvas = new Bitmap(90, 90);
+                Etc.SkinDesign.draw(Graphics.FromImage(canvas), item, new Rectangle(0, 0, 90, 90));
+                // 只有左上角10*10是红色
+                for (int x = 0; x < 90; x++)
+                    for (int y = 0; y < 90; y++)
+                        Assert.Equal((x < 10 && y < 10 ? Color.Red : Color.White).ToArgb(), canvas.GetPixel(x, y).ToArgb());
+            }
         }
 
         [Fact]

@@ -43,7 +43,7 @@ namespace Etc{
 				xDoc.Load(xmlFile);
 				item=new Item();
 				item.imageFile=xDoc.SelectSingleNode("/skin/image").InnerText;
-				item.image=Image.FromStream(new MemoryStream(File.ReadAllBytes(FileOperation.extractFilePath(xmlFile)+item.imageFile)));
+				item.image=new Bitmap(Image.FromStream(new MemoryStream(File.ReadAllBytes(FileOperation.extractFilePath(xmlFile)+item.imageFile))));	//转成32位：Mono下调色板图像做不出画刷
 				item.clientArea=readRect(xDoc.SelectSingleNode("/skin/clientArea"));
 				XmlNode node=xDoc.SelectSingleNode("/skin/stretchArea");
 				item.stretchArea=node==null?item.clientArea:readRect(node);
