@@ -84,10 +84,10 @@ namespace EBuilder.Tests
             string dom = page1.Value;
             // Panel：panel.xml，30*30，中间和客户区都是8,8,14,14；header为780*40
             Assert.Contains("url(&quot;cache/layout/skins/panel.png&quot;); left: 772px; top: 0px; width: 8px; height: 8px; background-size: 30px 30px; background-position: -22px 0px;", dom);
-            Assert.Contains("left: 8px; top: 8px; width: 764px; height: 24px; display: flex; white-space: pre-wrap; justify-content: center; align-items: center; text-align: center;\">标题栏<", dom);
+            Assert.Contains("left: 8px; top: 8px; width: 764px; height: 24px; display: flex; flex-direction: column; white-space: pre-wrap; align-items: center; justify-content: center; text-align: center;\">标题栏<", dom);
             // Button：button.xml，20*20，中间5,5,10,10，客户区4,4,12,12；button1为120*36
             Assert.Contains("url(&quot;cache/layout/skins/button.png&quot;); left: 115px; top: 31px; width: 5px; height: 5px; background-size: 20px 20px; background-position: -15px -15px;", dom);
-            Assert.Contains("left: 4px; top: 4px; width: 112px; height: 28px; display: flex; white-space: pre-wrap; justify-content: center; align-items: center; text-align: center;\">确定<", dom);
+            Assert.Contains("left: 4px; top: 4px; width: 112px; height: 28px; display: flex; flex-direction: column; white-space: pre-wrap; align-items: center; justify-content: center; text-align: center;\">确定<", dom);
             // RichEdit总是用richedit皮肤（20*20，客户区3,3,14,14），文字可以编辑；rich为220*80
             Assert.Contains("<div contenteditable=\"true\" style=\"position: absolute; left: 3px; top: 3px; width: 214px; height: 74px;", dom);
         }

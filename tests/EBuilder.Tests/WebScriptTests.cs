@@ -11,9 +11,9 @@ namespace EBuilder.Tests
         public void AnimationsPlayFromPropertiesAndScripts()
         {
             string dom = WebSite.dumpDom("ee.aspx?_L_=/script/ani");
-            // fly：动画1自动播放（渐变出现+左侧飞入）；late：延迟300毫秒，延迟中停在第一帧（透明、在左侧外）；two：动画2延迟1000毫秒后收缩消失并自动隐藏；box：ee.showAni(box,1)右侧飞出；
+            // fly：动画1自动播放（渐变出现+左侧飞入）；late：延迟300毫秒，延迟中停在第一帧（透明、在左侧外），ee.setRect移动后停在新位置的第一帧；two：动画2延迟1000毫秒后收缩消失并自动隐藏；box：ee.showAni(box,1)右侧飞出；
             // jumpy：eb.setAni原地跳跃后隐藏；log：ee.showPanel白色淡出，之后eb.setAlpha
-            Assert.Contains(">插值0.5000,0.7500,0.2500,0.5000,0.7656;fly开始;白色2;延迟中true0;fly中途truetrue;jumpy中途true;fly结束1,20;box结束true;jumpy结束none;白色后1;two开始;two结束none;<", dom);
+            Assert.Contains(">插值0.5000,0.7500,0.2500,0.5000,0.7656;fly开始;白色2;延迟中true0;移动后true;fly中途truetrue;jumpy中途true;fly结束1,20;box结束true;jumpy结束none;白色后1;two开始;two结束none;<", dom);
             Assert.Contains("opacity: 0.75;", dom);
         }
 
@@ -29,7 +29,8 @@ namespace EBuilder.Tests
         public void PageScriptFunctionsDoWhatTheHelpSays()
         {
             string dom = WebSite.dumpDom("ee.aspx?_L_=/script/funcs&p2=cde");
-            Assert.Contains(">ee.aspx?_L_=/script,,ee.aspx?_L_=/script/ani,cde,null;输入原文;true,true,true,false;值;null;富文本4294967280;回好;#linked;<", dom);
+            // RichEdit里输入的新行（浏览器放进一个元素）在上一行下面
+            Assert.Contains(">ee.aspx?_L_=/script,,ee.aspx?_L_=/script/ani,cde,null;输入原文;true,true,true,false;值;null;富文本4294967280;第二行在下true;回好;#linked;<", dom);
             Assert.Matches("color: rgb\\(255, 0, 0\\);[^\"]*display: none;\"><div[^>]*>原文<", dom);
             Assert.Matches("title=\"标题\"[^>]*background-image: url\\(&quot;cache/script/events/dot.png&quot;\\);[^>]*background-size: 100% 100%;", dom);
             Assert.Contains("background-color: rgb(255, 0, 0);", dom);

@@ -452,12 +452,13 @@ eb.removeEvent = function (elm, evType, fn, useCapture) {
     elm.removeEventListener(evType, fn, useCapture);
 };
 
-// div内部的文本层：hAlign为left、center、right，vAlign为top、center、bottom
+// div内部的文本层：hAlign为left、center、right，vAlign为top、center、bottom。
+// 内容上下排列（RichEdit里输入的每一行是一个元素）
 eb.addLabel = function (div, text, hAlign, vAlign) {
     var label = document.createElement("div");
-    label.style.cssText = "position:absolute;left:0;top:0;width:100%;height:100%;display:flex;white-space:pre-wrap;";
-    label.style.justifyContent = { left: "flex-start", center: "center", right: "flex-end" }[hAlign];
-    label.style.alignItems = { top: "flex-start", center: "center", bottom: "flex-end" }[vAlign];
+    label.style.cssText = "position:absolute;left:0;top:0;width:100%;height:100%;display:flex;flex-direction:column;white-space:pre-wrap;";
+    label.style.alignItems = { left: "flex-start", center: "center", right: "flex-end" }[hAlign];
+    label.style.justifyContent = { top: "flex-start", center: "center", bottom: "flex-end" }[vAlign];
     label.style.textAlign = hAlign;
     label.textContent = text;
     div.appendChild(label);
@@ -703,12 +704,13 @@ eb.positionRatio = function (c) {
     p.sizeRatio = p.height / p.width;
 };
 
-// 设置控件的位置和大小，记下相对父控件的比例，并重排内部的皮肤和文字
+// 设置控件的位置和大小，记下相对父控件的比例，并重排内部的皮肤和文字；延迟中或播放中的动画按新位置重画当前帧
 ee.setRect = function (panel, x, y, width, height) {
     eb.putRect(panel, { x: x, y: y, w: width, h: height });
     eb.positionRatio(panel);
     eb.setDivRect(panel, x, y, width, height);
     eb.layoutSkin(panel);
+    if (panel.aniFrame) panel.aniFrame();
 };
 
 // 设置停靠方案（dockX、dockY的取值同设计器）并重新布局
