@@ -669,13 +669,16 @@ eb.processDock = function () {
         });
     }
     eb.walk(eb.root, eb.layoutTable);
-    eb.walk(eb.root, function (c) {
-        eb.setDivRect(c, c.p.left, c.p.top, c.p.width, c.p.height);
-        eb.layoutSkin(c);
-        if (c.aniFrame) c.aniFrame();
-    });
+    eb.walk(eb.root, eb.placeControl);
 };
 eb.addEvent(window, "resize", function () { eb.processDock(); });
+
+// 把控件放到它记下的位置和大小上，重排内部的皮肤，延迟中或播放中的动画按新位置重画当前帧
+eb.placeControl = function (c) {
+    eb.setDivRect(c, c.p.left, c.p.top, c.p.width, c.p.height);
+    eb.layoutSkin(c);
+    if (c.aniFrame) c.aniFrame();
+};
 
 // 设置一个div的位置和大小（不调整div内部的皮肤等）
 eb.setDivRect = function (div, x, y, width, height) {
@@ -704,13 +707,11 @@ eb.positionRatio = function (c) {
     p.sizeRatio = p.height / p.width;
 };
 
-// 设置控件的位置和大小，记下相对父控件的比例，并重排内部的皮肤和文字；延迟中或播放中的动画按新位置重画当前帧
+// 设置控件的位置和大小，记下相对父控件的比例，并重排内部的皮肤和文字（同重新布局，动画按新位置重画当前帧）
 ee.setRect = function (panel, x, y, width, height) {
     eb.putRect(panel, { x: x, y: y, w: width, h: height });
     eb.positionRatio(panel);
-    eb.setDivRect(panel, x, y, width, height);
-    eb.layoutSkin(panel);
-    if (panel.aniFrame) panel.aniFrame();
+    eb.placeControl(panel);
 };
 
 // 设置停靠方案（dockX、dockY的取值同设计器）并重新布局
