@@ -580,6 +580,12 @@ namespace EBuilder.Tests
             Assert.False(new StringData6c((e[0] == '1' ? "2" : "1") + e.Substring(1)).UrlDecode(true));
             Assert.False(new StringData6c("a#b").UrlDecode(false));
             Assert.False(new StringData6c("").UrlDecode(true));
+            StringData6c empty = new StringData6c();
+            empty.UrlEncode(false);
+            Assert.Equal("", empty.GetBuff());
+            StringData6b empty6b = new StringData6b();
+            empty6b.UrlEncode(false);
+            Assert.Equal("", empty6b.Buff);
 
             Etc.UrlParams p = new Etc.UrlParams();
             p.append("name");
@@ -723,6 +729,9 @@ namespace EBuilder.Tests
             string s1 = c.getBuffAsString();
             Assert.Equal(s1, c.getBuffAsString());
             Assert.Equal(4, c.length);
+            ByteArrayContainer2 e = new ByteArrayContainer2();
+            Assert.True(e.setBuffAsString(e.getBuffAsString()));
+            Assert.Equal(0, e.length);
         }
     }
 }

@@ -71,7 +71,7 @@ namespace JalvaLia
             appendByte(Convert.ToByte(' '));
 
             int idx = 0, offset = 0;
-            do
+            while (idx < spWrite - 1) // 空的缓冲区只有补位的空格,不编码
             {
                 int bit6;
                 if (offset == 0)
@@ -98,7 +98,6 @@ namespace JalvaLia
                     if (idx >= (spWrite - 1)) break;
                 }
             }
-            while (true);
             spWrite--; // 去掉补位的空格字节
 
             return cs.ToString();

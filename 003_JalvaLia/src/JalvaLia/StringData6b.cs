@@ -188,7 +188,7 @@ namespace JalvaLia
             // A padding char lets a symbol that spans two chars read Buff[i + 1] at the last real
             // char. The loop stops before encoding the padding itself.
             Buff += " ";
-            while (true)
+            while (i < Buff.Length - 1)
             {
                 if (j < 10)
                 {

@@ -227,7 +227,7 @@ public class StringData6c
 
         int p = 0;
         int b = 0;
-        while (true)
+        while (p < Buff.Length - 1)
         {
             int t;
             if (b == 0)

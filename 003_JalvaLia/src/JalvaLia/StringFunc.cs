@@ -460,7 +460,7 @@ namespace JalvaLia {
 		public static string httpDecode (string value) {
 			int i;
 			int j;
-			byte[] v = new byte[value.Length];
+			byte[] v = new byte[value.Length * 2]; // 未编码的汉字占两个GBK字节
 			i = 0;
 			j = 0;
 			while (i < value.Length) {
@@ -477,6 +477,12 @@ namespace JalvaLia {
 				else if (value[i] == '+') { 
 					v[j] = Convert.ToByte(' ');
 					i++;
+				}
+				else if (value[i] > 0x7f) { // 未编码的非ASCII字符按GBK写入
+					foreach (byte b in System.Text.Encoding.GetEncoding("GBK").GetBytes(value[i].ToString()))
+						v[j++] = b;
+					i++;
+					continue;
 				}
 				else {
 					v[j] = Convert.ToByte(Convert.ToInt32(value[i]) & 0xff);
