@@ -133,6 +133,12 @@ namespace EBuilder.Tests
             Tree<Page.Control> panel = Page.getControlByName(page.divRoot, "panel1");
             Assert.Single(panel.children);
             Assert.Equal(Page.getGlobalPoint(panel), Page.getGlobalPoint(panel.children[0]));
+
+            // 点空白处选中的是页面本身，删除时它留下。
+            press(900, 700);
+            Assert.Same(page.divRoot, page.selected[0]);
+            key(Keys.Delete);
+            Assert.Contains(page.divRoot, page.controls.children);
         }
 
         [Fact]
@@ -165,6 +171,27 @@ namespace EBuilder.Tests
             Assert.Equal(100, prop(c, "width"));
             click(form.MainMenuStrip, "撤销");
             Assert.Equal(150, prop(Page.getControlByName(page.divRoot, "button3"), "width"));
+        }
+
+        [Fact]
+        public void ParentsComeFirstAndATableWithoutRowsDraws()
+        {
+            // 选中顺序为子控件、无关控件、父控件时，父控件排到子控件前面。
+            Tree<Page.Control> parent = place("Panel", 100, 100);
+            Tree<Page.Control> child = place("Button", 110, 110);
+            Tree<Page.Control> other = place("Button", 600, 600);
+            Assert.Same(parent, child.parent);
+            PageDesign.ControlList list = new PageDesign.ControlList { child, other, parent };
+            list.orderByClan();
+            Assert.True(list.IndexOf(parent) < list.IndexOf(child));
+
+            // 行数为0的表格内容：画布照样刷新，表格内容里没有格子。
+            Tree<Page.Control> title = place("TableTitle", 100, 300).parent;
+            Tree<Page.Control> body = place("TableBody", 650, 450);
+            title.value.property.getItem("tableBody").value.asString = body.value.name;
+            body.value.property.getItem("rowCount").value.asInt32 = 0;
+            page.refreshCanvas(null);
+            Assert.Empty(body.children);
         }
 
         [Fact]
@@ -319,6 +346,16 @@ namespace EBuilder.Tests
             editor.replaceAll(config);
             Assert.Equal("let a = 1;\r\nlet b = c;", editor.text);
             Assert.Equal(editor.text, page.taskSet.items[0].script1);
+
+            // 行尾的匹配换成含有它的文字也只换一次；查找内容为空时不替换。
+            config.searchString = "c;";
+            config.replaceString = "c;c;";
+            answer("");
+            editor.replaceAll(config);
+            Assert.Equal("let a = 1;\r\nlet b = c;c;", editor.text);
+            config.searchString = "";
+            config.replaceString = "";
+            Assert.False(editor.replaceAll(config));
         }
 
         [Fact]
@@ -369,11 +406,15 @@ namespace EBuilder.Tests
             click(form.MainMenuStrip, "新建项目");
             click(form.MainMenuStrip, "新建项目");
             File.WriteAllText(dir + "projects/project1/project.xml",
-                File.ReadAllText(dir + "projects/project1/project.xml").Replace("<EBProj>", "<EBProj><projectName>改过</projectName>"));
+                File.ReadAllText(dir + "projects/project1/project.xml").Replace("<EBProj>", "<EBProj><projectName>改&amp;过</projectName>"));
             File.SetLastWriteTime(dir + "projects/project1/project.xml", DateTime.Now.AddMinutes(1));
             typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { EventArgs.Empty });
-            Assert.Equal(new[] { "改过(project1)", "新建项目(project2)", "新建项目(project3)" },
+            Assert.Equal(new[] { "改&过(project1)", "新建项目(project2)", "新建项目(project3)" },
                 form.solutionTree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
+            // 保存时名字照原样写回。
+            form.solutionTree.SelectedNode = form.solutionTree.Nodes[0];
+            click(form.MainMenuStrip, "保存项目");
+            Assert.Contains("<projectName>改&amp;过</projectName>", File.ReadAllText(dir + "projects/project1/project.xml"));
             // 重新加载后结点是新的，打开着的页面仍只有一个标签。
             Assert.Same(page, form.openPage(Solution.Solution.getItem(form.solution.projects, "project1/新的页面1/page.xml")));
             Assert.Equal(1, form.docTabs.TabCount);

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using EBuilder;
@@ -220,6 +221,31 @@ namespace EBuilder.Tests
             config.forward = true;
             Assert.True(editor.find(config));
             Assert.Equal(50, editor.cursorPosY);
+            editor.dispose();
+        }
+
+        [Fact]
+        public void EditorKeysAndRangesPastALineEnd()
+        {
+            Panel host = new Panel();
+            host.Size = new Size(200, 60);
+            JsEditor2 editor = new JsEditor2();
+            editor.parent = host;
+            editor.text = string.Join("\n", Enumerable.Range(0, 60).Select(i => "var v" + i + ";"));
+            MethodInfo keyDown = typeof(JsEditor2).GetMethod("value_PreviewKeyDown", BindingFlags.NonPublic | BindingFlags.Instance);
+            Action<Keys> key = k => keyDown.Invoke(editor, new object[] { null, new PreviewKeyDownEventArgs(k) });
+            // 光标在最后一行之下（Ctrl+End）时按End
+            key(Keys.Control | Keys.End);
+            key(Keys.End);
+            Assert.Equal(60, editor.cursorPosY);
+            // 从行尾开始、跨到下一行的一段
+            Assert.Equal("\r\nvar v1", editor.richText.substring(7, 0, 6, 1));
+            // 横向滚动着翻页，横向位置不变
+            editor.scrollPos = new Point(2, 10);
+            key(Keys.Next);
+            Assert.Equal(2, editor.scrollPos.X);
+            key(Keys.Prior);
+            Assert.Equal(2, editor.scrollPos.X);
             editor.dispose();
         }
 

@@ -173,8 +173,7 @@ namespace PelneRen
             {
                 ciList.Items.Add(value[i]);
             }
-            // Expects at least one item. The callers check for that, except the property fallback,
-            // which can end up empty.
+            // Expects at least one item. The callers check for that.
             ciList.SelectedIndex = 0;
             ciList.Visible = true;
             ciNote.Visible = true;
@@ -316,6 +315,11 @@ namespace PelneRen
                         else s = propertyWords[j].text;
                         v.addClass(s, propertyWords[j].functionText, propertyWords[j].title, propertyWords[j].note);
                     }
+                }
+                if (v.Count == 0)
+                {
+                    ciHide();
+                    return;
                 }
                 ciShow(v);
             }
@@ -847,6 +851,7 @@ namespace PelneRen
             int x = 0;
             int y = 0;
             findConfig.assign(config);
+            if (findConfig.searchString.Length <= 0) return false;
             while (true)
             {
                 x = Math.Max(x, 0);
@@ -895,9 +900,10 @@ namespace PelneRen
                         selectionStartY = t.Y;
                         replaceCurrent();
                         // After a replacement, the search goes on from the cursor that
-                        // insertString left, so the inserted text is not searched again.
-                        x = getCursorIndex();
+                        // insertString left (at a line end, after the line's last character), so
+                        // the inserted text is not searched again.
                         y = cursorPosY;
+                        x = getCursorIndex() < 0 ? richText.lines[y].Count : getCursorIndex();
                         continue;
                     }
                 }

@@ -715,7 +715,7 @@ namespace PelneRen
                 cursorPosY += x;
                 adjustCursorX();
                 cursorOn = true;
-                scroll(scrollPos.X, x);
+                scroll(0, x);
             }
             else if (e.KeyCode == Keys.Next)
             {
@@ -730,7 +730,7 @@ namespace PelneRen
                 cursorPosY += x;
                 adjustCursorX();
                 cursorOn = true;
-                scroll(scrollPos.X, x);
+                scroll(0, x);
             }
             else if (e.KeyCode == Keys.Escape)
             {
@@ -1217,6 +1217,7 @@ namespace PelneRen
         private int getCurrentLineWidth()
         {
             int rtn = 0;
+            if (cursorPosY < 0 || cursorPosY >= richText.lines.Count) return 0;
             for (int i = 0; i < richText.lines[cursorPosY].Count; i++)
             {
                 rtn++;

@@ -712,7 +712,9 @@ namespace PelneRen
 						}
 						if (richText.lines[curRow][curCol].ch != ' ')
 						{
-							g.DrawString(richText.lines[curRow][curCol].ch.ToString(), new Font(Convert.ToInt32(richText.lines[curRow][curCol].ch) > 255 ? "宋体" : "宋体", (float)fontSize, richText.lines[curRow][curCol].bold ? FontStyle.Bold : FontStyle.Regular), new SolidBrush(richText.lines[curRow][curCol].color), destRect2, stringFormat);
+							using (Font font = new Font(Convert.ToInt32(richText.lines[curRow][curCol].ch) > 255 ? "宋体" : "宋体", (float)fontSize, richText.lines[curRow][curCol].bold ? FontStyle.Bold : FontStyle.Regular))
+							using (SolidBrush brush = new SolidBrush(richText.lines[curRow][curCol].color))
+								g.DrawString(richText.lines[curRow][curCol].ch.ToString(), font, brush, destRect2, stringFormat);
 						}
 						richText.lines[curRow][curCol].resetLastValue(destRect.X, destRect.Y);
 					}
@@ -737,12 +739,15 @@ namespace PelneRen
 				g.FillRectangle(new SolidBrush(Color.FromArgb(255, 0, 0, 0)), new Rectangle(refresh_cursorLastPx.X, refresh_cursorLastPx.Y, 2, charSize.Y - 2));
 			}
 
+			g.Dispose();
+			bool ownCanvas = destCanvas == null;
 			if (destCanvas == null)
 			{
 				destCanvas = pictureBox.CreateGraphics();
 			}
 
 			destCanvas.DrawImage(bmpCache, new Point(-offsetPx.X, -offsetPx.Y));
+			if (ownCanvas) destCanvas.Dispose();
 		}
 
 		private void scroll(int offsetX, int offsetY)

@@ -268,8 +268,9 @@ namespace PelneRen
                 StringBuilder result = new StringBuilder();
                 while (startY < endY || (startY == endY && startX < endX))
                 {
-                    // An empty line adds no character, only the line break when more lines follow.
-                    if (lines[startY].Count == 0)
+                    // An empty line, or the end of a line, adds no character, only the line break
+                    // when more lines follow.
+                    if (startX >= lines[startY].Count)
                     {
                         startX = 0;
                         startY++;

@@ -52,8 +52,8 @@ namespace Solution
         public class ControlList : List<Tree<Page.Control>>
         {
             /// <summary>
-            /// Swaps an ancestor found later in the list ahead of its descendant. For each i, the
-            /// scan stops at the first j that is not an ancestor of this[i]. Moving code walks this
+            /// Swaps an ancestor found later in the list ahead of its descendant. For each i, every
+            /// later j that is an ancestor of this[i] is swapped to i. Moving code walks this
             /// order so parents are moved before their children.
             /// </summary>
             public void orderByClan()
@@ -70,7 +70,7 @@ namespace Solution
                             if (temp == null) break;
                             if (temp == this[j]) break;
                         }
-                        if(temp == null) break;
+                        if(temp == null) continue;
                         temp = this[i];
                         this[i] = this[j];
                         this[j] = temp;
@@ -398,7 +398,8 @@ namespace Solution
             }
             for (int i = 0; i < selected.Count; i++)
             {
-                controls.remove(selected[i]);
+                // divRoot is the page itself and stays.
+                if (selected[i] != divRoot) controls.remove(selected[i]);
             }
             selected.Clear();
 
@@ -613,7 +614,7 @@ namespace Solution
                     ceil.value.property.getItem("left").value.asInt32 = cursor.children[i].value.property.getItem("left").value.asInt32;
                     ceil.value.property.getItem("width").value.asInt32 = cursor.children[i].value.property.getItem("width").value.asInt32;
                     ceil.value.property.getItem("top").value.asInt32 = 0;
-                    ceil.value.property.getItem("height").value.asInt32 = ceilHeight[0];
+                    ceil.value.property.getItem("height").value.asInt32 = ceilHeight.Count > 0 ? ceilHeight[0] : 0;
                     i++;
                 }
                 // Children after the first row are Panels in row-major order: columnNo = i %

@@ -202,9 +202,8 @@ namespace Solution{
 			XmlDocument xDoc=new XmlDocument();
 			XmlNode xRoot=xDoc.AppendChild(xDoc.CreateElement("EBProj"));
 			XmlNode xProjectName=xRoot.AppendChild(xDoc.CreateElement("projectName")); //创建输出根结点。
-            // This is assigned as InnerXml, so the name is parsed as markup rather than escaped
-            // text.
-            xProjectName.InnerXml=item.value.projectName;
+            // Written as the other texts are, escaped or in CDATA, so any name reads back as it is.
+            xProjectName.InnerXml=ConfigFileXml.getDDataTextAuto(item.value.projectName);
 
     		XmlNode xProjectItems=xRoot.AppendChild(xDoc.CreateElement("projectItems"));
 
