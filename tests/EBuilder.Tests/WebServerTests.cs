@@ -53,18 +53,27 @@ namespace EBuilder.Tests
             // count：上传脚本用的连接db1（不选数据库）还开着几个
             string before = post(new WebClient(), "&_T_=count", ""), dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
-            foreach (string name in new[] { "a.txt", "b.txt", "c.exe" })
+            string kill = "04kill10服务器由于安全原因终止了文件上传", complete = "08complete040002ok";
+            // 上传一个文件；poll时像浏览器一样轮询进度，直到完成（onUploadCompleteS的eio）或者被onUploadStartS取消
+            Func<WebClient, string, bool, string> upload = (client, name, poll) =>
             {
                 string file = Path.Combine(dir, name), reply = "";
                 File.WriteAllText(file, "x");
-                WebClient client = new WebClient();
+                client.Headers.Remove(HttpRequestHeader.ContentType);
                 client.UploadFile(WebSite.url + page + "&_F_=U&controlName=upload1", file);
-                client.Headers[HttpRequestHeader.Cookie] = client.ResponseHeaders[HttpResponseHeader.SetCookie];
-                // 浏览器一样轮询进度，直到完成（onUploadCompleteS的eio）或者被onUploadStartS取消
-                for (int i = 0; i < 50 && !reply.Contains("complete") && !reply.Contains("kill"); i++, Thread.Sleep(100))
+                client.Headers[HttpRequestHeader.Cookie] = client.ResponseHeaders[HttpResponseHeader.SetCookie] ?? client.Headers[HttpRequestHeader.Cookie];
+                for (int i = 0; poll && i < 50 && !reply.Contains("complete") && !reply.Contains("kill"); i++, Thread.Sleep(100))
                     reply = post(client, "&_F_=P", "");
-                Assert.Equal(name.EndsWith("exe") ? "04kill10服务器由于安全原因终止了文件上传" : "08complete040002ok", reply);
-            }
+                return reply;
+            };
+            foreach (string name in new[] { "a.txt", "b.txt", "c.exe" })
+                Assert.Equal(name.EndsWith("exe") ? kill : complete, upload(new WebClient(), name, true));
+            // 同一会话里前一个上传完成后10秒内开始的上传：它的结果在前一个上传线程等完10秒后仍在
+            WebClient same = new WebClient();
+            Assert.Equal(complete, upload(same, "d.txt", true));
+            upload(same, "e.exe", false);
+            Thread.Sleep(10500);
+            Assert.Equal(kill, post(same, "&_F_=P", ""));
             Directory.Delete(dir, true);
             Assert.Equal(before, post(new WebClient(), "&_T_=count", ""));
         }

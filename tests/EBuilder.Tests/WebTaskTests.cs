@@ -48,6 +48,27 @@ namespace EBuilder.Tests
         }
 
         [Fact]
+        public void CsvExportWritesNullsAndNonQueriesCloseTheirConnection()
+        {
+            ScriptDatabase db = new ScriptDatabase(Etc.Pub.eEngine.solution.projects.children[0].value.dbConnection);
+            string csv = Path.Combine(dir, "a.csv");
+            Assert.True(db.generateCSV(db.executeQuery("db1", "select name, null note from fruit where id = 1"), csv));
+            Assert.Equal("\"name\",\"note\"\r\n\"苹果\",\"\"\r\n", File.ReadAllText(csv, System.Text.Encoding.Unicode));
+
+            // 每次查询的连接开到dispose为止，执行完的非查询语句不留连接
+            Func<int> count = () =>
+            {
+                string r = db.executeQuery("db1", "select count(*) n from information_schema.processlist where user = 'eb'");
+                db.read(r);
+                return int.Parse(db.getString(r, "n"));
+            };
+            int before = count();
+            for (int i = 0; i < 3; i++) Assert.True(db.executeNoneQuery("db1", "update fruit set price = price where id = 1"));
+            Assert.Equal(before + 1, count());
+            db.dispose();
+        }
+
+        [Fact]
         public void UploadStartChoosesNameOrCancelsAndCompleteAnswersWithEio()
         {
             bool cancel = false;

@@ -174,7 +174,7 @@ namespace JalvaLia
             xmlDoc.XmlResolver = null;
             xmlDoc.Load(filename);
             XmlNode node = xmlDoc.SelectSingleNode(ConfigFileXml.rootName + "/" + key);
-            if (node == null) return "";
+            if (node == null) return defaultValue;
             if (rt == 1) node.InnerText = defaultValue;
             string value = node.InnerText;
             xmlDoc.Save(filename);
@@ -204,7 +204,7 @@ namespace JalvaLia
             }
             catch
             {
-                rt = 0;
+                rt = defaultValue;
             }
             return rt;
         }
@@ -217,7 +217,7 @@ namespace JalvaLia
             }
             catch
             {
-                rt = 0;
+                rt = defaultValue;
             }
             return rt;
         }
@@ -263,7 +263,7 @@ namespace JalvaLia
         }
         public static string readString(XmlNode node, string defaultValue)
         {
-            if (node == null) return "";
+            if (node == null) return defaultValue;
             string value;
 
             if (StringFunc.copy(node.InnerXml, 0, "<![CDATA[".Length).Equals("<![CDATA["))
@@ -278,7 +278,7 @@ namespace JalvaLia
         }
         public static string readString(XmlNode node, string subKey, string defaultValue)
         {
-            if (node == null) return "";
+            if (node == null) return defaultValue;
             if (((node as XmlElement)).Attributes.GetNamedItem(subKey) == null)
             {
                 ((node as XmlElement)).SetAttribute(subKey, defaultValue);

@@ -22,8 +22,8 @@ namespace Solution {
 		}
 
 		/// <summary>
-		/// True only when the statement ran; a non-query result still takes a name and keeps its
-		/// connection open until dispose.
+		/// True only when the statement ran; its connection is closed and its result entry removed
+		/// right after it ran.
 		/// </summary>
 		public bool executeNoneQuery(string dbConnectionName, string sqlString) {
 			return execute(dbConnectionName, sqlString, false) != null;
@@ -66,6 +66,8 @@ namespace Solution {
 				}
 				else {
 					sqlResult.odbcCommand.ExecuteNonQuery();
+					sqlResult.odbcConnection.Close();
+					sqlResultSet.items.RemoveAt(sqlResultSet.items.Count - 1);
 				}
 			}
 			catch(Exception e) {
@@ -129,29 +131,32 @@ namespace Solution {
 			}
 
 			// 写入数据
-			while (sqlResult.sqlResult.Read()) {
-				string text;
-				for (int j = 0; j < sqlResult.sqlResult.VisibleFieldCount; j++) {
-					text = j > 0 ? "," : "";
-					// Doubling embedded quotes keeps the field intact inside its surrounding
-					// quotes, e.g. a"b becomes "a""b".
-					text += "\"" + sqlResult.sqlResult.GetString(j).Replace("\"", "\"\"") + "\"";
-					if (!(fileOper.writeWFixedString(text))) {
+			try {
+				while (sqlResult.sqlResult.Read()) {
+					string text;
+					for (int j = 0; j < sqlResult.sqlResult.VisibleFieldCount; j++) {
+						text = j > 0 ? "," : "";
+						// Doubling embedded quotes keeps the field intact inside its surrounding
+						// quotes, e.g. a"b becomes "a""b". NULL is written as an empty field.
+						text += "\"" + (sqlResult.sqlResult.IsDBNull(j) ? "" : sqlResult.sqlResult.GetString(j)).Replace("\"", "\"\"") + "\"";
+						if (!(fileOper.writeWFixedString(text))) {
+							fileOper.close();
+							Etc.Pub.log.writeWarning("db.generateCSV()无法写入文件：" + filePathName);
+							return false;
+						}
+					}
+
+					// 一条记录写入完毕，换行
+					if (!(fileOper.writeWFixedString("\r\n"))) {
 						fileOper.close();
 						Etc.Pub.log.writeWarning("db.generateCSV()无法写入文件：" + filePathName);
 						return false;
 					}
 				}
-
-				// 一条记录写入完毕，换行
-				if (!(fileOper.writeWFixedString("\r\n"))) {
-					fileOper.close();
-					Etc.Pub.log.writeWarning("db.generateCSV()无法写入文件：" + filePathName);
-					return false;
-				}
 			}
-
-			fileOper.close();
+			finally {
+				fileOper.close();
+			}
 			return true;
 		}
 

@@ -102,6 +102,7 @@ namespace WebApplication1
                     // session before the new one starts.
                     Session["uploadStop"] = "F";
                     Session["uploadErrorString"] = "";
+                    Session["uploadThread"] = null;
                     Session["uploadFilename"] = postFile.FileName;
 
                     bool bStop = false;
@@ -373,6 +374,8 @@ namespace WebApplication1
         public static string applicationPath = "";
         public static string eePath = "";
 
+        // 同时到来的第一批请求只有一个启动缓存线程
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         public static void start()
         {
             if (thread != null) return;
@@ -407,7 +410,14 @@ namespace WebApplication1
                     // Project files other than XML are mirrored into cache\<project folder>\ under
                     // the folder of ee.aspx.
                     cachePath = eeDiskPath + "cache\\" + FileOperation.extractFileName(StringFunc.deleteRearChar(item.value.projectPath, '\\')) + "\\";
-                    copyCacheDir(item.value.projectPath, cachePath);
+                    try
+                    {
+                        copyCacheDir(item.value.projectPath, cachePath);
+                    }
+                    catch (Exception e)
+                    {
+                        Pub.log.writeWarning("can not copy cache dir: " + item.value.projectPath + ",error=" + e.Message);
+                    }
                 }
                 item1 = Pub.eEngine.solution.projects.getFirst();
                 while (true)
@@ -651,6 +661,7 @@ namespace WebApplication1
                         }
                         catch (Exception e)
                         {
+                            f.Close();
                             session["uploadErrorString"] = "服务器接收文件异常(Write)";
                             Pub.log.writeWarning("upload file error, can not write local file. error=" + e.Message);
                             break;
@@ -674,8 +685,10 @@ namespace WebApplication1
                             session["uploadErrorString"] = "成功";
 
                             // Waits 10 seconds for a progress poll to take "成功", then clears it
-                            // either way so a later upload does not see a stale result.
+                            // so a later upload does not see a stale result; once a later upload
+                            // has started in this session the result is that upload's and stays.
                             System.Threading.Thread.Sleep(10000);
+                            if (session["uploadThread"] != System.Threading.Thread.CurrentThread) break;
                             if (Convert.ToString(session["uploadErrorString"]).Length > 0)
                             {
                                 Pub.log.writeWarning("session[\"uploadErrorString\"]长时间未被读取，强制清空");
