@@ -19,8 +19,9 @@ namespace EBuilder {
         }
 
         private void button1_Click(object sender, EventArgs e) {
-            // Each click makes a new editor on panel2 without disposing the previous one, and only
-            // the last is disposed on close.
+            // Each click makes a new editor on panel2 in place of the previous one, which is
+            // disposed; the last is disposed on close.
+            if (editor != null) editor.dispose();
             editor = new JsEditor2();
             editor.parent = panel2;
             // The sample holds a whole script class with byte, word and string read/write code

@@ -100,11 +100,23 @@ namespace EBuilder
         {
             XmlDocument doc = new XmlDocument();
             XmlNode configNode, node;
-            XmlNode rootNode = doc.AppendChild(doc.CreateElement("config"));
+            string file = FileOperation.currentFilePath + "seditor.xml";
+            // The entries of other resolutions are kept; an unreadable file starts anew.
+            try
+            {
+                doc.Load(file);
+            }
+            catch (Exception)
+            {
+                doc = new XmlDocument();
+            }
+            XmlNode rootNode = doc.DocumentElement ?? doc.AppendChild(doc.CreateElement("config"));
 
             Rectangle screenRect = Screen.GetWorkingArea(this);
             string screenName = "desktop" + screenRect.Width + "x" + screenRect.Height;
 
+            configNode = rootNode.SelectSingleNode(screenName);
+            if (configNode != null) rootNode.RemoveChild(configNode);
             configNode = rootNode.AppendChild(doc.CreateElement(screenName));
 
             node = configNode.AppendChild(doc.CreateElement("scripteditorState"));
@@ -136,8 +148,6 @@ namespace EBuilder
             node.InnerXml = this.Top.ToString();
 
 
-            // The whole file is rewritten, so entries for other resolutions are lost.
-            string file = FileOperation.currentFilePath + "seditor.xml";
             if (File.Exists(file))
             {
                 File.Delete(file);

@@ -208,7 +208,7 @@ namespace PelneRen
             // token.
             int i = getCursorIndex() - 2;
             int y = cursorPosY;
-            if (i < 0) i = richText.lines[y].Count - 2;
+            if (getCursorIndex() < 0) i = richText.lines[y].Count - 2;
             List<string> l = new List<string>();
             string s;
             while (i >= 0)

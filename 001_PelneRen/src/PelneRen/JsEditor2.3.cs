@@ -92,11 +92,11 @@ namespace PelneRen
             set
             {
                 // The old handlers are taken off before new ones are added, so reassigning the box
-                // does not run each handler twice. DoubleClick is added below but not removed
-                // here.
+                // does not run each handler twice.
                 if (fpictureBox != null)
                 {
                     fpictureBox.Paint -= new PaintEventHandler(value_Paint);
+                    fpictureBox.DoubleClick -= new EventHandler(value_DoubleClick);
                     fpictureBox.MouseDown -= new MouseEventHandler(value_MouseDown);
                     fpictureBox.MouseUp -= new MouseEventHandler(value_MouseUp);
                     fpictureBox.MouseMove -= new MouseEventHandler(value_MouseMove);
@@ -1245,8 +1245,10 @@ namespace PelneRen
                 {
                     fontSize = Math.Max(3, fontSize - 1);
                 }
-                Graphics g = pictureBox.CreateGraphics();
-                SizeF sz = g.MeasureString("i", new Font("宋体", fontSize, FontStyle.Bold));
+                SizeF sz;
+                using (Graphics g = pictureBox.CreateGraphics())
+                using (Font font = new Font("宋体", fontSize, FontStyle.Bold))
+                    sz = g.MeasureString("i", font);
                 charSize.X = Convert.ToInt32(sz.Width / 2 + 2);
                 charSize.Y = Convert.ToInt32(sz.Height + 2);
                 refresh(null);

@@ -72,9 +72,9 @@ namespace PelneRen
 					// current line.
 					while (curCol < richText.lines[curRow].Count)
 					{
-						// A backslash-quote pair is skipped as two chars so it does not close the
-						// string.
-						if (richText.substring(curCol, curRow, 2).Equals("\\\""))
+						// A backslash and the char after it are skipped as two chars, so an escaped
+						// quote does not close the string and an escaped backslash escapes nothing.
+						if (richText.substring(curCol, curRow, 1).Equals("\\"))
 						{
 							curCol++;
 						}
@@ -435,7 +435,9 @@ namespace PelneRen
 						}
 					}
 
-					g.DrawString(richText.lines[curRow][curCol].ch.ToString(), new Font(Convert.ToInt32(richText.lines[curRow][curCol].ch) > 255 ? "宋体" : "宋体", (float)fontSize, richText.lines[curRow][curCol].bold ? FontStyle.Bold : FontStyle.Regular), new SolidBrush(richText.lines[curRow][curCol].color), new Rectangle(li - richAniPosCurrent.X * charSize.X - 1, (curRow - richAniPosCurrent.Y) * charSize.Y, (Convert.ToInt32(richText.lines[curRow][curCol].ch) > 255 ? charSize.X * 2 : charSize.X) + 2, charSize.Y), stringFormat);
+					using (Font font = new Font(Convert.ToInt32(richText.lines[curRow][curCol].ch) > 255 ? "宋体" : "宋体", (float)fontSize, richText.lines[curRow][curCol].bold ? FontStyle.Bold : FontStyle.Regular))
+					using (SolidBrush brush = new SolidBrush(richText.lines[curRow][curCol].color))
+						g.DrawString(richText.lines[curRow][curCol].ch.ToString(), font, brush, new Rectangle(li - richAniPosCurrent.X * charSize.X - 1, (curRow - richAniPosCurrent.Y) * charSize.Y, (Convert.ToInt32(richText.lines[curRow][curCol].ch) > 255 ? charSize.X * 2 : charSize.X) + 2, charSize.Y), stringFormat);
 					if (Convert.ToInt32(richText.lines[curRow][curCol].ch) > 255)
 					{
 						li = li + charSize.X * 2;
@@ -453,12 +455,15 @@ namespace PelneRen
 				g.FillRectangle(new SolidBrush(Color.FromArgb(255, 0, 0, 0)), new Rectangle((cursorPosX - richAniPosCurrent.X) * charSize.X, (cursorPosY - richAniPosCurrent.Y) * charSize.Y, 2, charSize.Y - 2));
 			}
 
+			g.Dispose();
+			bool ownCanvas = destCanvas == null;
 			if (destCanvas == null)
 			{
 				destCanvas = pictureBox.CreateGraphics();
 			}
 
 			destCanvas.DrawImage(bmpCache, new Point(-offsetPx.X, -offsetPx.Y));
+			if (ownCanvas) destCanvas.Dispose();
 		}
 
 		public void refresh(Graphics destCanvas = null)
@@ -673,8 +678,7 @@ namespace PelneRen
 					destRect2.X = destRect.X - 1;
 					destRect2.Y = destRect.Y;
 					destRect2.Width = destRect.Width + 2;
-					// Height is set to the row's Y, not charSize.Y.
-					destRect2.Height = destRect.Y;
+					destRect2.Height = destRect.Height;
 
 					partialClear = false;
 
@@ -871,13 +875,18 @@ namespace PelneRen
 			set
 			{
 				// Old handlers are removed before the fields are cleared; clearing first would
-				// make the unhooking throw.
+				// make the unhooking throw. The old box, scroll bars and bottom panel leave the
+				// old parent.
 				if (fparent != null)
 				{
 					// 기존의 이벤트들을 해제합니다.
+					Control oldBox = pictureBox;
 					pictureBox = null;
+					oldBox.Dispose();
 					scrollBarH.Scroll -= scrollBarH_Scroll;
 					scrollBarV.Scroll -= scrollBarV_Scroll;
+					scrollBarH.Parent.Dispose();
+					scrollBarV.Dispose();
 					scrollBarH = null;
 					scrollBarV = null;
 				}

@@ -261,7 +261,7 @@ namespace PelneRen
             classWords.addClass("eb.getDivRect", "(div)", "获取一个div的位置和大小", "");
             classWords.addClass("eb.createImg", "(parent,imgUrl)", "在parent下创建一个悬浮img控件", "");
             classWords.addClass("eb.setImgRect", "(img,x,y,width,height)", "设置一个img控件的位置和大小", "");
-            classWords.addClass("eb.setAlpha", "(div,value)", "为一个panel设置动画方案", "");
+            classWords.addClass("eb.setAlpha", "(div,value)", "设置一个div的半透明指数：0不透明，1全透明", "");
             classWords.addClass("eb.setAni", "(panel,alpha,pos,size,delay,autoShow,sutoHide)", "为一个panel设置动画方案", "");
             classWords.addClass("eb.initTableBody", "(tableBody)", "初始化tableBody", "");
             classWords.addClass("eb.restretchImg", "(div, imgW, imgH, sx, sy, sw, sh, dx, dy, dw, dh)", "图片拉伸算法", "");
@@ -438,7 +438,7 @@ namespace PelneRen
             classWords.addClass("Math.E", "", "返回算术常量 e，即自然对数的底数（约等于2.718）。", "");
             classWords.addClass("Math.LN2", "", "返回 2 的自然对数（约等于0.693）。", "");
             classWords.addClass("Math.LN10", "", "返回 10 的自然对数（约等于2.302）。", "");
-            classWords.addClass("Math.LOG2E", "", "返回以 2 为底的 e 的对数（约等于 1.414）。", "");
+            classWords.addClass("Math.LOG2E", "", "返回以 2 为底的 e 的对数（约等于 1.443）。", "");
             classWords.addClass("Math.LOG10E", "", "返回以 10 为底的 e 的对数（约等于0.434）。", "");
             classWords.addClass("Math.PI", "", "返回圆周率（约等于3.14159）。", "");
             classWords.addClass("Math.SQRT1_2", "", "返回返回 2 的平方根的倒数（约等于 0.707）。", "");
@@ -447,7 +447,7 @@ namespace PelneRen
             classWords.addClass("Math.acos", "(x)", "返回数的反余弦值。", "");
             classWords.addClass("Math.asin", "(x)", "返回数的反正弦值。", "");
             classWords.addClass("Math.atan", "(x)", "以介于 -PI/2 与 PI/2 弧度之间的数值来返回 x 的反正切值。", "");
-            classWords.addClass("Math.atan2", "(y,x)", "返回从 x 轴到点 (x,y) 的角度（介于 -PI/2 与 PI/2 弧度之间）。", "");
+            classWords.addClass("Math.atan2", "(y,x)", "返回从 x 轴到点 (x,y) 的角度（介于 -PI 与 PI 弧度之间）。", "");
             classWords.addClass("Math.ceil", "(x)", "对数进行上舍入。", "");
             classWords.addClass("Math.cos", "(x)", "返回数的余弦。", "");
             classWords.addClass("Math.exp", "(x)", "返回 e 的指数。", "");
@@ -551,8 +551,8 @@ namespace PelneRen
 
             propertyWords.addClass("onclick", "", "onclick 事件会在对象被点击时发生。\n请注意， onclick 与 onmousedown 不同。单击事件是在同一元素上发生了鼠标按下事件之后又发生了鼠标放开事件时才发生的。", "");
             propertyWords.addClass("onmouseenter", "", "onmouseenter事件在鼠标指针进入 div 元素时触发", "");
-            propertyWords.addClass("mouseenter ", "mouseenter事件在鼠标指针进入 div 元素时触发，唯一的区别是 onmouseenter 事件不支持冒泡。", "", "");
-            propertyWords.addClass("onmousemove ", "", "事件在鼠标移动到 div 元素上时触发。", "");
+            propertyWords.addClass("mouseenter", "", "mouseenter事件在鼠标指针进入 div 元素时触发，唯一的区别是 onmouseenter 事件不支持冒泡。", "");
+            propertyWords.addClass("onmousemove", "", "事件在鼠标移动到 div 元素上时触发。", "");
             propertyWords.addClass("onmouseover", "", "事件在鼠标指针进入 div 元素时触发 ,在子元素上也会触发(p 和 span)。", "");
             propertyWords.addClass("onmouseleave", "", "在鼠标指针移出指针时执行", "");
 
@@ -572,14 +572,14 @@ namespace PelneRen
             propertyWords.addClass("style.backgroundColor", "", "backgroundColor 属性设置元素的背景颜色。\n语法：\nObject.style.backgroundColor=color-name|color-rgb|color-hex|transparent", "");
             propertyWords.addClass("style.backgroundImage", "", "backgroundImage 属性设置元素的背景图像。\n语法：\nObject.style.backgroundImage=url(URL)|none\n参数：\nurl(URL):图像的路径。\nnone:无背景图像。", "");
             propertyWords.addClass("style.backgroundPosition", "", "backgroundPosition 属性设置背景图像的位置。\n默认值：0% 0%。\ntop left,top center,top right,center left,center center,center right,bottom left,bottom center,bottom right：如果您仅规定了一个关键词，那么第二个值将是\"center\"。\nx% y%：第一个值是水平位置，第二个值是垂直位置。左上角是 0% 0%。右下角是 100% 100%。如果您仅规定了一个值，另一个值将是 50%。\nxpos ypos： 第一个值是水平位置，第二个值是垂直位置。左上角是 0 0。单位是像素 (0px 0px) 或任何其他的 CSS 单位。如果您仅规定了一个值，另一个值将是50%。\n说明：您可以混合使用 % 和 position 值。", "");
-            propertyWords.addClass("style.backgroundRepeat", "", "backgroundPositionX 属性设置背景图像的水平位置。\n语法：\nObject.style.backgroundPositionX=position\nleft,center,right：水平位置。\nx%: 水平位置。左是 0%。右是 100%。\nxpos: 水平位置。左是 0。单位是像素 (0px) 或其他 CSS 单位。", "");
-            propertyWords.addClass("style.backgroundPositionX ", "", "backgroundPositionX 属性设置背景图像的水平位置。\n语法：\nObject.style.backgroundPositionX=position\nleft,center,right：水平位置。\nx%: 水平位置。左是 0%。右是 100%。\nxpos: 水平位置。左是 0。单位是像素 (0px) 或其他 CSS 单位。", "");
+            propertyWords.addClass("style.backgroundPositionX", "", "backgroundPositionX 属性设置背景图像的水平位置。\n语法：\nObject.style.backgroundPositionX=position\nleft,center,right：水平位置。\nx%: 水平位置。左是 0%。右是 100%。\nxpos: 水平位置。左是 0。单位是像素 (0px) 或其他 CSS 单位。", "");
+            propertyWords.addClass("style.backgroundPositionX", "", "backgroundPositionX 属性设置背景图像的水平位置。\n语法：\nObject.style.backgroundPositionX=position\nleft,center,right：水平位置。\nx%: 水平位置。左是 0%。右是 100%。\nxpos: 水平位置。左是 0。单位是像素 (0px) 或其他 CSS 单位。", "");
             propertyWords.addClass("style.backgroundPositionY", "", "backgroundPositionY 属性设置 background-image 的垂直位置。\n语法：\nObject.style.backgroundPositionY=position\n参数：\ntop,center,bottom：垂直位置。\ny%：垂直位置。Top 是 0%。Bottom 是 100%\nypos：垂直位置。Top 是 0。单位是像素 (0px) 或其他 CSS 单位。", "");
             propertyWords.addClass("style.backgroundRepeat", "", "backgroundRepeat 属性设置背景图像是否及如何重复。\n语法：\nObject.style.backgroundRepeat=repeat_value\n参数：\nrepeat：默认。背景图像将在垂直方向和水平方向重复。\nrepeat-x：背景图像将在水平方向重复。\nrepeat-y：背景图像将在垂直方向重复。\nno-repeat：背景图像将仅显示一次。", "");
             propertyWords.addClass("style.border", "", "border 属性在一个声明中设置所有边框属性。\n语法：\nObject.style.border=borderWidth borderStyle borderColor", "");
             propertyWords.addClass("style.borderBottom", "", "borderBottom 属性在一个声明中为下边框设置所有的属性。\n语法：\nObject.style.borderBottom=borderWidth borderStyle borderColor", "");
             propertyWords.addClass("style.borderBottomColor", "", "borderBottomColor 属性设置元素的下边框的颜色。\n语法：\nObject.style.borderBottomColor=color-name|color-rgb|color-hex", "");
-            propertyWords.addClass("style.borderBottomStyle ", "", "borderBottomStyle 属性设置下边框的样式。\n语法：Object.style.borderBottomStyle=style\nstyle取值：\nnone：定义无边框。\nhidden：与 \"none\" 相同。不过应用于表时除外，对于表，hidden 用于解决边框冲突。\ndotted：定义点状边框。在大多数浏览器中呈现为实线。\ndashed：定义虚线。在大多数浏览器中呈现为实线。\nsolid：定义实线。\ndouble：定义双线。双线的宽度等于 border-width 的值。\ngroove：定义 3D 凹槽边框。其效果取决于 border-color 的值。\nridge：定义 3D 垄状边框。其效果取决于 border-color 的值。\ninset：定义 3D inset 边框。其效果取决于 border-color 的值。\noutset：定义 3D outset 边框。其效果取决于 border-color 的值。", "");
+            propertyWords.addClass("style.borderBottomStyle", "", "borderBottomStyle 属性设置下边框的样式。\n语法：Object.style.borderBottomStyle=style\nstyle取值：\nnone：定义无边框。\nhidden：与 \"none\" 相同。不过应用于表时除外，对于表，hidden 用于解决边框冲突。\ndotted：定义点状边框。在大多数浏览器中呈现为实线。\ndashed：定义虚线。在大多数浏览器中呈现为实线。\nsolid：定义实线。\ndouble：定义双线。双线的宽度等于 border-width 的值。\ngroove：定义 3D 凹槽边框。其效果取决于 border-color 的值。\nridge：定义 3D 垄状边框。其效果取决于 border-color 的值。\ninset：定义 3D inset 边框。其效果取决于 border-color 的值。\noutset：定义 3D outset 边框。其效果取决于 border-color 的值。", "");
             propertyWords.addClass("style.borderBottomWidth", "", "borderBottomWidth 属性设置下边框的宽度。\n语法：\nObject.style.borderBottomWidth=thin|medium|thick|length\n参数：\nthin：定义细的下边框。\nmedium：默认。定义中等的下边框。\nthick：定义粗的下边框。\nlength：允许您自定义下边框的宽度。", "");
             propertyWords.addClass("style.borderColor", "", "borderColor 属性设置元素周围边框的颜色。\n本属性可使用 1 到 4 种颜色：\n● 如果规定一种颜色，比如 table {border-color: red} - 所有的边框都是红色。\n● 如果规定了两种颜色，比如 table {border-color: red green} - 上边框和下边框是红色，而左边框和右边框是绿色。\n● 如果规定了三种颜色，比如 table {border-color: red green blue}- 上边框是红色，左边框和右边框是绿色，下边框是蓝色。\n● 如果规定了四种颜色，比如 table {border-color: red green blue yellow} - 上边框是红色，右边框是绿色，下边框是蓝色，左边框是黄色。\n语法：\nObject.style.borderColor=color-name|color-rgb|color-hex|transparent", "");
             propertyWords.addClass("style.borderLeft", "", "borderLeft 属性在一个声明中为左边框设置所有属性。\n语法：\nObject.style.borderLeft=borderWidth borderStyle borderColor", "");

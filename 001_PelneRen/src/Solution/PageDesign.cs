@@ -421,7 +421,7 @@ namespace Solution
             selected[0] = selected[0].parent;
             initPropertyGrid(propertyGrid);
             refreshLayerList();
-            refreshCanvas(pictureBox.CreateGraphics());
+            refreshCanvas(null);
         }
         #endregion
 
@@ -1507,10 +1507,13 @@ namespace Solution
 
             // The bitmap is drawn at the scroll position because the picture box moves with the
             // scrolled page. This puts the bitmap back over the visible area.
+            canvas.Dispose();
+            bool ownCanvas = canvasDest == null;
             if (canvasDest == null) canvasDest = pictureBox.CreateGraphics();
             canvasDest.DrawImage(canvasSurface,
                 new Point((pictureBox.Parent as TabPage).HorizontalScroll.Value,
                 (pictureBox.Parent as TabPage).VerticalScroll.Value));
+            if (ownCanvas) canvasDest.Dispose();
 
             canvasSurface.Dispose();
         }
@@ -2108,7 +2111,7 @@ namespace Solution
                 if (editModeMouseMove(e.X, e.Y))
                 {
                     refreshCanvasProcessTable = false;
-                    refreshCanvas((sender as PictureBox).CreateGraphics());
+                    refreshCanvas(null);
                     refreshPropertyGrid();
                 }
             }
@@ -2426,7 +2429,7 @@ namespace Solution
                         modeMain = MODE_EDIT;
                     }
                 }
-                refreshCanvas((sender as PictureBox).CreateGraphics());
+                refreshCanvas(null);
             }
             else if (modeMain == MODE_CREATEHLINE)
             {
@@ -3316,6 +3319,8 @@ namespace Solution
             selected[0].value.property.getItem("backgroundImg").value.asString = filename;
             selected[0].value.property.getItem("backgroundImgMode").value.asString = "normal";
 
+            tempg.Dispose();
+            tempg2.Dispose();
             temp.Dispose();
             temp2.Dispose();
         }
