@@ -699,20 +699,20 @@ namespace PelneRen
 					{
 						if (richText.lines[curRow][curCol].selected == true)
 						{
-							g.FillRectangle(new SolidBrush(Color.FromArgb(255, 208, 208, 255)), destRect);
+							using (SolidBrush fill = new SolidBrush(Color.FromArgb(255, 208, 208, 255))) g.FillRectangle(fill, destRect);
 						}
 						else if (richText.lines[curRow][curCol].marked == true)
 						{
-							g.FillRectangle(new SolidBrush(Color.FromArgb(255, 224, 224, 224)), destRect);
+							using (SolidBrush fill = new SolidBrush(Color.FromArgb(255, 224, 224, 224))) g.FillRectangle(fill, destRect);
 						}
 						else if (richText.lines[curRow][curCol].codeBlock == true)
 						{
-							g.FillRectangle(new SolidBrush(Color.FromArgb(255, 255, 255, 255)), destRect);
-							g.FillRectangle(new SolidBrush(Color.FromArgb(255, 0, 128, 224)), new Rectangle(destRect.X + 1, destRect.Y + destRect.Height - 2, destRect.Width - 2, 2));
+							using (SolidBrush fill = new SolidBrush(Color.FromArgb(255, 255, 255, 255))) g.FillRectangle(fill, destRect);
+							using (SolidBrush fill = new SolidBrush(Color.FromArgb(255, 0, 128, 224))) g.FillRectangle(fill, new Rectangle(destRect.X + 1, destRect.Y + destRect.Height - 2, destRect.Width - 2, 2));
 						}
 						else
 						{
-							g.FillRectangle(new SolidBrush(Color.FromArgb(255, 255, 255, 255)), destRect);
+							using (SolidBrush fill = new SolidBrush(Color.FromArgb(255, 255, 255, 255))) g.FillRectangle(fill, destRect);
 						}
 						if (richText.lines[curRow][curCol].ch != ' ')
 						{
