@@ -140,7 +140,6 @@ namespace Solution {
 						// quotes, e.g. a"b becomes "a""b". NULL is written as an empty field.
 						text += "\"" + (sqlResult.sqlResult.IsDBNull(j) ? "" : sqlResult.sqlResult.GetString(j)).Replace("\"", "\"\"") + "\"";
 						if (!(fileOper.writeWFixedString(text))) {
-							fileOper.close();
 							Etc.Pub.log.writeWarning("db.generateCSV()无法写入文件：" + filePathName);
 							return false;
 						}
@@ -148,7 +147,6 @@ namespace Solution {
 
 					// 一条记录写入完毕，换行
 					if (!(fileOper.writeWFixedString("\r\n"))) {
-						fileOper.close();
 						Etc.Pub.log.writeWarning("db.generateCSV()无法写入文件：" + filePathName);
 						return false;
 					}
