@@ -1348,24 +1348,24 @@ namespace Solution
                 if (cursor.value.property.getItem("text").value.asString.Length != 0)
                 {
                     StringFormat stringFormat = new StringFormat();
-                    int widthYz = 0;
-                    int heightYz = 0;
+                    int offsetXByAlign = 0;
+                    int widthByAlign = 0;
                     if (cursor.value.property.getItem("hAlign").value.asString.Equals("left"))
                     {
                         stringFormat.Alignment = StringAlignment.Near;
-                        heightYz = 8;
+                        widthByAlign = 8;
                     }
                     else if (cursor.value.property.getItem("hAlign").value.asString.Equals("right"))
                     {
                         stringFormat.Alignment = StringAlignment.Far;
-                        widthYz = -8;
-                        heightYz = 8;
+                        offsetXByAlign = -8;
+                        widthByAlign = 8;
                     }
                     else
                     {
                         stringFormat.Alignment = StringAlignment.Center;
-                        widthYz = -4;
-                        heightYz = 8;
+                        offsetXByAlign = -4;
+                        widthByAlign = 8;
                     }
                     if (cursor.value.property.getItem("vAlign").value.asString.Equals("top"))
                     {
@@ -1418,9 +1418,9 @@ namespace Solution
                     }
                     // Small fixed padding by horizontal alignment, plus a downward shift of a
                     // fifth of the font size.
-                    stringRect.X += widthYz;
+                    stringRect.X += offsetXByAlign;
                     stringRect.Y += fontSize / 5;
-                    stringRect.Width += heightYz;
+                    stringRect.Width += widthByAlign;
                     canvas.DrawString(cursor.value.property.getItem("text").value.asString,
                         new Font(cursor.value.property.getItem("fontFamily").value.asString, fontSize,
                             (cursor.value.property.getItem("fontBold").value.asString.Equals("true") ?
@@ -1750,19 +1750,19 @@ namespace Solution
         {
             if (taskSetListView == null) return;
             if (taskSetListView.SelectedItems.Count <= 0) return;
-            StringData2 strGather = new StringData2();
-            strGather.appendString("ePageTaskSet1");
-            strGather.appendInt32(taskSetListView.SelectedItems.Count);
+            StringData2 clipData = new StringData2();
+            clipData.appendString("ePageTaskSet1");
+            clipData.appendInt32(taskSetListView.SelectedItems.Count);
             for (int i = 0; i < taskSetListView.SelectedItems.Count; i++)
             {
                 TaskSet.Item item = taskSet.getByName(taskSetListView.SelectedItems[i].Text);
                 if (item == null) return;
-                strGather.appendString(item.name);
-                strGather.appendString(item.script1);
-                strGather.appendString(item.script2);
-                strGather.appendString(item.script3);
+                clipData.appendString(item.name);
+                clipData.appendString(item.script1);
+                clipData.appendString(item.script2);
+                clipData.appendString(item.script3);
             }
-            Clipboard.SetData(DataFormats.Text, strGather.buff);
+            Clipboard.SetData(DataFormats.Text, clipData.buff);
         }
         #endregion
 
@@ -1773,18 +1773,18 @@ namespace Solution
         public void pasteTaskSet()
         {
             if (taskSetListView == null) return;
-            StringData2 strGatherConsumer = new StringData2();
-            strGatherConsumer.buff = Clipboard.GetText();
-            string identification = strGatherConsumer.readString();
+            StringData2 clipData = new StringData2();
+            clipData.buff = Clipboard.GetText();
+            string identification = clipData.readString();
             if (!identification.Equals("ePageTaskSet1")) return;
-            int selectedItemCount = strGatherConsumer.readInt32();
+            int selectedItemCount = clipData.readInt32();
             for (int i = 0; i < selectedItemCount; i++)
             {
                 TaskSet.Item item = new TaskSet.Item();
-                item.name = strGatherConsumer.readString();
-                item.script1 = strGatherConsumer.readString();
-                item.script2 = strGatherConsumer.readString();
-                item.script3 = strGatherConsumer.readString();
+                item.name = clipData.readString();
+                item.script1 = clipData.readString();
+                item.script2 = clipData.readString();
+                item.script3 = clipData.readString();
                 taskSet.items.Add(item);
             }
             refreshTaskSetList();
@@ -3016,7 +3016,7 @@ namespace Solution
                 {
                     sort.orderByTop();
                 }
-                float tempf = 0;
+                float step = 0;
                 switch (style)
                 {
                     // Equal gaps: gap = (span from first top to last bottom - sum of heights) / (n
@@ -3025,58 +3025,58 @@ namespace Solution
                     case 210:
                         for (int i = 0; i < selected.Count; i++)
                         {
-                            tempf += selected[i].value.property.getItem("height").value.asInt32;
+                            step += selected[i].value.property.getItem("height").value.asInt32;
                         }
-                        tempf = getGlobalRect(sort[sort.Count - 1]).Bottom - getGlobalRect(sort[0]).Top - tempf;
-                        tempf /= (sort.Count - 1);
+                        step = getGlobalRect(sort[sort.Count - 1]).Bottom - getGlobalRect(sort[0]).Top - step;
+                        step /= (sort.Count - 1);
                         break;
                     case 220:
-                        tempf = getGlobalRect(sort[sort.Count - 1]).Top - getGlobalRect(sort[0]).Top;
-                        tempf /= (sort.Count - 1);
+                        step = getGlobalRect(sort[sort.Count - 1]).Top - getGlobalRect(sort[0]).Top;
+                        step /= (sort.Count - 1);
                         break;
                     case 230:
                         // Equal spacing of vertical centres, divided over the n - 1 intervals
                         // between first and last.
-                        tempf = getGlobalRect(sort[sort.Count - 1]).Top + getGlobalRect(sort[sort.Count - 1]).Height / 2 - getGlobalRect(sort[0]).Top - getGlobalRect(sort[0]).Height / 2;
-                        tempf /= (sort.Count - 1);
+                        step = getGlobalRect(sort[sort.Count - 1]).Top + getGlobalRect(sort[sort.Count - 1]).Height / 2 - getGlobalRect(sort[0]).Top - getGlobalRect(sort[0]).Height / 2;
+                        step /= (sort.Count - 1);
                         break;
                     case 240:
-                        tempf = getGlobalRect(sort[sort.Count - 1]).Bottom - getGlobalRect(sort[0]).Bottom;
-                        tempf /= (sort.Count - 1);
+                        step = getGlobalRect(sort[sort.Count - 1]).Bottom - getGlobalRect(sort[0]).Bottom;
+                        step /= (sort.Count - 1);
                         break;
                     case 250:
                         for (int i = 0; i < selected.Count; i++)
                         {
-                            tempf += selected[i].value.property.getItem("width").value.asInt32;
+                            step += selected[i].value.property.getItem("width").value.asInt32;
                         }
-                        tempf = getGlobalRect(sort[sort.Count - 1]).Right - getGlobalRect(sort[0]).Left - tempf;
-                        tempf /= (sort.Count - 1);
+                        step = getGlobalRect(sort[sort.Count - 1]).Right - getGlobalRect(sort[0]).Left - step;
+                        step /= (sort.Count - 1);
                         break;
                     case 260:
-                        tempf = getGlobalRect(sort[sort.Count - 1]).Left - getGlobalRect(sort[0]).Left;
-                        tempf /= (sort.Count - 1);
+                        step = getGlobalRect(sort[sort.Count - 1]).Left - getGlobalRect(sort[0]).Left;
+                        step /= (sort.Count - 1);
                         break;
                     case 270:
-                        tempf = getGlobalRect(sort[sort.Count - 1]).Left + getGlobalRect(sort[sort.Count - 1]).Width / 2 - getGlobalRect(sort[0]).Left - getGlobalRect(sort[0]).Width / 2;
-                        tempf /= (sort.Count - 1);
+                        step = getGlobalRect(sort[sort.Count - 1]).Left + getGlobalRect(sort[sort.Count - 1]).Width / 2 - getGlobalRect(sort[0]).Left - getGlobalRect(sort[0]).Width / 2;
+                        step /= (sort.Count - 1);
                         break;
                     case 280:
-                        tempf = getGlobalRect(sort[sort.Count - 1]).Right - getGlobalRect(sort[0]).Right;
-                        tempf /= (sort.Count - 1);
+                        step = getGlobalRect(sort[sort.Count - 1]).Right - getGlobalRect(sort[0]).Right;
+                        step /= (sort.Count - 1);
                         break;
                 }
                 for (int i = 0; i < order.Count; i++)
                 {
                     temp.Add(getGlobalPoint(order[i]));
                 }
-                float clac;
+                float position;
                 if (style >= 250)
                 {
-                    clac = getGlobalRect(sort[0]).Left;
+                    position = getGlobalRect(sort[0]).Left;
                 }
                 else
                 {
-                    clac = getGlobalRect(sort[0]).Top;
+                    position = getGlobalRect(sort[0]).Top;
                 }
                 // Only the inner controls get new targets. temp is indexed by position in order,
                 // so each sorted control is mapped back with order.IndexOf.
@@ -3085,59 +3085,59 @@ namespace Solution
                     switch (style)
                     {
                         case 210:
-                            clac = clac + getGlobalRect(sort[i - 1]).Height + tempf;
+                            position = position + getGlobalRect(sort[i - 1]).Height + step;
                             temp[order.IndexOf(sort[i])] = new Point(getGlobalRect(sort[i]).Left,
-                                Convert.ToInt32(clac));
+                                Convert.ToInt32(position));
                             break;
                         case 220:
-                            clac = clac + tempf;
+                            position = position + step;
                             temp[order.IndexOf(sort[i])] = new Point(getGlobalRect(sort[i]).Left,
-                                Convert.ToInt32(clac));
+                                Convert.ToInt32(position));
                             break;
                         case 230:
                             if (i == 1)
                             {
-                                clac = getGlobalRect(sort[0]).Top + getGlobalRect(sort[0]).Height / 2;
+                                position = getGlobalRect(sort[0]).Top + getGlobalRect(sort[0]).Height / 2;
                             }
-                            clac = clac + tempf;
+                            position = position + step;
                             temp[order.IndexOf(sort[i])] = new Point(getGlobalRect(sort[i]).Left,
-                                Convert.ToInt32((clac - getGlobalRect(sort[i]).Height / 2d)));
+                                Convert.ToInt32((position - getGlobalRect(sort[i]).Height / 2d)));
                             break;
                         case 240:
                             if (i == 1)
                             {
-                                clac = getGlobalRect(sort[0]).Bottom;
+                                position = getGlobalRect(sort[0]).Bottom;
                             }
-                            clac = clac + tempf;
+                            position = position + step;
                             temp[order.IndexOf(sort[i])] = new Point(getGlobalRect(sort[i]).Left,
-                                Convert.ToInt32(clac) - getGlobalRect(sort[i]).Height);
+                                Convert.ToInt32(position) - getGlobalRect(sort[i]).Height);
                             break;
                         case 250:
-                            clac = clac + getGlobalRect(sort[i - 1]).Width + tempf;
-                            temp[order.IndexOf(sort[i])] = new Point(Convert.ToInt32(clac),
+                            position = position + getGlobalRect(sort[i - 1]).Width + step;
+                            temp[order.IndexOf(sort[i])] = new Point(Convert.ToInt32(position),
                                 getGlobalRect(sort[i]).Top);
                             break;
                         case 260:
-                            clac = clac + tempf;
-                            temp[order.IndexOf(sort[i])] = new Point(Convert.ToInt32(clac),
+                            position = position + step;
+                            temp[order.IndexOf(sort[i])] = new Point(Convert.ToInt32(position),
                                 getGlobalRect(sort[i]).Top);
                             break;
                         case 270:
                             if (i == 1)
                             {
-                                clac = getGlobalRect(sort[0]).Left + getGlobalRect(sort[0]).Width / 2;
+                                position = getGlobalRect(sort[0]).Left + getGlobalRect(sort[0]).Width / 2;
                             }
-                            clac = clac + tempf;
-                            temp[order.IndexOf(sort[i])] = new Point(Convert.ToInt32(clac - getGlobalRect(sort[i]).Width / 2d),
+                            position = position + step;
+                            temp[order.IndexOf(sort[i])] = new Point(Convert.ToInt32(position - getGlobalRect(sort[i]).Width / 2d),
                                 getGlobalRect(sort[i]).Top);
                             break;
                         case 280:
                             if (i == 1)
                             {
-                                clac = getGlobalRect(sort[0]).Right;
+                                position = getGlobalRect(sort[0]).Right;
                             }
-                            clac = clac + tempf;
-                            temp[order.IndexOf(sort[i])] = new Point(Convert.ToInt32(clac) - getGlobalRect(sort[i]).Width,
+                            position = position + step;
+                            temp[order.IndexOf(sort[i])] = new Point(Convert.ToInt32(position) - getGlobalRect(sort[i]).Width,
                                 getGlobalRect(sort[i]).Top);
                             break;
                     }
@@ -3358,13 +3358,13 @@ namespace Solution
             // root's parent, name, type, property count, and for each property its name, value and
             // default. The root's left and top are written as global coordinates so paste can
             // place it anywhere.
-            StringData3 strGather = new StringData3();
-            strGather.appendInt32(100);
-            strGather.appendString(Solution.getDiskPath(projectItem));
-            strGather.appendInt32(temp.Count);
+            StringData3 clipData = new StringData3();
+            clipData.appendInt32(100);
+            clipData.appendString(Solution.getDiskPath(projectItem));
+            clipData.appendInt32(temp.Count);
             for (int i = 0; i < temp.Count; i++)
             {
-                strGather.appendInt32(temp[i].getCount());
+                clipData.appendInt32(temp[i].getCount());
                 int basePathLength = 0;
                 if (temp[i].parent != null)
                 {
@@ -3373,34 +3373,34 @@ namespace Solution
                 temp[i].getFirst();
                 while (true)
                 {
-                    strGather.appendString(getPath(temp[i].current).Substring(basePathLength));
-                    strGather.appendString(temp[i].current.value.name);
-                    strGather.appendString(temp[i].current.value.type);
-                    strGather.appendInt32(temp[i].current.value.property.items.Count);
+                    clipData.appendString(getPath(temp[i].current).Substring(basePathLength));
+                    clipData.appendString(temp[i].current.value.name);
+                    clipData.appendString(temp[i].current.value.type);
+                    clipData.appendInt32(temp[i].current.value.property.items.Count);
                     int tempc;
                     for (tempc = 0; tempc < temp[i].current.value.property.items.Count; tempc++)
                     {
-                        strGather.appendString(temp[i].current.value.property.items[tempc].name);
+                        clipData.appendString(temp[i].current.value.property.items[tempc].name);
                         if (temp[i].current.value.property.items[tempc].name.Equals("left") &&
                             temp[i].current == temp[i])
                         {
-                            strGather.appendString(getGlobalPoint(temp[i].current).X.ToString());
+                            clipData.appendString(getGlobalPoint(temp[i].current).X.ToString());
                         }
                         else if (temp[i].current.value.property.items[tempc].name.Equals("top") &&
                             temp[i].current == temp[i])
                         {
-                            strGather.appendString(getGlobalPoint(temp[i].current).Y.ToString());
+                            clipData.appendString(getGlobalPoint(temp[i].current).Y.ToString());
                         }
                         else
                         {
-                            strGather.appendString(temp[i].current.value.property.items[tempc].value.asString);
+                            clipData.appendString(temp[i].current.value.property.items[tempc].value.asString);
                         }
-                        strGather.appendString(temp[i].current.value.property.items[tempc].defaultValue.asString);
+                        clipData.appendString(temp[i].current.value.property.items[tempc].defaultValue.asString);
                     }
                     if (temp[i].getNext() == null) break;
                 }
             }
-            Clipboard.SetData(DataFormats.Text, strGather.buffAppend.ToString());
+            Clipboard.SetData(DataFormats.Text, clipData.buffAppend.ToString());
         }
         #endregion
 
@@ -3518,15 +3518,15 @@ namespace Solution
             }
             else
             {
-                StringData2 strGatherConsumer = new StringData2();
-                strGatherConsumer.buff = Clipboard.GetText();
-                if (strGatherConsumer.readInt32() != 100)
+                StringData2 clipData = new StringData2();
+                clipData.buff = Clipboard.GetText();
+                if (clipData.readInt32() != 100)
                 {
                     return;
                 }
                 Tree<Control> rootNew = new Tree<Control>();
-                string clipProjectPath = strGatherConsumer.readString();
-                int controlCount = strGatherConsumer.readInt32();
+                string clipProjectPath = clipData.readString();
+                int controlCount = clipData.readInt32();
                 if (controlCount <= 0) return;
                 // controlCount is reduced by one here. Later, Count - controlCount - 1 is the
                 // index of the first pasted root. Example: 3 pasted roots under a parent that ends
@@ -3534,20 +3534,20 @@ namespace Solution
                 controlCount--;
                 for (int i = 0; i <= controlCount; i++)
                 {
-                    int consumerCount = strGatherConsumer.readInt32();
+                    int consumerCount = clipData.readInt32();
                     for (int j = 0; j < consumerCount; j++)
                     {
-                        currentControl = createPath(rootNew, strGatherConsumer.readString() + strGatherConsumer.readString());
-                        currentControl.value.type = strGatherConsumer.readString();
+                        currentControl = createPath(rootNew, clipData.readString() + clipData.readString());
+                        currentControl.value.type = clipData.readString();
                         initControlProperty(currentControl.value);
-                        int propertyCount = strGatherConsumer.readInt32();
+                        int propertyCount = clipData.readInt32();
                         for (int k = 0; k < propertyCount; k++)
                         {
-                            string propertyName = strGatherConsumer.readString();
+                            string propertyName = clipData.readString();
                             currentControl.value.property.getItem(propertyName).value.asString =
-                                strGatherConsumer.readString();
+                                clipData.readString();
                             currentControl.value.property.getItem(propertyName).defaultValue.asString =
-                                strGatherConsumer.readString();
+                                clipData.readString();
                         }
 
                         //复制资源文件

@@ -305,9 +305,9 @@ namespace PelneRen
             historySaveStatus();
             ciHide();
 
-            // Shift counts only if pressed in the last 500 ms (see shifDown). In that case the old
+            // Shift counts only if pressed in the last 500 ms (see shiftDown). In that case the old
             // anchor is kept and only the cursor moves.
-            if (shifDown)
+            if (shiftDown)
             {
                 // 扩展选择
                 selectionMode = true;
@@ -341,7 +341,7 @@ namespace PelneRen
         /// There is no true key state here. Shift counts as held for 500 ms after its last KeyDown,
         /// and controlDown below works the same way.
         /// </summary>
-        public bool shifDown
+        public bool shiftDown
         {
             get
             {
@@ -869,8 +869,6 @@ namespace PelneRen
                     return;
                 }
             }
-            // cotIdx is set here but not read anywhere below.
-            int cotIdx = cursorIndex;
             Point pos = richText.getXYbyCursor(cursorPos);
             ciSelect();
             // Deleting a '.' closes the completion popup, because the member list it opened no

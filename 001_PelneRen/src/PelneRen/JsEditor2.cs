@@ -139,7 +139,6 @@ namespace PelneRen
         public bool setTextNoRefresh = false;
         public string textInit = "";
 
-        private EventHandler p = null;
         private Control fparent = null;
         /// <summary>
         /// Width in pixels given to each scroll bar.

@@ -803,9 +803,9 @@ namespace PelneRen
 
 		private void textChange()
 		{
-			if (p != null)
+			if (textChanged != null)
 			{
-				p(this, new EventArgs());
+				textChanged(this, new EventArgs());
 			}
 		}
 		public string text
@@ -857,13 +857,7 @@ namespace PelneRen
 			}
 		}
 
-		public event EventHandler textChanged
-		{
-			// Lock-free add: retries the swap until no other thread changed the handler list
-			// between read and write.
-			add { EventHandler evtPrev; EventHandler evtSpare; evtPrev = p; do { evtSpare = evtPrev; EventHandler evtPost = (EventHandler)Delegate.Combine(evtSpare, value); evtPrev = Interlocked.CompareExchange(ref p, evtPost, evtSpare); } while (evtPrev != evtSpare); }
-			remove { EventHandler evtPrev; EventHandler evtSpare; evtPrev = p; do { evtSpare = evtPrev; EventHandler evtPost = (EventHandler)Delegate.Remove(evtSpare, value); evtPrev = Interlocked.CompareExchange(ref p, evtPost, evtSpare); } while (evtPrev != evtSpare); }
-		}
+		public event EventHandler textChanged;
 
 		public Control parent
 		{
