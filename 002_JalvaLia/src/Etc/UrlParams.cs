@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-
-using System.Collections.Generic;
-
 namespace Etc
 {
     //数据VS网页通讯区

@@ -274,10 +274,10 @@ namespace WebApplication1
 
                     // The whole body is read in one call and its length cast to int, so a posted
                     // task body must fit in an int.
-                    System.IO.Stream Steam = this.Request.InputStream;
-                    int postDataLen = (int)Steam.Length;
+                    System.IO.Stream stream = this.Request.InputStream;
+                    int postDataLen = (int)stream.Length;
                     byte[] buffer = new byte[postDataLen];
-                    Steam.Read(buffer, 0, postDataLen);
+                    stream.Read(buffer, 0, postDataLen);
                     // 不关闭：任务集的request.getPostData()还要再读
 
                     string postString = System.Text.Encoding.GetEncoding("utf-8").GetString(buffer);
@@ -326,35 +326,31 @@ namespace WebApplication1
             }
 
             //递归
-            string ss;
             foreach (string s in System.IO.Directory.GetDirectories(sdir))
             {
-                ss = s;
-                copyCacheDir(ss + "\\", ddir + System.IO.Path.GetFileName(ss) + "\\");
+                copyCacheDir(s + "\\", ddir + System.IO.Path.GetFileName(s) + "\\");
             }
 
             //文件
-            string s2;
             foreach (string sfile in System.IO.Directory.GetFiles(sdir))
             {
-                s2 = sfile;
 
                 try
                 {
-                    if (FileOperation.isSame(s2, ddir + System.IO.Path.GetFileName(s2)) == false)
+                    if (FileOperation.isSame(sfile, ddir + System.IO.Path.GetFileName(sfile)) == false)
                     {
                         // Compares the last three characters, so a name like "fooxml" is skipped
                         // as well as "a.xml".
-                        if (StringFunc.copy(s2, s2.Length - 3, 3).ToUpper().Equals("XML")) continue;
-                        if (System.IO.Path.GetFileName(s2).ToLower().Equals("thumbs.db")) continue;
+                        if (StringFunc.copy(sfile, sfile.Length - 3, 3).ToUpper().Equals("XML")) continue;
+                        if (System.IO.Path.GetFileName(sfile).ToLower().Equals("thumbs.db")) continue;
 
-                        System.IO.File.Copy(s2, ddir + System.IO.Path.GetFileName(s2), true);
-                        Pub.log.writeCommon("copy cache file: " + ddir + System.IO.Path.GetFileName(s2));
+                        System.IO.File.Copy(sfile, ddir + System.IO.Path.GetFileName(sfile), true);
+                        Pub.log.writeCommon("copy cache file: " + ddir + System.IO.Path.GetFileName(sfile));
                     }
                 }
                 catch
                 {
-                    Pub.log.writeWarning("can not copy cache file: " + ddir + System.IO.Path.GetFileName(s2));
+                    Pub.log.writeWarning("can not copy cache file: " + ddir + System.IO.Path.GetFileName(sfile));
                 }
             }
             return true;
@@ -404,7 +400,7 @@ namespace WebApplication1
                 // Reloads the project each pass so page edits are picked up without a restart.
                 Pub.loadProject();
 
-                Tree<Solution.Solution.Item> item1;
+                Tree<Solution.Solution.Item> pageItem;
                 foreach (Tree<Solution.Solution.Item> item in Pub.eEngine.solution.projects.children)
                 {
                     // Project files other than XML are mirrored into cache\<project folder>\ under
@@ -419,21 +415,21 @@ namespace WebApplication1
                         Pub.log.writeWarning("can not copy cache dir: " + item.value.projectPath + ",error=" + e.Message);
                     }
                 }
-                item1 = Pub.eEngine.solution.projects.getFirst();
+                pageItem = Pub.eEngine.solution.projects.getFirst();
                 while (true)
                 {
-                    item1 = Pub.eEngine.solution.projects.getNext();
-                    if (item1 == null) break;
+                    pageItem = Pub.eEngine.solution.projects.getNext();
+                    if (pageItem == null) break;
 
-                    //只处理葶
-                    if (item1.value.type != 40) continue;
+                    //只处理页面
+                    if (pageItem.value.type != Solution.Solution.Item.ITEM_TYPE_PAGE) continue;
 
-                    cachePath = eeDiskPath + "cache\\" + Solution.Solution.getProject(item1).value.projectFolderName + Solution.Solution.getPath(item1).Replace('/', '\\') + "\\";
+                    cachePath = eeDiskPath + "cache\\" + Solution.Solution.getProject(pageItem).value.projectFolderName + Solution.Solution.getPath(pageItem).Replace('/', '\\') + "\\";
                     try
                     {
                         cacheDateString = FileOperation.loadToStringGBK(cachePath + "time.txt");
 
-                        finfo = new System.IO.FileInfo(Solution.Solution.getDiskPath(item1) + "page.xml");
+                        finfo = new System.IO.FileInfo(Solution.Solution.getDiskPath(pageItem) + "page.xml");
                         if (System.IO.File.Exists(cachePath + "index.htm") == true)
                         {
                             if (cacheDateString.Length > 0)
@@ -455,10 +451,10 @@ namespace WebApplication1
                         FileOperation.saveString(cachePath + "time.txt", cacheDateString, "GB2312");
 
                         PageWeb page = new PageWeb();
-                        page.projectItem = item1;
+                        page.projectItem = pageItem;
                         // loadFromFile returns a non-empty string on failure; such pages are
                         // skipped.
-                        if (page.loadFromFile(Solution.Solution.getDiskPath(item1) + "page.xml").Length > 0) continue;
+                        if (page.loadFromFile(Solution.Solution.getDiskPath(pageItem) + "page.xml").Length > 0) continue;
                         page.applicationPath = applicationPath;
                         page.eePath = eePath;
                         cacheDateString = page.generatePage();
@@ -501,36 +497,32 @@ namespace WebApplication1
             }
 
             //递归
-            string ss;
             foreach (string s in System.IO.Directory.GetDirectories(sdir))
             {
-                ss = s;
-                copyCacheDir(ss + "\\", ddir + System.IO.Path.GetFileName(ss) + "\\");
+                copyCacheDir(s + "\\", ddir + System.IO.Path.GetFileName(s) + "\\");
             }
 
             //文件
-            string s2;
             foreach (string sfile in System.IO.Directory.GetFiles(sdir))
             {
-                s2 = sfile;
 
                 try
                 {
 
-                    if (FileOperation.isSame(s2, ddir + System.IO.Path.GetFileName(s2)) == false)
+                    if (FileOperation.isSame(sfile, ddir + System.IO.Path.GetFileName(sfile)) == false)
                     {
 
                         // Unlike the page class copy, this matches the ".xml" extension exactly.
-                        if (System.IO.Path.GetExtension(s2).ToLower().Equals(".xml")) continue;
-                        if (System.IO.Path.GetFileName(s2).ToLower().Equals("thumbs.db")) continue;
+                        if (System.IO.Path.GetExtension(sfile).ToLower().Equals(".xml")) continue;
+                        if (System.IO.Path.GetFileName(sfile).ToLower().Equals("thumbs.db")) continue;
 
-                        System.IO.File.Copy(s2, ddir + System.IO.Path.GetFileName(s2), true);
-                        Pub.log.writeCommon("copy cache file: " + ddir + System.IO.Path.GetFileName(s2));
+                        System.IO.File.Copy(sfile, ddir + System.IO.Path.GetFileName(sfile), true);
+                        Pub.log.writeCommon("copy cache file: " + ddir + System.IO.Path.GetFileName(sfile));
                     }
                 }
                 catch(Exception e)
                 {
-                    Pub.log.writeWarning("can not copy cache file: " + ddir + System.IO.Path.GetFileName(s2) + ",error=" + e.Message);
+                    Pub.log.writeWarning("can not copy cache file: " + ddir + System.IO.Path.GetFileName(sfile) + ",error=" + e.Message);
                 }
             }
             return true;
