@@ -324,9 +324,9 @@ namespace EBuilder.Tests
         }
 
         [Fact]
-        public void ObnoMexWaitsForUnlockAndTimesOut()
+        public void PollingMutexWaitsForUnlockAndTimesOut()
         {
-            ObnoMex m = new ObnoMex(0, 1);
+            PollingMutex m = new PollingMutex(0, 1);
             Assert.True(m.Lock());
             bool got = false;
             Thread t = new Thread(() => { m.Lock(); got = true; });

@@ -54,7 +54,7 @@ namespace JalvaLia
                 heapSize++;
             }
         }
-        void heapfy(int index)
+        void heapify(int index)
         {
             int left = 2 * index;
             int right = left + 1;
@@ -77,7 +77,7 @@ namespace JalvaLia
                 buff[index] = buff[val1];
                 buff[val1] = temp;
 
-                heapfy(val1); // val1位置时 会被填上原值
+                heapify(val1); // val1位置时 会被填上原值
             }
         }
 
@@ -90,7 +90,7 @@ namespace JalvaLia
                 buff[0] = buff[heapSize - 1];
                 buff[heapSize - 1] = temp;
                 heapSize--;
-                heapfy(0);
+                heapify(0);
             }
         }
     }

@@ -38,7 +38,7 @@ namespace JalvaLia
         public bool popPacket()
         {
             // 找到包头
-            int orz = 0;
+            int lostLength = 0;
             while (buff.viewArray(1))
             {
                 if (buff.arrayValuePop[0] == headerSmallPacket ||
@@ -47,12 +47,12 @@ namespace JalvaLia
                 {
                     break;
                 }
-                orz++;
+                lostLength++;
                 buff.popArray(1);
             }
-            if (orz > 0)
+            if (lostLength > 0)
             {
-                log.writeError("包失步,丢失长度" + orz);
+                log.writeError("包失步,丢失长度" + lostLength);
             }
 
             // 没找到包头, 弹出已经匹配到的空数据

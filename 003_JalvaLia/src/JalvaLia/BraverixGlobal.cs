@@ -340,8 +340,7 @@ namespace JalvaLia
         /// </summary>
         static public int uint32ToInt32(UInt32 value)
         {
-            int res = (int)value;
-            return res;
+            return (int)value;
         }
         /// <summary>
         /// Leading or trailing whitespace is rejected here, although Int32.Parse would accept it.
@@ -352,12 +351,10 @@ namespace JalvaLia
 
             try
             {
-                int v = Int32.Parse(Value);
+                Int32.Parse(Value);
             }
-            catch (Exception e)
+            catch
             {
-                if (e == null)
-                    e = null;
                 return false;
             }
 

@@ -7,7 +7,7 @@ namespace JalvaLia
     /// A busy flag that callers poll, with an optional timeout. Lock and Unlock are meant to be
     /// paired by the caller.
     /// </summary>
-    public class ObnoMex
+    public class PollingMutex
     {
         object LockObj = new object();
         bool Busy = false;
@@ -20,13 +20,13 @@ namespace JalvaLia
         /// </summary>
         public int waitInterval = 5; // 1/200초.
 
-        public ObnoMex(int lockTimeout, int waitInterval)
+        public PollingMutex(int lockTimeout, int waitInterval)
         {
             LockTimeout = lockTimeout;
             this.waitInterval = waitInterval;
         }
 
-        public ObnoMex() 
+        public PollingMutex() 
         {
         }
 
