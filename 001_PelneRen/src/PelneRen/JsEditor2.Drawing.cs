@@ -607,10 +607,10 @@ namespace PelneRen
 			else
 			{
 				// A jump in scroll position without animation makes every cached char stale.
-				if (!refresh_lastScrollPos.Equals(scrollPos))
+				if (!lastScrollPos.Equals(scrollPos))
 				{
 					fullRefresh = true;	
-					refresh_lastScrollPos = scrollPos;
+					lastScrollPos = scrollPos;
 				}
 			}
 
@@ -684,9 +684,9 @@ namespace PelneRen
 
 					// Chars under the caret's last spot are redrawn so the old caret mark is
 					// erased.
-					if (destRect.Contains(new Point(refresh_cursorLastPx.X - 3, refresh_cursorLastPx.Y + 2)))
+					if (destRect.Contains(new Point(cursorLastPx.X - 3, cursorLastPx.Y + 2)))
 						partialClear = true;
-					if (destRect.Contains(new Point(refresh_cursorLastPx.X + 3, refresh_cursorLastPx.Y + 2)))
+					if (destRect.Contains(new Point(cursorLastPx.X + 3, cursorLastPx.Y + 2)))
 						partialClear = true;
 					if (fullRefresh) partialClear = true;
 					// During partial refresh the clip is smaller than the bitmap, so every char
@@ -736,11 +736,11 @@ namespace PelneRen
 				}
 			}
 
-			refresh_cursorLastPx.X = (cursorPosX - richAniPosCurrent.X) * charSize.X;
-			refresh_cursorLastPx.Y = (cursorPosY - richAniPosCurrent.Y) * charSize.Y;
+			cursorLastPx.X = (cursorPosX - richAniPosCurrent.X) * charSize.X;
+			cursorLastPx.Y = (cursorPosY - richAniPosCurrent.Y) * charSize.Y;
 			if (cursorOn == true)
 			{
-				g.FillRectangle(new SolidBrush(Color.FromArgb(255, 0, 0, 0)), new Rectangle(refresh_cursorLastPx.X, refresh_cursorLastPx.Y, 2, charSize.Y - 2));
+				g.FillRectangle(new SolidBrush(Color.FromArgb(255, 0, 0, 0)), new Rectangle(cursorLastPx.X, cursorLastPx.Y, 2, charSize.Y - 2));
 			}
 
 			g.Dispose();

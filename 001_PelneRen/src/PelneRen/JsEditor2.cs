@@ -124,8 +124,8 @@ namespace PelneRen
         /// Starts off-screen for the same reason as the last animation position: the first real
         /// cursor position always differs from it.
         /// </summary>
-        Point refresh_cursorLastPx = new Point(-100, -100);
-        Point refresh_lastScrollPos = new Point(0, 0);
+        Point cursorLastPx = new Point(-100, -100);
+        Point lastScrollPos = new Point(0, 0);
         DateTime scrollAniLastTime = DateTime.Now;
         double scrollAniSpeed = 0;
         double scrollAniLastRemainDy = 0;

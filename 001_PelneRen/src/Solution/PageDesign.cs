@@ -552,8 +552,8 @@ namespace Solution
 
                 tableBody.value.property.getItem("tableTitle").value.asString = cursor.value.name;
 
-                List<int> ceilHeight = new List<int>();
-                List<int> ceilTop = new List<int>();
+                List<int> cellHeight = new List<int>();
+                List<int> cellTop = new List<int>();
                 widthRounding = 0;
                 i = 0;
                 // Splits the body height into rowCount rows with the same carry rounding. Example:
@@ -565,14 +565,14 @@ namespace Solution
                         Convert.ToDouble(tableBody.value.property.getItem("height").value.asInt32) /
                         tableBody.value.property.getItem("rowCount").value.asInt32 + widthRounding;
                     widthRounding = tempHeight - Convert.ToInt32(tempHeight);
-                    ceilHeight.Add(Convert.ToInt32(tempHeight));
+                    cellHeight.Add(Convert.ToInt32(tempHeight));
                     if (i == 0)
                     {
-                        ceilTop.Add(0);
+                        cellTop.Add(0);
                     }
                     else
                     {
-                        ceilTop.Add(ceilTop[i - 1] + ceilHeight[i - 1]);
+                        cellTop.Add(cellTop[i - 1] + cellHeight[i - 1]);
                     }
                     i++;
                 }
@@ -583,38 +583,38 @@ namespace Solution
                 i = 0;
                 while (i < cursor.children.Count)
                 {
-                    Tree<Control> ceil;
+                    Tree<Control> cell;
                     if (i >= tableBody.children.Count)
                     {
-                        ceil = tableBody.add(new Control());
-                        ceil.value.type = "TableBodyItem";
-                        initControlProperty(ceil.value);
-                        generateControlName(ceil, false);
-                        ceil.value.property.getItem("bgColorEnabled").value.asString = "true";
-                        ceil.value.property.getItem("backgroundColor").value.asString =
+                        cell = tableBody.add(new Control());
+                        cell.value.type = "TableBodyItem";
+                        initControlProperty(cell.value);
+                        generateControlName(cell, false);
+                        cell.value.property.getItem("bgColorEnabled").value.asString = "true";
+                        cell.value.property.getItem("backgroundColor").value.asString =
                             cursor.children[i].value.property.getItem("backgroundColor").value.asString;
                     }
                     else
                     {
                         if (!tableBody.children[i].value.type.Equals("TableBodyItem"))
                         {
-                            ceil = tableBody.insert(i, new Control());
-                            ceil.value.type = "TableBodyItem";
-                            initControlProperty(ceil.value);
-                            generateControlName(ceil, false);
-                            ceil.value.property.getItem("bgColorEnabled").value.asString = "true";
-                            ceil.value.property.getItem("backgroundColor").value.asString =
+                            cell = tableBody.insert(i, new Control());
+                            cell.value.type = "TableBodyItem";
+                            initControlProperty(cell.value);
+                            generateControlName(cell, false);
+                            cell.value.property.getItem("bgColorEnabled").value.asString = "true";
+                            cell.value.property.getItem("backgroundColor").value.asString =
                                 cursor.children[i].value.property.getItem("backgroundColor").value.asString;
                         }
                         else
                         {
-                            ceil = tableBody.children[i];
+                            cell = tableBody.children[i];
                         }
                     }
-                    ceil.value.property.getItem("left").value.asInt32 = cursor.children[i].value.property.getItem("left").value.asInt32;
-                    ceil.value.property.getItem("width").value.asInt32 = cursor.children[i].value.property.getItem("width").value.asInt32;
-                    ceil.value.property.getItem("top").value.asInt32 = 0;
-                    ceil.value.property.getItem("height").value.asInt32 = ceilHeight.Count > 0 ? ceilHeight[0] : 0;
+                    cell.value.property.getItem("left").value.asInt32 = cursor.children[i].value.property.getItem("left").value.asInt32;
+                    cell.value.property.getItem("width").value.asInt32 = cursor.children[i].value.property.getItem("width").value.asInt32;
+                    cell.value.property.getItem("top").value.asInt32 = 0;
+                    cell.value.property.getItem("height").value.asInt32 = cellHeight.Count > 0 ? cellHeight[0] : 0;
                     i++;
                 }
                 // Children after the first row are Panels in row-major order: columnNo = i %
@@ -674,8 +674,8 @@ namespace Solution
                         tableBody.children[columnNo].value.property.getItem("left").value.asInt32;
                     temp.value.property.getItem("width").value.asInt32 =
                         tableBody.children[columnNo].value.property.getItem("width").value.asInt32;
-                    temp.value.property.getItem("top").value.asInt32 = ceilTop[rowNo];
-                    temp.value.property.getItem("height").value.asInt32 = ceilHeight[rowNo];
+                    temp.value.property.getItem("top").value.asInt32 = cellTop[rowNo];
+                    temp.value.property.getItem("height").value.asInt32 = cellHeight[rowNo];
                     i++;
                 }
                 // Drops cells beyond columns * rowCount, so shrinking either value removes the
@@ -3377,25 +3377,25 @@ namespace Solution
                     clipData.appendString(temp[i].current.value.name);
                     clipData.appendString(temp[i].current.value.type);
                     clipData.appendInt32(temp[i].current.value.property.items.Count);
-                    int tempc;
-                    for (tempc = 0; tempc < temp[i].current.value.property.items.Count; tempc++)
+                    int propertyIndex;
+                    for (propertyIndex = 0; propertyIndex < temp[i].current.value.property.items.Count; propertyIndex++)
                     {
-                        clipData.appendString(temp[i].current.value.property.items[tempc].name);
-                        if (temp[i].current.value.property.items[tempc].name.Equals("left") &&
+                        clipData.appendString(temp[i].current.value.property.items[propertyIndex].name);
+                        if (temp[i].current.value.property.items[propertyIndex].name.Equals("left") &&
                             temp[i].current == temp[i])
                         {
                             clipData.appendString(getGlobalPoint(temp[i].current).X.ToString());
                         }
-                        else if (temp[i].current.value.property.items[tempc].name.Equals("top") &&
+                        else if (temp[i].current.value.property.items[propertyIndex].name.Equals("top") &&
                             temp[i].current == temp[i])
                         {
                             clipData.appendString(getGlobalPoint(temp[i].current).Y.ToString());
                         }
                         else
                         {
-                            clipData.appendString(temp[i].current.value.property.items[tempc].value.asString);
+                            clipData.appendString(temp[i].current.value.property.items[propertyIndex].value.asString);
                         }
-                        clipData.appendString(temp[i].current.value.property.items[tempc].defaultValue.asString);
+                        clipData.appendString(temp[i].current.value.property.items[propertyIndex].defaultValue.asString);
                     }
                     if (temp[i].getNext() == null) break;
                 }
@@ -3637,16 +3637,16 @@ namespace Solution
                     if (currentControl.value.property.getItem("top").value.asInt32 < leftTopPos.Y)
                         leftTopPos.Y = currentControl.value.property.getItem("top").value.asInt32;
                 }
-                int tempA = 0x00ffffff;
+                int smallestLeftTop = 0x00ffffff;
                 // The pasted root with the smallest left + top is moved under the mouse, and every
                 // other pasted root is moved by the same offset, so their relative layout is kept.
                 Tree<Control> topLeftControl = null;
                 for (int i = parent.children.Count - controlCount - 1; i < parent.children.Count; i++)
                 {
                     currentControl = parent.children[i];
-                    if (currentControl.value.property.getItem("left").value.asInt32 + currentControl.value.property.getItem("top").value.asInt32 < tempA)
+                    if (currentControl.value.property.getItem("left").value.asInt32 + currentControl.value.property.getItem("top").value.asInt32 < smallestLeftTop)
                     {
-                        tempA = currentControl.value.property.getItem("left").value.asInt32 + currentControl.value.property.getItem("top").value.asInt32;
+                        smallestLeftTop = currentControl.value.property.getItem("left").value.asInt32 + currentControl.value.property.getItem("top").value.asInt32;
                         topLeftControl = currentControl;
                     }
                 }
