@@ -42,15 +42,15 @@ namespace JalvaLia
             while (heapSize < buff.Count)
             {
                 // 上浮
-                int index1 = heapSize;
-                temp = buff[index1];
-                while (onCompare(temp, buff[index1 / 2]) && index1 > 0)
+                int index = heapSize;
+                temp = buff[index];
+                while (onCompare(temp, buff[index / 2]) && index > 0)
                 {
-                    buff[index1] = buff[index1 / 2];
-                    index1 /= 2;
+                    buff[index] = buff[index / 2];
+                    index /= 2;
                 }
 
-                buff[index1] = temp;
+                buff[index] = temp;
                 heapSize++;
             }
         }
@@ -58,26 +58,26 @@ namespace JalvaLia
         {
             int left = 2 * index;
             int right = left + 1;
-            int val1 = index; // 下沉的值
+            int swapIndex = index; // 下沉的值
 
             if (left < heapSize)
             {
                 if (onCompare(buff[left], buff[index]))
-                    val1 = left;
+                    swapIndex = left;
             }
             if (right < heapSize)
             {
-                if (onCompare(buff[right], buff[val1]))
-                    val1 = right;
+                if (onCompare(buff[right], buff[swapIndex]))
+                    swapIndex = right;
             }
 
-            if (index != val1) // 此值不是最小 node1就是最小值
+            if (index != swapIndex) // 此值不是最小 node1就是最小值
             {
                 temp = buff[index];
-                buff[index] = buff[val1];
-                buff[val1] = temp;
+                buff[index] = buff[swapIndex];
+                buff[swapIndex] = temp;
 
-                heapify(val1); // val1位置时 会被填上原值
+                heapify(swapIndex); // swapIndex位置时 会被填上原值
             }
         }
 

@@ -32,12 +32,12 @@ namespace JalvaLia
             while (start <= stop)
             {
                 middle = (start + stop) / 2;
-                int value1 = onCompare(buff[middle], value);
-                if (value1 > 0)
+                int result = onCompare(buff[middle], value);
+                if (result > 0)
                 {
                     stop = middle - 1;
                 }
-                else if (value1 < 0)
+                else if (result < 0)
                 {
                     start = middle + 1;
                 }
