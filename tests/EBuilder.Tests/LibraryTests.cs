@@ -647,8 +647,6 @@ namespace EBuilder.Tests
             Assert.Equal(Color.FromArgb(255, 255, 85, 85).ToArgb(), c.ToArgb());
         }
 
-        // ---- issue 8 ----
-
         [Fact]
         public void DelphiStringShowsAllControlCharsAndTakesCharsAbove8000()
         {
