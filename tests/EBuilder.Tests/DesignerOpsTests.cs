@@ -340,6 +340,8 @@ namespace EBuilder.Tests
             editor.findConfig.replaceString = "c;";
             editor.replaceCurrent();
             Assert.Equal("var a = 1;\r\nvar b = c;", editor.text);
+            // 编辑器的改动写回选中的事务集
+            Assert.Equal(editor.text, page.taskSet.items[0].script1);
             config.searchString = "var";
             config.replaceString = "let";
             answer("");
