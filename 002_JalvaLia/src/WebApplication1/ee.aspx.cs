@@ -302,59 +302,6 @@ namespace WebApplication1
                 }
             }
         }
-
-        /// <summary>
-        /// Mirrors a directory tree into ddir, skipping files whose name ends in XML and thumbs.db;
-        /// a failure on one file is logged and the rest continue.
-        /// </summary>
-        private bool copyCacheDir(string sdir, string ddir)
-        {
-            sdir = StringFunc.addRearChar(sdir, '\\');
-            ddir = StringFunc.addRearChar(ddir, '\\');
-
-            if (System.IO.Directory.Exists(ddir) == false)
-            {
-                try
-                {
-                    System.IO.Directory.CreateDirectory(ddir);
-                    Pub.log.writeCommon("create cache dir: " + ddir);
-                }
-                catch
-                {
-                    Pub.log.writeWarning("can not create cache dir: " + ddir);
-                }
-            }
-
-            //递归
-            foreach (string s in System.IO.Directory.GetDirectories(sdir))
-            {
-                copyCacheDir(s + "\\", ddir + System.IO.Path.GetFileName(s) + "\\");
-            }
-
-            //文件
-            foreach (string sfile in System.IO.Directory.GetFiles(sdir))
-            {
-
-                try
-                {
-                    if (FileOperation.isSame(sfile, ddir + System.IO.Path.GetFileName(sfile)) == false)
-                    {
-                        // Compares the last three characters, so a name like "fooxml" is skipped
-                        // as well as "a.xml".
-                        if (StringFunc.copy(sfile, sfile.Length - 3, 3).ToUpper().Equals("XML")) continue;
-                        if (System.IO.Path.GetFileName(sfile).ToLower().Equals("thumbs.db")) continue;
-
-                        System.IO.File.Copy(sfile, ddir + System.IO.Path.GetFileName(sfile), true);
-                        Pub.log.writeCommon("copy cache file: " + ddir + System.IO.Path.GetFileName(sfile));
-                    }
-                }
-                catch
-                {
-                    Pub.log.writeWarning("can not copy cache file: " + ddir + System.IO.Path.GetFileName(sfile));
-                }
-            }
-            return true;
-        }
     }
 
     /// <summary>
@@ -512,7 +459,7 @@ namespace WebApplication1
                     if (FileOperation.isSame(sfile, ddir + System.IO.Path.GetFileName(sfile)) == false)
                     {
 
-                        // Unlike the page class copy, this matches the ".xml" extension exactly.
+                        // Matches the ".xml" extension exactly, so a name like "fooxml" is copied.
                         if (System.IO.Path.GetExtension(sfile).ToLower().Equals(".xml")) continue;
                         if (System.IO.Path.GetFileName(sfile).ToLower().Equals("thumbs.db")) continue;
 
