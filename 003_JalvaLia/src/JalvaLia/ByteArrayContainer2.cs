@@ -95,7 +95,6 @@ namespace JalvaLia
                 {
                     offset -= 8;
                     idx++;
-                    if (idx >= (spWrite - 1)) break;
                 }
             }
             spWrite--; // 去掉补位的空格字节

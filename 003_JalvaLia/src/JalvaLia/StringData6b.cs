@@ -211,8 +211,6 @@ namespace JalvaLia
                 {
                     j -= 16;
                     i++;
-                    if (!(i < Buff.Length - 1))
-                        break;
                 }
             }
             Buff = res;

@@ -246,9 +246,9 @@ public class StringData6c
             }
             newBuff.Append(CodeTable[t]);
             b += 6;
-            // Stops once every real byte is consumed, so the padding space itself is never encoded
-            // alone.
-            if (b >= 8) { b -= 8; p++; if (p >= Buff.Length - 1) break; }
+            // The loop stops once every real byte is consumed, so the padding space itself is never
+            // encoded alone.
+            if (b >= 8) { b -= 8; p++; }
         }
         // sp and InsertPos are left unchanged after encoding.
         Buff = newBuff;
