@@ -52,8 +52,8 @@ namespace EBuilder.Tests
         {
             ScriptDatabase db = new ScriptDatabase(Etc.Pub.eEngine.solution.projects.children[0].value.dbConnection);
             string csv = Path.Combine(dir, "a.csv");
-            Assert.True(db.generateCSV(db.executeQuery("db1", "select name, null note from fruit where id = 1"), csv));
-            Assert.Equal("\"name\",\"note\"\r\n\"苹果\",\"\"\r\n", File.ReadAllText(csv, System.Text.Encoding.Unicode));
+            Assert.True(db.generateCSV(db.executeQuery("db1", "select name, price, null note from fruit where id = 1"), csv));
+            Assert.Equal("\"name\",\"price\",\"note\"\r\n\"苹果\",\"3.50\",\"\"\r\n", File.ReadAllText(csv, System.Text.Encoding.Unicode));
 
             // 每次查询的连接开到dispose为止，执行完的非查询语句不留连接
             Func<int> count = () =>

@@ -137,8 +137,16 @@ namespace Solution {
 					for (int j = 0; j < sqlResult.sqlResult.VisibleFieldCount; j++) {
 						text = j > 0 ? "," : "";
 						// Doubling embedded quotes keeps the field intact inside its surrounding
-						// quotes, e.g. a"b becomes "a""b". NULL is written as an empty field.
-						text += "\"" + (sqlResult.sqlResult.IsDBNull(j) ? "" : sqlResult.sqlResult.GetString(j)).Replace("\"", "\"\"") + "\"";
+						// quotes, e.g. a"b becomes "a""b". GetString gives the driver's text of any
+						// column and throws on NULL, which is written as an empty field.
+						string value;
+						try {
+							value = sqlResult.sqlResult.GetString(j);
+						}
+						catch(InvalidCastException) when (sqlResult.sqlResult.IsDBNull(j)) {
+							value = "";
+						}
+						text += "\"" + value.Replace("\"", "\"\"") + "\"";
 						if (!(fileOper.writeWFixedString(text))) {
 							Etc.Pub.log.writeWarning("db.generateCSV()无法写入文件：" + filePathName);
 							return false;
