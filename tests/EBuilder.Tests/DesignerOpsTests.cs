@@ -144,14 +144,19 @@ namespace EBuilder.Tests
         [Fact]
         public void ContextMenuPastesAtTheMouse()
         {
-            place("Panel", 300, 200);
+            // 复制三个控件：三个都粘贴为新控件，相对位置不变，最左上的在鼠标处；没复制的控件不动。
+            Tree<Page.Control>[] copied = { place("Panel", 19, 18), place("Link", 169, 18), place("Edit", 319, 18) };
+            Tree<Page.Control> button = place("Button", 19, 283);
+            page.selected.Clear();
+            page.selected.AddRange(copied);
             click(form.MainMenuStrip, "复制");
-            mouse("Move", 600, 500);
+            mouse("Move", 449, 333);
             click(page.pictureBox.ContextMenuStrip, "粘贴");
-            Tree<Page.Control> pasted = page.selected[0];
-            Assert.Equal("panel2", pasted.value.name);
-            Assert.Same(page.divRoot, pasted.parent);
-            Assert.Equal(new Point(600, 500), Page.getGlobalPoint(pasted));
+            Assert.Equal(new[] { "panel2", "link2", "edit2" }, page.selected.Select(c => c.value.name));
+            Assert.All(page.selected, c => Assert.Same(page.divRoot, c.parent));
+            Assert.Equal(new[] { new Point(449, 333), new Point(599, 333), new Point(749, 333) }, page.selected.Select(Page.getGlobalPoint));
+            Assert.Equal("button1", button.value.name);
+            Assert.Equal(new Point(19, 283), Page.getGlobalPoint(button));
         }
 
         [Fact]

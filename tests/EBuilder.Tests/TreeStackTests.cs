@@ -35,22 +35,17 @@ namespace EBuilder.Tests
         }
 
         [Fact]
-        public void TreeRemoveAndReparentSubtree()
+        public void TreeRemoveSubtree()
         {
             Tree<string> root = new Tree<string>();
             Tree<string> a = root.add("a");
             Tree<string> a1 = a.add("a1");
             a1.add("a11");
-            Tree<string> b = root.add("b");
-
-            b.add(a1);
-            Assert.Empty(a.children);
-            Assert.Same(b, a1.parent);
-            Assert.Equal(5, root.getCount());
+            root.add("b");
 
             root.remove(a1);
             Assert.Equal(3, root.getCount());
-            Assert.Empty(b.children);
+            Assert.Empty(a.children);
         }
 
         [Fact]

@@ -39,10 +39,9 @@ namespace JalvaLia
             return item;
         }
 
-        /// <summary> 把已有的子树移到本节点下 </summary>
+        /// <summary> 把已有的子树挂到本节点下（不从原父节点的children中取出，调用者可以边遍历边挂接） </summary>
         public Tree<T> add(Tree<T> item)
         {
-            if (item.parent != null) item.parent.children.Remove(item);
             item.parent = this;
             children.Add(item);
             return item;
